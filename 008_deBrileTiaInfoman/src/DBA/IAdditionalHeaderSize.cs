@@ -1,0 +1,10 @@
+using System;
+
+namespace de.BrileTia.Infoman.DBA
+{
+    public interface IAdditionalHeaderSize
+    {
+        Int32 AdditionalSize { get; }
+    }
+
+}

@@ -1,0 +1,7 @@
+namespace de.BrileTia.Infoman.DBA
+{
+    public interface IIsUsed
+    {
+        bool IsUsed { get; }
+    }
+}

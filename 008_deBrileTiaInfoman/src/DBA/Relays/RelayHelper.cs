@@ -1,0 +1,6 @@
+namespace de.BrileTia.Infoman.DBA.Relays
+{
+    class RelayHelper
+    {
+    }
+}

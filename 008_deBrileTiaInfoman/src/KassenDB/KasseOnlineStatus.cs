@@ -1,0 +1,9 @@
+namespace de.BrileTia.Infoman.KassenDB
+{
+    public enum KasseOnlineStatus
+    {
+        OFFLINE,
+        ONLINE,
+        BACKOFFICE
+    }
+}

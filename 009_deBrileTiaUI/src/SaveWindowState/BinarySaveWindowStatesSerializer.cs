@@ -1,0 +1,26 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace de.BrileTia.UI.SaveWindowState
+{
+    /// <summary>
+    /// Uses binary serialization to serialize and deserialze the <see cref=" StateObject"/>. Typically files created with this serializer are very small.
+    /// </summary>
+    public sealed class BinarySaveWindowStatesSerializer : ISaveWindowStatesSerializer
+    {
+        public string FileExtension => ".dat";
+
+        public StateObject Deserialize(Stream stream)
+        {
+            var formatter = new BinaryFormatter();
+            var ret = (StateObject)formatter.Deserialize(stream);
+            return ret;
+        }
+
+        public void Serialize(Stream stream, StateObject states)
+        {
+            var formatter = new BinaryFormatter();
+            formatter.Serialize(stream, states);
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System.ComponentModel;
+using System.Windows;
+
+using de.BrileTia.Core.Windows;
+using de.BrileTia.Core.Windows.WinAPI;
+
+
+namespace de.BrileTia.UI
+{
+  /// <summary>
+  /// Applies a composition accent state to a window through the native helper once the window is
+  /// loaded.
+  /// </summary>
+  public static class WindowHelper
+  {
+    [Category("BrileTia UI")]
+    [AttachedPropertyBrowsableForType(typeof(Window))]
+    public static AccentState GetCompositionAccentState(DependencyObject obj)
+    {
+      return (AccentState)obj.GetValue(CompositionAccentStateProperty);
+    }
+
+    public static void SetCompositionAccentState(DependencyObject obj, AccentState value)
+    {
+      obj.SetValue(CompositionAccentStateProperty, value);
+    }
+
+    private static void ApplyCompositionAccentState(Window wind)
+    {
+      Winuser.ApplyCompositionAccentState(wind, (AccentState)wind.GetValue(CompositionAccentStateProperty));
+    }
+
+    private static void CompositionAccentStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+      if (d is not Window wind) { return; }
+
+      // The native call needs the window handle, so changes before loading are applied from the
+      // Loaded handler.
+      if (!wind.IsLoaded)
+      {
+        wind.Loaded -= Wind_Loaded;
+        wind.Loaded += Wind_Loaded;
+        return;
+      }
+
+      ApplyCompositionAccentState(wind);
+    }
+
+    private static void Wind_Loaded(object sender, RoutedEventArgs e)
+    {
+      Window wind = sender as Window;
+      // Reads the current property value, so several changes before loading apply only the last.
+      ApplyCompositionAccentState(wind);
+      wind.Loaded -= Wind_Loaded;
+    }
+
+    /// <summary>
+    /// The default value triggers no change callback, so a window that never sets the property is
+    /// left untouched.
+    /// </summary>
+    public static readonly DependencyProperty CompositionAccentStateProperty = DependencyProperty.RegisterAttached(
+      "CompositionAccentState", typeof(AccentState), typeof(WindowHelper), new PropertyMetadata(AccentState.WINDOWSTATE_ACCENTENABLEDGRADIENT, CompositionAccentStateChanged));
+  }
+}
