@@ -137,7 +137,7 @@ namespace de.BrileTia.Core
 			{
 				separator = " ";
 			}
-			Text.JoinHelper.Join(this, () => builder.Append(separator), (e) => e.ToString(builder, style, options));
+			Text.JoinHelper.Join<CommandLineArgumentEntry>(this, () => builder.Append(separator), (e) => e.ToString(builder, style, options));
 		}
 
 		/// <inheritdoc cref="TryGetValue{T}"/>

@@ -87,7 +87,11 @@ namespace de.BrileTia.Core {
         /// This option only make sense, when parsing to <c>Nullable&lt;T&gt;</c> types,
         /// which can actually hold the `null` value. Only use this option with a nullable type or a reference type!
         /// </remarks>
-        Null
+        Null,
+        /// <summary>
+        /// Failures are skipped.
+        /// </summary>
+        Ignore
     };
     #region Interfaces
     /// <summary>

@@ -6,6 +6,8 @@
  */
 using de.BrileTia.Core.Windows.WinAPI;
 using de.BrileTia.Core.Windows.WinAPI.Dbghelp;
+using Dbghelp = de.BrileTia.Core.Windows.WinAPI.Dbghelp;
+using Kernel32 = de.BrileTia.Core.Windows.WinAPI.Kernel32;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -49,7 +51,7 @@ namespace de.BrileTia.Core.Diagnostics
             // using block, where the native call runs.
             using (var saveFile = new FileStream(file, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
             {
-                dumpCreated = Dbghelp.NativeMethods.MiniDumpWriteDump(process.Handle, process.Id, saveFile.SafeFileHandle.DangerousGetHandle(), MINIDUMP_TYPE.MiniDumpWithFullMemory, exceptionIntPtr, IntPtr.Zero, IntPtr.Zero);
+                dumpCreated = Dbghelp.NativeMethods.MiniDumpWriteDump(process.Handle, process.Id, saveFile.SafeFileHandle.DangerousGetHandle(), (int)MINIDUMP_TYPE.MiniDumpWithFullMemory, exceptionIntPtr, IntPtr.Zero, IntPtr.Zero);
             }
             // Frees the block allocated by GetExceptionInfo once the native call has returned.
             if (exceptionIntPtr != IntPtr.Zero)

@@ -24,10 +24,12 @@ namespace de.BrileTia.Core.IO
 		public string ReadValue(string section, string key, int bufferSize)
 		{
 			var builder = new System.Text.StringBuilder(bufferSize);
-			// The native call fills the builder with an empty string when the key is missing, and
-			// longer values are cut to the buffer size.
-			long rt = NativeMethods.GetPrivateProfileString(section, key, "", builder, bufferSize, _Path);
-			if (rt < 0)
+			// The native call copies the default when the key is missing, so a default no INI value
+			// holds tells a missing key (null) from an empty one; longer values are cut to the
+			// buffer size.
+			const string missing = "\u0001";
+			NativeMethods.GetPrivateProfileString(section, key, missing, builder, bufferSize, _Path);
+			if (builder.ToString() == missing)
 				return null;
 			return builder.ToString();
 		}

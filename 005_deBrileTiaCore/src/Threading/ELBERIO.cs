@@ -24,7 +24,7 @@ namespace de.BrileTia.Core.Threading
 			});
 		}
 
-		public static Task<T> ExecuteInSTAThread<T>(Func<T> act)
+		public static Task<T> ExecuteInSTAThread<T>(this Func<T> act)
 		{
 			TaskCompletionSource<T> tcs = new TaskCompletionSource<T>();
 
@@ -433,7 +433,7 @@ namespace de.BrileTia.Core.Text
 			if (writeValue == null)
 				throw new ArgumentNullException(nameof(writeValue));
 
-			Join(list, writeSeparator, o => writeValue((T)o));
+			Join((IEnumerable)list, writeSeparator, o => writeValue((T)o));
 		}
 
 		/// <summary>

@@ -25,6 +25,7 @@ namespace de.BrileTia.Core.Windows.WinAPI {
     public enum AccentState {
         Disabled = 1,
         Gradient = 0,
+        WINDOWSTATE_ACCENTENABLEDGRADIENT = Gradient,
         TransparentGradient = 2,
         Blurbehind = 3,
         InvaludState = 4,

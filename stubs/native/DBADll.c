@@ -1,0 +1,23 @@
+/* Stand-in for DBADll.dll, Infoman's native database DLL (not in the repo, can't be had):
+   the entry points LSDOTNETINFOMAN P/Invokes, doing the real work on the .DBA record files.
+   Umbrella file: each part lives in stubs/native/dbadll/, the record-file engine in engine.c. */
+#include "dbadll/engine.c"
+#include "dbadll/records.c"
+#include "dbadll/mmlib.c"
+#include "dbadll/bezlib.c"
+#include "dbadll/artlib.c"
+#include "dbadll/teilezus.c"
+#include "dbadll/mengendb.c"
+#include "dbadll/schludba.c"
+#include "dbadll/auswahldba.c"
+#include "dbadll/sernumdba.c"
+#include "dbadll/umladba.c"
+#include "dbadll/verkauferdba.c"
+#include "dbadll/kunden.c"
+#include "dbadll/lieferanten.c"
+#include "dbadll/einzelteile.c"
+#include "dbadll/ean.c"
+#include "dbadll/paketdba.c"
+#include "dbadll/reklabest.c"
+#include "dbadll/filialen.c"
+#include "dbadll/kalkdba.c"
