@@ -22,7 +22,7 @@ namespace de.BrileTia.Metro
                 if (_Theme == null)
                 {
                     _Theme = ThemeManager.Current.AddLibraryTheme(new LibraryTheme(
-                        new Uri("pack://application:,,,/MITARIX;component/Resources/Light.Selritia.xaml"),
+                        new Uri("pack://application:,,,/LSDOTNETUIMETRO;component/Resources/Light.Selritia.xaml"),
                         MahAppsLibraryThemeProvider.DefaultInstance));
 
                 }

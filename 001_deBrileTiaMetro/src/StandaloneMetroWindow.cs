@@ -227,7 +227,7 @@ namespace de.BrileTia.Metro
             InternalOnInitialized(e);
         }
 
-        protected virtual void OnSaveWindowStatesLoaded(SaveWindowStates sws, LSGenericEventArgs<StateObject> additionalData)
+        protected virtual void OnSaveWindowStatesLoaded(object sws, object additionalData)
         {
 
         }

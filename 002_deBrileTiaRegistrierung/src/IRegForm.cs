@@ -6,7 +6,7 @@ namespace de.BrileTia.Registrierung
     /// Full registration record of one application on this machine, including the offline-day
     /// counter and the modules from the last successful check.
     /// </summary>
-    interface IRegForm : IRegFormData
+    public interface IRegForm : IRegFormData
     {
         long? DeviceID { get; set; }
 
@@ -27,5 +27,7 @@ namespace de.BrileTia.Registrierung
         void Write();
 
         void SystemDatenFuellen();
+
+        string GetSettingDirectory();
     }
 }

@@ -8,7 +8,7 @@ namespace de.BrileTia.Registrierung
     /// Customer and machine fields exchanged with the registration server; properties without a
     /// setter are derived locally and are skipped by CopyValuesToThis.
     /// </summary>
-    interface IRegFormData
+    public interface IRegFormData
     {
         string Adresse { get; set; }
         string EMail { get; set; }

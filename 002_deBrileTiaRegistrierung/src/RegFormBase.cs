@@ -40,8 +40,7 @@ namespace de.BrileTia.Registrierung
         public virtual void CopyValuesToThis(IRegFormData rf)
         {
             // Copies through the interface's writable properties only. DeviceID, LastModules and
-            // TageOhneInternet are not members of IRegFormData, so Read does not take them over
-            // from the file.
+            // TageOhneInternet are not members of IRegFormData; Read takes them over separately.
             foreach (PropertyInfo pInfo in typeof(IRegFormData).GetProperties(BindingFlags.Instance | BindingFlags.Public))
             {
                 if (pInfo.CanRead && pInfo.CanWrite)
@@ -95,6 +94,7 @@ namespace de.BrileTia.Registrierung
                     bf.Binder = new RegFormBinder();
                     var formObject = (IRegForm)bf.Deserialize(fST);
                     CopyValuesToThis(formObject);
+                    (DeviceID, LastModules, TageOhneInternet) = (formObject.DeviceID, formObject.LastModules, formObject.TageOhneInternet);
                 }
 
                 result = true;

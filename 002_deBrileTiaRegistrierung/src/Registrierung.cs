@@ -11,12 +11,11 @@ namespace de.BrileTia.Registrierung
 {
     static class Registrierung
     {
-        public static readonly string RegistrierungsServerAdresse;
+        public static string RegistrierungsServerAdresse => Environment.GetEnvironmentVariable("REGISTRIERUNGSSERVER") ?? "https://registrierung.example";
         public static readonly TraceSource TraceSource = new TraceSource("Registrierung", SourceLevels.Warning);
 
         static Registrierung()
         {
-            RegistrierungsServerAdresse = "https://registrierung.example";
             // https://docs.microsoft.com/en-us/dotnet/framework/network-programming/tls
             // When making a HTTPS request, the .NET Framework uses Schannel to negotiate TLS session with the server. The negotiation involves using algorithms, such as RC4, MD5, and SHA1. 
             // Starting with the .NET Framework 4 while making TLS requests on the client, the .NET Framework will by default use ssl3.0 instead of TLS 1.0. 

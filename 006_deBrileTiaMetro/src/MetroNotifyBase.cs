@@ -1,7 +1,7 @@
 #region
 
 using de.BrileTia.Core.Threading;
-using de.BrileTia.Core.WPF;
+using de.BrileTia.Core.UI;
 using de.BrileTia.Metro.Dialogs;
 using MahApps.Metro;
 using MahApps.Metro.Controls;

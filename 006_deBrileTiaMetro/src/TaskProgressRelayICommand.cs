@@ -1,7 +1,7 @@
 #region
 
 using de.BrileTia.Core.Threading;
-using de.BrileTia.Core.WPF;
+using de.BrileTia.Core.UI;
 using System;
 using System.Threading.Tasks;
 

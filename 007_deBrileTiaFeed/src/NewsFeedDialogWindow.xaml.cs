@@ -16,8 +16,6 @@ using System.Windows.Navigation;
 using System.Windows.Shapes;
 using System.Xml.XPath;
 using de.BrileTia.Metro.Controls;
-using LSDOTNETUI.Resource;
-using de.BrileTia.Metro.Views;
 
 namespace de.BrileTia.Feed
 {

@@ -3,13 +3,14 @@ using System.Windows;
 
 using de.BrileTia.Core.Windows;
 using de.BrileTia.Core.Windows.WinAPI;
+using de.BrileTia.UI.SaveWindowState;
 
 
 namespace de.BrileTia.UI
 {
   /// <summary>
   /// Applies a composition accent state to a window through the native helper once the window is
-  /// loaded.
+  /// loaded, and switches saving of the window's state.
   /// </summary>
   public static class WindowHelper
   {
@@ -60,5 +61,23 @@ namespace de.BrileTia.UI
     /// </summary>
     public static readonly DependencyProperty CompositionAccentStateProperty = DependencyProperty.RegisterAttached(
       "CompositionAccentState", typeof(AccentState), typeof(WindowHelper), new PropertyMetadata(AccentState.WINDOWSTATE_ACCENTENABLEDGRADIENT, CompositionAccentStateChanged));
+
+    /// <summary>
+    /// Turns saving and restoring of the window's state on or off.
+    /// </summary>
+    public static void SetSaveWindowStates(this Window window, bool value)
+    {
+      var storage = SaveWindowStates.GetSaveWindowStates(window, value);
+      if (storage != null)
+        storage.IsEnabled = value;
+    }
+
+    /// <summary>
+    /// The object that saves the window's state, made on the first call.
+    /// </summary>
+    public static SaveWindowStates GetSaveWindowStatesStorage(this Window window)
+    {
+      return SaveWindowStates.GetSaveWindowStates(window, true);
+    }
   }
 }

@@ -15,7 +15,7 @@ using de.BrileTia.Metro.Dialogs;
 using de.BrileTia.Registrierung;
 
 namespace de.BrileTia.Registrierung.Net45 {
-    internal partial class RegistrierungEingabe : de.BrileTia.Metro.Dialogs.BusyWindow.WindowBase {
+    internal partial class RegistrierungEingabe : WindowBase {
         public RegistrierungEingabe(IRegForm sourceForm) {
             InitializeComponent();
             this.Title = TryFindResource("registrationActivation") + " - " + sourceForm.Softwarename;
@@ -56,7 +56,7 @@ namespace de.BrileTia.Registrierung.Net45 {
         private void Ok_Click(object sender, RoutedEventArgs e) {
             try
             {
-                this.NeueForm = Registrierung.GetRegform(vModel.RegFormData.Softwarename, false);
+                this.NeueForm = de.BrileTia.Registrierung.Registrierung.GetRegform(vModel.RegFormData.Softwarename, false);
                 this.NeueForm.CopyValuesToThis(this.vModel.RegFormData);
 
                 NeueForm.Write();

@@ -36,7 +36,7 @@ namespace de.BrileTia.Registrierung.Net45
                                 // so the busy state never stays on behind an error dialog.
                                 try
                                 {
-                                    Registrierung.FillFormFromExistingCustomerNumber(RegFormData);
+                                    de.BrileTia.Registrierung.Registrierung.FillFormFromExistingCustomerNumber(RegFormData);
                                 }
                                 finally
                                 {
@@ -97,10 +97,10 @@ namespace de.BrileTia.Registrierung.Net45
                 IsLoading = true;
                 try
                 {
-                    var regForm = Registrierung.GetRegform(RegFormData.Softwarename, false);
+                    var regForm = de.BrileTia.Registrierung.Registrierung.GetRegform(RegFormData.Softwarename, false);
                     // Values are copied into RegFormData only when the lookup reports success;
                     // otherwise the form keeps its current input.
-                    if (Registrierung.FillFormFromExistingMaschine(regForm))
+                    if (de.BrileTia.Registrierung.Registrierung.FillFormFromExistingMaschine(regForm))
                     {
                         RegFormData.CopyValuesToThis(regForm);
                     }

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Threading;
-using de.BrileTia.Core.WPF;
+using de.BrileTia.Core.UI;
 
 namespace de.BrileTia.NetInfoman.Permissions
 {

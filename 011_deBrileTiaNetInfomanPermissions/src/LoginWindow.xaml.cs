@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using MahApps.Metro.Controls.Dialogs;
+using de.BrileTia.UI.SaveWindowState;
 
 namespace de.BrileTia.NetInfoman.Permissions
 {
@@ -69,12 +70,12 @@ namespace de.BrileTia.NetInfoman.Permissions
         #endregion
 
         PermissionManager manager;
-        de.BrileTia.Core.WPF.SaveWindowStates sws;
+        de.BrileTia.UI.SaveWindowState.SaveWindowStates sws;
 
         public LoginWindow(PermissionManager pm)
         {
             InitializeComponent();
-            sws = de.BrileTia.Core.WPF.WindowHelper.GetSaveWindowStatesStorage(this);
+            sws = de.BrileTia.UI.WindowHelper.GetSaveWindowStatesStorage(this);
 
             sws.AdditionalDataLoadedEvent += new EventHandler<object>((s, e) =>
                    {
@@ -157,7 +158,7 @@ namespace de.BrileTia.NetInfoman.Permissions
 
         private void MetroWindow_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && login.IsEnabled)
             {
                 login_click(this, null);
             }

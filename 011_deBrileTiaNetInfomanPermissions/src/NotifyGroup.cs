@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using de.BrileTia.Core.WPF;
+using de.BrileTia.Core.UI;
 
 namespace de.BrileTia.NetInfoman.Permissions
 {

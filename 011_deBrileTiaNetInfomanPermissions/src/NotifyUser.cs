@@ -1,5 +1,5 @@
 using de.BrileTia.Core;
-using de.BrileTia.Core.WPF;
+using de.BrileTia.Core.UI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

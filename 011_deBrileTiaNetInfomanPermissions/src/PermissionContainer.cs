@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using de.BrileTia.Core.WPF;
+using de.BrileTia.Core.UI;
 
 namespace de.BrileTia.NetInfoman.Permissions
 {

@@ -1,6 +1,6 @@
 using de.BrileTia.Core;
 using de.BrileTia.Core.UI;
-using de.BrileTia.Core.WPF;
+using de.BrileTia.UI;
 using MahApps.Metro.Controls;
 using System.Data.SQLite;
 using System.Windows;

@@ -1,6 +1,6 @@
 namespace de.BrileTia.Metro.Controls
 {
-    using de.BrileTia.Core.WPF;
+    using de.BrileTia.UI;
     using MahApps.Metro.Controls;
     using System;
     using System.ComponentModel;

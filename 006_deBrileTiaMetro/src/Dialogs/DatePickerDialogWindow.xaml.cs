@@ -1,6 +1,6 @@
 #region
 
-using de.BrileTia.Core.WPF;
+using de.BrileTia.UI;
 using MahApps.Metro.Controls;
 using System;
 using System.Windows;

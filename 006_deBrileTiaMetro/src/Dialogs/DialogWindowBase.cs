@@ -1,6 +1,7 @@
 #region
 
-using de.BrileTia.Core.WPF;
+using de.BrileTia.UI;
+using de.BrileTia.UI.SaveWindowState;
 using MahApps.Metro.Controls;
 using System;
 using System.Collections.Generic;
@@ -61,7 +62,7 @@ namespace de.BrileTia.Metro.Dialogs
                     strings.Add(hashIDValues[i].GetHashCode().ToString());
                 }
                 // Example: type name, then "_" and each hash, then the serializer extension.
-                SaveWindowStatesFileName = string.Join("_", strings) + de.BrileTia.Core.WPF.SaveWindowStates.Serializer.FileExtension;
+                SaveWindowStatesFileName = string.Join("_", strings) + de.BrileTia.UI.SaveWindowState.SaveWindowStates.Serializer.FileExtension;
 
 
                 this.SetSaveWindowStates(true);

@@ -1,4 +1,5 @@
 using de.BrileTia.Core;
+using de.BrileTia.UI;
 using MahApps.Metro;
 using System;
 using System.Windows;
@@ -92,7 +93,7 @@ namespace de.BrileTia.Metro.Extension
             if (detected == null)
             {
                // The accent has to be registered before GetAccent can find it by name.
-               SelritiaTheme.AddAccent();
+               ThemeManager.AddAccent(SelritiaTheme.AccentName, SelritiaTheme.Theme.Resources.Source);
 
                 ThemeManager.ChangeAppStyle(window, ThemeManager.GetAccent(SelritiaTheme.AccentName), ThemeManager.GetAppTheme("BaseLight"));
             }
@@ -105,7 +106,7 @@ namespace de.BrileTia.Metro.Extension
             var detected = ThemeManager.DetectAppStyle(app);
             if (detected == null)
             {
-                SelritiaTheme.AddAccent();
+                ThemeManager.AddAccent(SelritiaTheme.AccentName, SelritiaTheme.Theme.Resources.Source);
                 ThemeManager.ChangeAppStyle(app, ThemeManager.GetAccent(SelritiaTheme.AccentName), ThemeManager.GetAppTheme("BaseLight"));
             }
         }

@@ -14,9 +14,10 @@ namespace de.BrileTia.UI.Dialogs
         /// </summary>
         public DialogSettings(string title, bool topmost, bool saveWindowStates, WindowStartupLocation startupLocation, IList<KeyAction> keyActions, params object[] saveWindowStatesFileNameAttibutes) : this(title, topmost, saveWindowStates, startupLocation, keyActions, saveWindowStatesFileNameAttibutes, null) { }
         /// <summary>
-        /// Stores the values as given; null lists and owner are kept as null.
+        /// Stores the values as given; null lists and owner are kept as null. Every parameter is
+        /// optional, so callers may name only the ones they set.
         /// </summary>
-        public DialogSettings(string title, bool topmost, bool saveWindowStates, WindowStartupLocation startupLocation, IList<KeyAction> keyActions, object[] saveWindowStatesFileNameAttibutes, Window owner)
+        public DialogSettings(string title = null, bool topmost = false, bool saveWindowStates = false, WindowStartupLocation startupLocation = WindowStartupLocation.Manual, IList<KeyAction> keyActions = null, object[] saveWindowStatesFileNameAttibutes = null, Window owner = null)
         {
             Title = title;
             Topmost = topmost;
