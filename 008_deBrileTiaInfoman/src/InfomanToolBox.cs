@@ -76,7 +76,29 @@ namespace de.BrileTia.Infoman
         /// <summary>
         /// Search for any required file to identify Infoman, or a common directory
         /// </summary>
-        AnyInclComDir = InfocashIni | InfomannInii | Explirt | InfoDBE | BrandDat | IsCommonDir
+        AnyInclComDir = InfocashIni | InfomannInii | Explirt | InfoDBE | BrandDat | IsCommonDir,
+
+        // The members of InfomanRequiredFiles.2.cs, each on a bit of its own.
+        [InfomanRequiredFilesFileName(FileName = "infoman.exe"), InfomanRequiredFilesMinVersion("6.0.0.0")] Infoman_exe = 1 << 7,
+        [InfomanRequiredFilesFileName(FileName = "DBADLL.dll")] DbaDll = 1 << 8,
+        [InfomanRequiredFilesFileName(FileName = "infoman.ini")] Infoman_Ini = 1 << 9,
+        [InfomanRequiredFilesFileName(FileName = "IMTEXDEFS.dll")] IMTextDefsDll = 1 << 10,
+        [InfomanRequiredFilesFileName(FileName = "IMGLOBAL.DLL")] IMGlobalDll = 1 << 11,
+        [InfomanRequiredFilesFileName(FileName = "FILEIO.DLL")] FileIODll = 1 << 12,
+        [InfomanRequiredFilesFileName(FileName = "LSTORAGE.DLL")] LSStorageDll = 1 << 13,
+        [InfomanRequiredFilesFileName(FileName = "LSLISTEN.DLL")] LSListenDll = 1 << 14,
+        [InfomanRequiredFilesFileName(FileName = "FILESORT.DLL")] FileSortDll = 1 << 15,
+        [InfomanRequiredFilesFileName(FileName = "LSLINEREAD.DLL")] LSLineReadDll = 1 << 16,
+        [InfomanRequiredFilesFileName(FileName = "LSSEPA.DLL")] LSSepaDll = 1 << 17,
+        [InfomanRequiredFilesFileName(FileName = "REPORT.DLL")] ReportDll = 1 << 18,
+        [InfomanRequiredFilesFileName(FileName = "ACTION.DLL")] ActionDll = 1 << 19,
+        [InfomanRequiredFilesFileName(FileName = "VIEWDLL.DLL")] ViewDll = 1 << 20,
+        [InfomanRequiredFilesFileName(FileName = "KassenDB_DLL.dll")] KassenDbDll = 1 << 21,
+        [InfomanRequiredFilesFileName(FileName = "wincash.exe"), InfomanRequiredFilesMinVersion("6.0.0.0")] Infocash_exe = 1 << 22,
+        [InfomanRequiredFilesFileName(FileName = "kasse.ini")] Infocash_Ini = 1 << 23,
+        AllDlls = DbaDll | IMTextDefsDll | IMGlobalDll | FileIODll | LSStorageDll | LSListenDll | FileSortDll | LSLineReadDll | LSSepaDll | ReportDll | ActionDll | ViewDll | KassenDbDll,
+        AllInfomanFiles = AllDlls | Infoman_exe,
+        AllInfocashFiles = AllDlls | Infocash_exe | Infocash_Ini
     }
 
     /// <summary>
@@ -85,6 +107,7 @@ namespace de.BrileTia.Infoman
     [Flags]
     public enum InfomanSearchOptions
     {
+        None = 0,
         /// <summary>
         /// Search all drives
         /// </summary>

@@ -398,7 +398,8 @@ namespace de.BrileTia.Infoman.DBA
         public static List<EINZELTEIL> ReadBlock(IntPtr file, int offset, int anzahl)
         {
             CheckDatabaseInitialized();
-            using (var fileStream = new FileStream(new SafeFileHandle(file, false), FileAccess.Read))
+            // read beside the open handle: Mono can't wrap a native file handle in a FileStream
+            using (var fileStream = new FileStream(GetName(), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 fileStream.Position = DBAHEADER.Size + EINZELTEIL.Size * offset;
                 var buffer = new byte[EINZELTEIL.Size];

@@ -85,7 +85,7 @@ namespace de.BrileTia.Infoman.DBA
         {
             CheckDatabaseIsInitialized();
             int pos = 0;
-            ReadUntil( (i,k) => { pos = i; return k.Gruppenkennung == 0; } );
+            ReadUntil( (i,k) => { pos = i; return k.Gruppenkennung != 0; } );
             return pos;
         }
 

@@ -25,7 +25,8 @@ namespace de.BrileTia.Infoman.DBA
         ABGELEHNT,
         REPARATUR,
         KOSTENVORANSCHLAG,
-        MAX = KOSTENVORANSCHLAG
+        MAX = KOSTENVORANSCHLAG,
+        Reparaturangebot = REPARATUR, Kostenvoranschlag = KOSTENVORANSCHLAG
     }
 
     public enum LIEFREKLA_RMABITTE
@@ -37,7 +38,8 @@ namespace de.BrileTia.Infoman.DBA
         ERSATZ,
         REPARATUR,
         PRUEFUNG,
-        MAX = PRUEFUNG
+        MAX = PRUEFUNG,
+        SolePrint = KEINE, AllPrint = ALLES, NoCall = GUTSCHRIFT, Replacement = ERSATZ, Repair = REPARATUR, Examination = PRUEFUNG
     }
 
     [Flags]
@@ -52,6 +54,7 @@ namespace de.BrileTia.Infoman.DBA
         REKLAMATIONSGEBUEHR = 0x0020,
         REKLAMATIONSGEBUEHR_GEDRUCKT = 0x0040,
         REKLAMATIONSGEBUEHR_BEZAHLT = 0x0080,
-        ERLEDIGT = 0x0100
+        ERLEDIGT = 0x0100,
+        LS_ERFASST = ANGELEGT
     };
 }

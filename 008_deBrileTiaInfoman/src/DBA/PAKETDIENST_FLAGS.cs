@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace de.BrileTia.Infoman.DBA
 {
@@ -8,4 +9,19 @@ namespace de.BrileTia.Infoman.DBA
         UNBENUTZT = 0x0,
         BENUTZT = 0x0001
     };
+
+    /// <summary>
+    /// Parcel service (PAKETDIENST.DBA): sender name, default value and phone.
+    /// </summary>
+    [Serializable]
+    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Ansi)]
+    public struct PAKETDIENST : IIsUsed
+    {
+        public PAKETDIENST_FLAGS iflags;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)] public string sVersender;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] public string sStandard;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] public string sTelefon;
+
+        public bool IsUsed => (iflags & PAKETDIENST_FLAGS.BENUTZT) != 0;
+    }
 }

@@ -93,7 +93,7 @@ namespace de.BrileTia.Infoman.DBA
         /// <typeparam name="T">Type of the Record inside the Datebase</typeparam>
         /// <param name="withEach">method to do with each element</param>
         protected void MitAllenFromSingleWrapper<T>(MitAllenCallback withEach) where T : struct
-            => ReadWriteBlockFromSingleWrapper<T>(1, GetMaxSize() + 1, (int index, ref object element, out bool writeElement, out bool continueRead) => { 
+            => ReadWriteBlockFromSingleWrapper<T>(1, GetMaxSize(), (int index, ref object element, out bool writeElement, out bool continueRead) => { 
                 writeElement = withEach.Invoke(index, ref element);
                 continueRead = true; // continue 
             });
@@ -117,7 +117,7 @@ namespace de.BrileTia.Infoman.DBA
         /// <typeparam name="T">Type of the Record inside the Datebase</typeparam>
         /// <param name="withEach">method to do with each element</param>
         protected void ReadCompleteFromSingleWrapper<T>(Func<int, object, bool> withEach) where T : struct
-            => ReadWriteBlockFromSingleWrapper<T>(1, GetMaxSize() + 1, (int index, ref object element, out bool writeElement, out bool continueRead) => {
+            => ReadWriteBlockFromSingleWrapper<T>(1, GetMaxSize(), (int index, ref object element, out bool writeElement, out bool continueRead) => {
                 writeElement = false;
                 continueRead = withEach.Invoke(index, element); // break if not true
             });

@@ -4,6 +4,7 @@ namespace de.BrileTia.Infoman.KassenDB
     {
         OFFLINE,
         ONLINE,
-        BACKOFFICE
+        BACKOFFICE,
+        OnlineWeilKeinInternetZugriff
     }
 }

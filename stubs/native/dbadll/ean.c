@@ -267,6 +267,7 @@ BOOL32 EANDATA_LoescheMusterIdents(void)
 /* supplier files in the EAN folder are named after the supplier's EAN number, e.g. 4012345.DAT */
 int EANDATA_GetLieferantFromFileName(const char *f)
 {
+    if (!f) return -1;
     const char *b = strrchr(f, '/'), *b2 = strrchr(f, '\\');
     b = b2 > b ? b2 : b;
     b = b ? b + 1 : f;
@@ -284,6 +285,7 @@ static void ean_pfad(char *out, int cap, const char *f)
 intptr_t EANDATA_OpenFile(const char *f, BOOL32 create)
 {
     char p[260];
+    if (!f) return 0;
     ean_pfad(p, sizeof p, f);
     FILE *fp = fopen(p, "r+b");
     if (!fp && create) fp = fopen(p, "w+b");
@@ -297,6 +299,7 @@ typedef struct { glob_t g; size_t next; } EANFIND;
 intptr_t EANDATA_FindFirst(const char *pattern)
 {
     char p[260];
+    if (!pattern) return 0;
     EANFIND *f = calloc(1, sizeof *f);
     ean_pfad(p, sizeof p, pattern);
     if (!f || glob(p, 0, NULL, &f->g) != 0) { if (f) { globfree(&f->g); free(f); } return 0; }

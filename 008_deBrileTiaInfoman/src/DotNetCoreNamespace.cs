@@ -1,0 +1,4 @@
+// Imported by Kunddba, Kundgruppedba and LieferantenDBA; nothing is used from it.
+namespace de.BrileTia.DotNetCore
+{
+}

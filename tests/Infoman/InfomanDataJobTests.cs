@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using de.BrileTia.Infoman;
+using de.BrileTia.Infoman.DBA;
+using de.BrileTia.Infoman.DBA.WPF;
+using de.BrileTia.Infoman.IMTextDefs;
+using de.BrileTia.Infoman.KassenDB;
+using Xunit;
+
+namespace NetInfoman.Tests.Infoman
+{
+    [Collection("Infoman")]
+    public class InfomanDataJobTests
+    {
+        [Fact]
+        public void Mengenschluessel_WrittenFromTheEditorWrapper_AreReadBackAndEndAt99()
+        {
+            using (var inst = new InfomanInstallation())
+            {
+                SchluDBA.Init(inst.Datei("MENGSCHL.DBA"));
+                var stueck = new Schluessel(new SCHLUESSEL(), 5) { Kurztext = "STCK", Langtext = "Stueck" };
+                stueck.Used = !string.IsNullOrWhiteSpace(stueck.Kurztext);
+                Assert.True(SchluDBA.SchreibeSchluessel(stueck.Nummer, stueck.GetGenericBaseObject()));
+
+                // as MengenschluesselBearbeitenViewModel loads them
+                var handle = SchluDBA.OeffneDatenbank();
+                var geladen = new List<Schluessel>();
+                try
+                {
+                    for (int i = 1; i <= SchluDBA.MAX_SCHLUESSEL; i++)
+                        geladen.Add(new Schluessel(SchluDBA.Read(handle, i), i));
+                    Assert.Throws<ReadRecordException>(() => SchluDBA.Read(handle, SchluDBA.MAX_SCHLUESSEL + 1));
+                }
+                finally
+                {
+                    SchluDBA.SchliesseDatenbank();
+                }
+                var gelesen = geladen.Single(s => s.Used);
+                Assert.Equal(5, gelesen.Nummer);
+                Assert.Equal("STCK", gelesen.Kurztext);
+                Assert.Equal("Stueck", SchluDBA.LeseSchluessel(5).langtext);
+
+                Mengendb.InitDBA(inst.Datei("MENGEN.DBA"));
+                Assert.True(Mengendb.SchreibeID(3, new MENGENWARE { identnummer = 77, menge = 250, schluessel = 5 }));
+                Assert.Equal(250, Mengendb.LeseID(3).menge);
+                Assert.Throws<ReadRecordException>(() => Mengendb.LeseID(4));
+            }
+        }
+
+        [Fact]
+        public void Seriennummern_AreFoundByIdentAndReplaced()
+        {
+            using (var inst = new InfomanInstallation())
+            {
+                SernumDBA.Init(50, inst.Datei("SERIENNUMMERN.DBA"), inst.Datei("SORT.DBA"));
+                Assert.True(SernumDBA.SchreibeSeriennummer(new SERIENNUM { identnummer = 4711, seriennummer = "SN-1" }));
+                Assert.True(SernumDBA.SchreibeSeriennummer(new SERIENNUM { identnummer = 815, seriennummer = "SN-2" }));
+                Assert.True(SernumDBA.SchreibeSeriennummer(new SERIENNUM { identnummer = 4711, seriennummer = "SN-3" }));
+
+                var sn = new Seriennummer(SernumDBA.LeseSeriennummer(4711), 4711);
+                Assert.Equal("SN-3", sn.Sernummer);
+                Assert.Equal("SN-2", SernumDBA.LeseSeriennummer(815).seriennummer);
+                Assert.Throws<ReadRecordException>(() => SernumDBA.LeseSeriennummer(1));
+                SernumDBA.SchliesseDatenbank();
+            }
+        }
+
+        [Fact]
+        public void Reparaturen_OneFilePerRepair_AreListedChangedHandedToAClaimAndDeleted()
+        {
+            using (var inst = new InfomanInstallation())
+            {
+                ReparaturDBA.Init(3, inst.Datei("REPARATUR"));
+                int eins = ReparaturDBA.WriteNew(new REPARATUR { sName = "Maier", iStatus = REPARATUR_STATUS.OFFEN });
+                int zwei = ReparaturDBA.WriteNew(new REPARATUR { sName = "Huber", iLieferReklaFiliale = 7 });
+                Assert.Equal(new[] { 1, 2 }, new[] { eins, zwei });
+
+                // as ReparaturenAnzeigenAuswahlViewModel lists them
+                var namen = new List<string>();
+                var handle = ReparaturDBA.FindFirst(out string gid);
+                try
+                {
+                    while (handle != IntPtr.Zero && !string.IsNullOrWhiteSpace(gid))
+                    {
+                        var h2 = ReparaturDBA.Open(gid);
+                        try { namen.Add(ReparaturDBA.ReadREPARATUR(h2).sName); }
+                        finally { ReparaturDBA.Close(h2); }
+                        ReparaturDBA.FindNext(handle, ref gid);
+                    }
+                }
+                finally
+                {
+                    ReparaturDBA.FindClose(handle);
+                }
+                Assert.Equal(new[] { "Maier", "Huber" }, namen);
+
+                // handed over to a supplier claim
+                LiefReklaDBA.Init(inst.Datei("LIEFREKLA"));
+                int guid = LiefReklaDBA.NeueLieferantenReklamation(3, 0, out string glob, true);
+                var rekla = new LIEFREKLA { lStatus = LIEFREKLA_STATUS.LS_ERFASST, angenommen_in_filiale = 3 };
+                rekla.ReparaturEintragen(new REPARATUR { lReparaturnummer = eins, lKundennummer = 42 });
+                Assert.True(LiefReklaDBA.SchreibeLieferantenReklamation(glob, rekla));
+                Assert.True(ReparaturDBA.PutReklaLink(eins, 3, 0, guid));
+                Assert.True(LiefReklaDBA.SetKassenreparaturnummer(eins, 3, eins, guid));
+                Assert.Equal(1, guid);
+                Assert.Equal(42, LiefReklaDBA.LeseLieferantenReklamation(glob).lKundennummer);
+                Assert.Equal(2, LiefReklaDBA.NeueLieferantenReklamation(3, 0, out _, false));
+
+                var rep = new de.BrileTia.Infoman.KassenDB.WPF.Reparatur(ReadRepair(eins));
+                Assert.True(rep.IstAnLieferantenReklauebergeben);
+                rep.ReparaturStatus = REPARATUR_STATUS.REP_ST_BEAUFTRAGT;
+                Assert.True(ReparaturDBA.WriteExisting(rep.Reparaturnummer, rep.GetGenericBaseObject()));
+                Assert.Equal(REPARATUR_STATUS.REP_ST_BEAUFTRAGT, ReadRepair(eins).iStatus);
+
+                Assert.True(ReparaturDBA.Delete(zwei));
+                Assert.False(ReparaturDBA.Delete(zwei));
+                Assert.False(ReparaturDBA.WriteExisting(zwei, new REPARATUR()));
+            }
+        }
+
+        private static REPARATUR ReadRepair(int nummer)
+        {
+            var h = ReparaturDBA.Open($"R{nummer:D8}");
+            try { return ReparaturDBA.ReadREPARATUR(h); }
+            finally { ReparaturDBA.Close(h); }
+        }
+
+        [Fact]
+        public void Merkmalliste_CreatesSearchesDeletesAndRefusesWhenFull()
+        {
+            using (var inst = new InfomanInstallation())
+            {
+                Mmlib.Init(MERKMALTYPE.LIEFERANT, 3, inst.Datei("LIEF.DBA"));
+                Mmlib.Init(MERKMALTYPE.FILIALE, 1, inst.Datei("FILIALEN.DBA"));
+
+                // as MerkmalAuswahlViewModelBase creates them
+                Mmlib.OeffneDatenbank(MERKMALTYPE.LF);
+                int adidas = Mmlib.MerkmalAnlegen(MERKMALTYPE.LF, new MERKMAL { mmkurz = "ADI", mmtext = "Adidas", used = 1 });
+                int puma = Mmlib.MerkmalAnlegen(MERKMALTYPE.LF, new MERKMAL { mmkurz = "PUM", mmtext = "Puma", used = 1 });
+                Mmlib.SchliesseDatenbank(MERKMALTYPE.LF);
+                Assert.Equal(new[] { 1, 2 }, new[] { adidas, puma });
+
+                var gefunden = Mmlib.SucheMerkmalKurztext(MERKMALTYPE.LF, "pum");
+                Assert.Equal(2, gefunden.Item2);
+                Assert.Equal("Puma", gefunden.Item1.mmtext);
+                Assert.Null(Mmlib.SucheMerkmalKurztext(MERKMALTYPE.LF, "XYZ"));
+
+                Assert.True(Mmlib.MerkmalLoeschen(MERKMALTYPE.LF, adidas));
+                Assert.Null(Mmlib.SucheMerkmalKurztext(MERKMALTYPE.LF, "ADI"));
+                Assert.Equal(1, Mmlib.MerkmalAnlegen(MERKMALTYPE.LF, new MERKMAL { mmkurz = "NIK", mmtext = "Nike", used = 1 }));
+                Assert.Equal(new[] { "Nike", "Puma", null }, Mmlib.ReadComplete(MERKMALTYPE.LF).Select(m => m.used != 0 ? m.mmtext : null).ToArray());
+
+                var merkmal = new Merkmal(Mmlib.LeseMerkmal(MERKMALTYPE.LF, 2), 2) { Langtext = "Puma SE" };
+                Assert.True(Mmlib.SchreibeMerkmal(MERKMALTYPE.LF, merkmal.Nummer, merkmal.GetGenericBaseObject()));
+                Assert.Equal("Puma SE", Mmlib.LeseMerkmal(MERKMALTYPE.LF, 2).mmtext);
+
+                // a list of fixed size takes no more entries than it has
+                Assert.Equal(1, Mmlib.MerkmalAnlegen(MERKMALTYPE.FILIALE, new MERKMAL { mmkurz = "F1", mmtext = "Filiale 1", used = 1 }));
+                Assert.True(Mmlib.MerkmalAnlegen(MERKMALTYPE.FILIALE, new MERKMAL { mmkurz = "F2", mmtext = "Filiale 2", used = 1 }) <= 0);
+                Assert.Throws<ReadRecordException>(() => Mmlib.LeseMerkmal(MERKMALTYPE.FILIALE, 2));
+            }
+        }
+
+        [Fact]
+        public void Textdefs_FormatsAmountsWithDecimalsAndThousandsSeparator()
+        {
+            Assert.Equal("1.234,56", Textdefs.ZahlToString(123456, 2, 1));
+            Assert.Equal("1234,56", Textdefs.ZahlToString(123456, 2, 0));
+            Assert.Equal("-0,05", Textdefs.ZahlToString(-5, 2, 1));
+            Assert.Equal("1.234.567", Textdefs.ZahlToString(1234567, 0, 1));
+            Assert.Equal("12.345", Textdefs.StringToThreeDigitPointString("12345"));
+            Assert.Equal("R-12345", Textdefs.StringToThreeDigitPointString("R-12345"));
+        }
+    }
+}
