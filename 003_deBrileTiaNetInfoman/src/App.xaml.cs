@@ -19,7 +19,7 @@ using de.BrileTia.NetInfoman.Controls;
 using de.BrileTia.NetInfoman.Dialogs;
 using de.BrileTia.NetInfoman.NativeApi;
 using de.BrileTia.Core.Diagnostics;
-using de.BrileTia.Registrierung.Metro;
+using de.BrileTia.Registrierung.Net45;
 using de.BrileTia.Registrierung;
 
 namespace de.BrileTia.NetInfoman
@@ -148,6 +148,7 @@ namespace de.BrileTia.NetInfoman
                 NetInfomanWindow.DumpAction = NetInfomanDumper.Dump;
                 NetInfomanWindow.AboutAction = ShowAboutWindowCommandAction;
                 NetInfomanWindow.EditSettingsAction = ShowEditSettingsWindowCommandAction;
+                UI.SaveWindowState.SaveWindowStates.DefaultFileName = GenerateSaveWindowStatesFileName;
 
                 // Remembers whether this call enabled the splash screen, so only this call closes
                 // it on failure.
@@ -185,6 +186,19 @@ namespace de.BrileTia.NetInfoman
                 nethoman.LoadStringResources();
 
                 MahAppsHelper.SetChristmasThemeIfChristmas(nethoman);
+
+                // Licence check before any window opens: a refused, cancelled or unfinished check ends the start.
+                SplashScreen.SetStatusText("Checking registration...");
+                var regForm = Registrierung.Net45.Registrierung.GetRegForm(Registrierung.ApplicationNames.INFOMAN);
+                var regStatus = Registrierung.Net45.Registrierung.RegistrierungPruefenUndNotfallsRegistrieren(regForm, true);
+                Registrierung.Net45.Registrierung.GetMessageTextFromStatus(regStatus, regForm, out bool regRefused);
+                if (regStatus == null || regStatus.Status == Registrierung.Status.Init || regRefused)
+                {
+                    if (cloased)
+                        SplashScreen.CloseSplashScreen();
+                    loaded?.Invoke(false);
+                    return false;
+                }
 
                 // A failed start after this point does not close the splash screen here. DoStartup
                 // closes it, either through MainWindow_Activated or directly when no window is
@@ -318,7 +332,7 @@ namespace de.BrileTia.NetInfoman
                 dic.Add("Exception", e.ExceptionObject.ToString());
                 dic.Add("RegInfo", () =>
                 {
-                    var reg = Registrierung.Metro.Registrierung.LastCheckedRegForm;
+                    var reg = Registrierung.Net45.Registrierung.LastCheckedRegForm;
                     if (reg == null)
                         return "N/A";
                     var dashBoard = new Dictionary<string, string>()
@@ -431,7 +445,7 @@ namespace de.BrileTia.NetInfoman
                 return Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
 
             var basePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Selritia-Software");
-            var form = Registrierung.Metro.Registrierung.LastCheckedRegForm;
+            var form = Registrierung.Net45.Registrierung.LastCheckedRegForm;
             if (form != null)
                 return Path.Combine(basePath, form.Softwarename);
             else

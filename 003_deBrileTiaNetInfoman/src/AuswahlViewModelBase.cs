@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Input;
 using de.BrileTia.Core;
 using de.BrileTia.Core.UI;
-using de.BrileTia.NetInfoman.Controls.Dialogs;
 using de.BrileTia.UI;
 using de.BrileTia.Infoman;
 using de.BrileTia.Metro.Dialogs;

@@ -89,7 +89,7 @@ namespace de.BrileTia.NetInfoman
                 // because there is no internet access.
                 if (IstKasse)
                     return InitConfig.KassenDBInfo.GlobaleDatenAktiv &&
-                           InitConfig.KassenDBInfo.IstOnline != KassenDB.KasseOnlineStatus.OnlineWeilKeinInternetZugriff;
+                           InitConfig.KassenDBInfo.IstOnline != Infoman.KassenDB.KasseOnlineStatus.OnlineWeilKeinInternetZugriff;
                 return false;
             }
         }

@@ -1,4 +1,5 @@
 using de.BrileTia.Core;
+using de.BrileTia.NetInfoman.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using System;
 using System.Threading.Tasks;
@@ -18,12 +19,13 @@ namespace de.BrileTia.NetInfoman.Dialogs
         public SettingsDialog()
         {
             InitializeComponent();
-            // The dialog opens with the cache settings currently in effect.
+            // The dialog opens with the cache settings currently in effect, in the units of the
+            // INI keys it writes back: maxage in seconds, maxmem in MB.
             currentApp = Application.Current as App;
 
             cacheIsEnabledCheckBox.IsChecked = App.StartParameter.CacheOptions.IsEnabled;
-            cacheMaxAgeNumericUpDown.Value = App.StartParameter.CacheOptions.MaxAge?.Minutes;
-            cacheMaxSizeNumericUpDown.Value = App.StartParameter.CacheOptions.MemoryLimitByte * 1000 * 1000;
+            cacheMaxAgeNumericUpDown.Value = App.StartParameter.CacheOptions.MaxAge?.TotalSeconds;
+            cacheMaxSizeNumericUpDown.Value = App.StartParameter.CacheOptions.MemoryLimitByte / (1000 * 1000);
         }
 
         private void cancel_Click(object sender, RoutedEventArgs e)

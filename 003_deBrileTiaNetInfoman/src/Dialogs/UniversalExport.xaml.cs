@@ -13,6 +13,7 @@ using System.Windows.Controls;
 using System.Reflection;
 using System.Reflection.Emit;
 using de.BrileTia.Infoman;
+using de.BrileTia.NetInfoman.Controls;
 
 namespace de.BrileTia.NetInfoman.Dialogs
 {

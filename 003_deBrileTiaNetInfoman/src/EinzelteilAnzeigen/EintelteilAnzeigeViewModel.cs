@@ -241,7 +241,8 @@ namespace de.BrileTia.NetInfoman.EinzelteilAnzeigen
 
         public bool IstSeriennummernbetrieb
         {
-            get => DBManagerBase.Current?.SeriennumDB != null;
+            // The native engine has no relay DB for serial numbers; there SernumDBA tells.
+            get => DBManagerBase.Current?.SeriennumDB != null || SernumDBA.DatabaseIsInitialized();
         }
 
         public int LastUsedEinzelteil
@@ -291,6 +292,16 @@ namespace de.BrileTia.NetInfoman.EinzelteilAnzeigen
                             {
                                 var streamreader = new StreamReader(str);
                                 var xaml = streamreader.ReadToEnd();
+                                // The form is a loose XAML page bound to the part's print info, printed as a visual.
+                                var form = (FrameworkElement)System.Windows.Markup.XamlReader.Parse(xaml);
+                                form.DataContext = new PrintEinzelteilInfo(ShowEKValues, ShowSVKValues, SelectedEinzelteil, EANCodierung, IstMengenWareUndEanCode, IstMengenWareUndKeinEanCode, Schluessel, Mengenware, ShopInfo, Hauptwaehrung);
+                                var printDialog = new System.Windows.Controls.PrintDialog();
+                                if (printDialog.ShowDialog() == true)
+                                {
+                                    form.Measure(new Size(printDialog.PrintableAreaWidth, printDialog.PrintableAreaHeight));
+                                    form.Arrange(new Rect(form.DesiredSize));
+                                    printDialog.PrintVisual(form, "NetInfoman ET " + SelectedEinzelteilNummer);
+                                }
                             }
                         }
                         catch (Exception ex)
@@ -580,7 +591,11 @@ namespace de.BrileTia.NetInfoman.EinzelteilAnzeigen
                         // Serial number mode takes precedence: when a serial number database
                         // exists, the EAN part is not read even for an EAN-coded item.
                         if (IstSeriennummernbetrieb)
-                            Seriennummer = new Seriennummer(SernumDBA.LeseSeriennummer(et.Nummer), et.Nummer);
+                        {
+                            // A part without a serial number has no entry and is shown without one.
+                            try { Seriennummer = new Seriennummer(SernumDBA.LeseSeriennummer(et.Nummer), et.Nummer); }
+                            catch (Infoman.ReadRecordException) { Seriennummer = null; }
+                        }
                         else if (et.IsEancoded)
                             EANTeil = new EANTeil(EANTeileDBA.LeseEANTeil(et.Nummer), et.Nummer);
                         if (et.IsMengenware)

@@ -31,6 +31,7 @@ namespace de.BrileTia.NetInfoman.EinzelteilSuchen
     public DatenbankBase<MERKMALDATENSATZ, DBAHEADER> MmlibMerkmal5 { get; private set; }
     public DatenbankBase<MERKMALDATENSATZ, DBAHEADER> MmlibSaison { get; private set; }
     public DatenbankBase<MERKMALDATENSATZ, DBAHEADER> MmlibVerkaufer { get; private set; }
+    public DatenbankBase<MERKMALDATENSATZ, DBAHEADER> MmlibWarengruppe { get; private set; }
     public DatenbankBase<ETZUSATZ, DBAHEADER> TeileZusatzDBA { get; private set; }
 
     /// <summary>
@@ -53,6 +54,7 @@ namespace de.BrileTia.NetInfoman.EinzelteilSuchen
         MmlibGroesse = DBManagerBase.Current.MmlibGroesse.Clone(cacheOptions, false),
         MmlibSaison = DBManagerBase.Current.MmlibSaison.Clone(cacheOptions, false),
         MmlibVerkaufer = DBManagerBase.Current.MmlibVerkaufer.Clone(cacheOptions, false),
+        MmlibWarengruppe = DBManagerBase.Current.MmlibWarengruppe.Clone(cacheOptions, false),
         BezeichnungsDBA = DBManagerBase.Current.BezeichnungsDB.Clone(cacheOptions, false),
         ArtikelDBA = DBManagerBase.Current.ArtikelDB.Clone(cacheOptions, false),
         TeileZusatzDBA = DBManagerBase.Current.TeileZusatzDB.Clone(cacheOptions, false),
@@ -96,6 +98,8 @@ namespace de.BrileTia.NetInfoman.EinzelteilSuchen
       MmlibSaison = null;
       MmlibVerkaufer.ClearCache();
       MmlibVerkaufer = null;
+      MmlibWarengruppe.ClearCache();
+      MmlibWarengruppe = null;
       TeileZusatzDBA.ClearCache();
       TeileZusatzDBA = null;
       GC.Collect();
@@ -113,7 +117,7 @@ namespace de.BrileTia.NetInfoman.EinzelteilSuchen
       using (var merkmal3 = MmlibMerkmal3.Open())
       using (var merkmal4 = MmlibMerkmal4.Open())
       using (var merkmal5 = MmlibMerkmal5.Open())
-      using (var merkmalMerkmal5 = MmlibMerkmal5.Open())
+      using (var warengruppe = MmlibWarengruppe.Open())
       using (var mmArtikel = MmlibArtikel.Open())
       using (var mmFiliale = MmlibFiliale.Open())
       using (var mmGroesse = MmlibGroesse.Open())
@@ -125,7 +129,7 @@ namespace de.BrileTia.NetInfoman.EinzelteilSuchen
 
       using (var KdDb = KundDBA.Open())
       using (var bezeichungsDataLoader = new BezeichnungNestedDataLoader(farbe, hauptgruppe, lieferant, merkmal3, merkmal4,
-        merkmal5, merkmalMerkmal5))
+        merkmal5, warengruppe))
       using (var artikelDataLoader = new ArtikelNestedDataLoader(bezeichnungsdb, bezeichungsDataLoader))
       using (var dataLoader = new EinzelteilNestedDataLoader(artiklDb, bezeichnungsdb, artiklZusatzDB, KdDb, mmArtikel,
         mmFiliale, mmGroesse, mmSaison, mmVerkaufer, bezeichungsDataLoader, artikelDataLoader))

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Interop;
 using System.Windows.Markup;
 using System.Threading.Tasks;
 
@@ -41,7 +42,8 @@ namespace de.BrileTia.NetInfoman.EinzelteilSuchen
 
     private void cancel_Click(object sender, RoutedEventArgs e)
     {
-      DialogResult = false;
+      // Opened as the module's main window (not modal) there is no DialogResult to set.
+      if (ComponentDispatcher.IsThreadModal) DialogResult = false; else Close();
     }
 
     private void listView_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -63,7 +65,7 @@ namespace de.BrileTia.NetInfoman.EinzelteilSuchen
 
     private void ok_Click(object sender, RoutedEventArgs e)
     {
-      DialogResult = true;
+      if (ComponentDispatcher.IsThreadModal) DialogResult = true; else Close();
     }
 
     private void Sws_AdditionalDataLoaded(object sender, object e)

@@ -137,7 +137,7 @@ namespace de.BrileTia.NetInfoman.FilialadressenBearbeiten
                                                                 // aktivefilialen holds one character per branch, and
                                                                 // position i stands for branch number i + 1. With
                                                                 // "0110", only branches 2 and 3 are exported.
-                                                                string aktiveFilialen = App.StartParameter.IniFile.ReadValue("BEWEGUNG", "aktivefilialen");
+                                                                string aktiveFilialen = App.StartParameter.IniFile.ReadValue("BEWEGUNG", "aktivefilialen") ?? string.Empty;
 
                                                                 // FileMode.Create replaces an existing file.
                                                                 // Encoding.UTF8 makes the StreamWriter write a byte
@@ -358,7 +358,7 @@ namespace de.BrileTia.NetInfoman.FilialadressenBearbeiten
                     return false;
                 if (string.IsNullOrWhiteSpace(FilialSuche) || m.md_m.mmkurz.IndexOf(FilialSuche, 0, StringComparison.OrdinalIgnoreCase) >= 0 || m.md_m.mmtext.IndexOf(FilialSuche, 0, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    ret.Add(new Merkmal((MERKMAL)m, i));
+                    ret.Add(new Merkmal(m.md_m, i));
                 }
                 return !cancelationToken.IsCancellationRequested;
             });

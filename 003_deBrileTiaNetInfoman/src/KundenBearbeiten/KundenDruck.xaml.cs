@@ -14,6 +14,7 @@ using de.BrileTia.Infoman.IMTextDefs;
 using de.BrileTia.NetInfoman.Controls;
 using de.BrileTia.NetInfoman.EinzelteilSuchen;
 using de.BrileTia.UI;
+using ReportEngine;
 
 
 namespace de.BrileTia.NetInfoman.KundenBearbeiten
@@ -191,6 +192,14 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
       }
       try
       {
+        // The engine asks IPNextDetail before each label, which steps from Von - 1 to the first
+        // customer that passes the filter.
+        AktuelleKundennummer = VonKundennummer - 1;
+        DruckenAbAktuellePosition = 0;
+        MorePages = true;
+        Kunddba.Open();
+        Report.Print(FormularPath, IPGetObject, IPNeedsNextPage, IPNextDetail);
+        Kunddba.Close();
       }
       catch (Exception exc)
       {
@@ -347,9 +356,8 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
           if (!string.IsNullOrWhiteSpace(Kunde.anrede))
           {
             var s = "";
-            // "Herr" gets no trailing space here, unlike the "Frau" text.
             if (Kunde.anrede.StartsWith("Frau")) s = "Sehr geehrte ";
-            else if (Kunde.anrede.StartsWith("Herr")) s = "Sehr geehrter";
+            else if (Kunde.anrede.StartsWith("Herr")) s = "Sehr geehrter ";
             else return "Sehr geehrte Damen und Herren ";
             return s + (string.IsNullOrWhiteSpace(Kunde.vorname) ? "" : Kunde.vorname + " ") +
                    (string.IsNullOrWhiteSpace(Kunde.name) ? "" : Kunde.name + " ");
@@ -363,7 +371,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
           return Seite + "";
 
         case 47:
-          return ((DATUM) Datum).ToString();
+          return ((Datum) Datum).ToString();
 
         // These indices fall through to the unsupported message.
         case 48:
@@ -408,8 +416,8 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
     /// </summary>
     private bool KundeIstGueltig()
     {
-      // Tests bit 1 of the flags, value 2.
-      if (NurMitStatusEttiketDrucken && (Kunde.flags & 0b00000000_00000010) == 0b00000000_00000010) return true;
+      // Tests the label flag, value 2.
+      if (NurMitStatusEttiketDrucken && (Kunde.flags & KUNDE_FLAGS.KUNDE_ETIKETT) == KUNDE_FLAGS.KUNDE_ETIKETT) return true;
       else if (!string.IsNullOrWhiteSpace(NurMitCode) && !string.IsNullOrWhiteSpace(Kunde.code) &&
                Kunde.code == NurMitCode)
         return true;

@@ -1,9 +1,5 @@
 using MahApps.Metro.Controls.Dialogs;
 using de.BrileTia.Core;
-using de.BrileTia.Core.Math;
-using de.BrileTia.Core.ModulManagement;
-using de.BrileTia.Diagnostics;
-using de.BrileTia.IO;
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
 using de.BrileTia.Infoman.DBA.WPF;
@@ -51,9 +47,13 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
         public KundenEditor()
         {
             InitializeComponent();
+            vModel.ChangeTabIndex += vModel_ChangeTabIndex;
+            vModel.SelectedItemChanging += vModel_SelectedItemChanging;
+            vModel.SelectedItemChanged += vModel_SelectedItemChanged;
 
             winStateSaver = SaveWindowStates.GetSaveWindowStates(this, true);
             winStateSaver.AdditionalDataLoadedEvent += KundenEditor_AdditionalDataLoaded;
+            winStateSaver.PreviewSaveEvent += (s, e) => e.Value.Additional = vModel.IBANBICMode;
 
         }
 
@@ -73,10 +73,12 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
                     return this._KundenTextPathDirectory;
                 }
                 // With no configured directory a folder under the current working directory is
-                // used and created on first access; the result is cached for later calls.
-                this._KundenTextPathDirectory = System.IO.Path.Combine(Directory.GetCurrentDirectory(), "KUNDENTEXTEPFAD");
-                if (!Directory.Exists(this._KundenTextPathDirectory))
-                    Directory.CreateDirectory(this._KundenTextPathDirectory);
+                // used (created on first access) with the pattern "*" inside; the result is cached
+                // for later calls.
+                string directory = System.IO.Path.Combine(Directory.GetCurrentDirectory(), "KUNDENTEXTEPFAD");
+                if (!Directory.Exists(directory))
+                    Directory.CreateDirectory(directory);
+                this._KundenTextPathDirectory = System.IO.Path.Combine(directory, "*");
                 return this._KundenTextPathDirectory;
             }
         }
@@ -90,7 +92,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
                 new NetInfomanWindowServiceEntry("Reorganisation",  App.FindString("kundeReorganisationBeschreibung"), () => LoadDialog.ShowLoad(DBAKunde.Reo)),
                 new NetInfomanWindowServiceEntry("Refresh",  App.FindString("kundeRefreshBeschreibung"), Refresh),
                 new NetInfomanWindowServiceEntry("Erweitern",  App.FindString("kundeErweiternBeschreibung"),() =>Erweitern(0)),
-                new NetInfomanWindowServiceEntry("TeileReorganisation",  App.FindString("kundeTeileReorganisationBeschreibung"), () => LoadDialog.ShowLoad(() => DBAKunde.TeilReo())),
+                new NetInfomanWindowServiceEntry("TeileReorganisation",  App.FindString("kundeTeileReorganisationBeschreibung"), () => LoadDialog.ShowLoad(() => DBAKunde.TeilReo(null, null))),
                 new NetInfomanWindowServiceEntry("TitelSetzen",  App.FindString("kundeTitelSetzenBeschreibung"), () => LoadDialog.ShowLoad(() => DBAKunde.MitAllenKundenRW(TitelSetzen))),
                 new NetInfomanWindowServiceEntry("CRLFLoeschen",  App.FindString("kundeCRLFLoeschenBeschreibung"), () => LoadDialog.ShowLoad(() => DBAKunde.MitAllenKundenRW(CRLFLoeschen))),
                 new NetInfomanWindowServiceEntry("AlleKeineKarte",  App.FindString("kundeAlleKeineKarteBeschreibung"), () => LoadDialog.ShowLoad(() => DBAKunde.MitAllenKundenRW(AlleKeineKarte))),
@@ -247,6 +249,8 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
                     try
                     {
                         KUNDE k = Kunddba.LeseKunde(kk.Lower.Value);
+                        // The index entry is read before the writes below update the index.
+                        SUCHKUNDE sk = Kunddba.KundenSuch.Read(kk.Lower.Value, new SUCHKUNDE());
                         // The target is written before the source is cleared, so a failure between
                         // the two steps leaves the customer duplicated rather than lost.
                         Kunddba.SchreibeKunde(kk.Upper.Value, k);
@@ -259,7 +263,6 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
 
                         Kunddba.SchreibeKunde(kk.Lower.Value, k);
 
-                        SUCHKUNDE sk = Kunddba.KundenSuch.Read(kk.Lower.Value, new SUCHKUNDE());
                         Kunddba.KundenSuch.Write(kk.Upper.Value, sk);
                         sk = new SUCHKUNDE();
 
@@ -417,9 +420,9 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
                 if (!Directory.Exists(dname))
                     Directory.CreateDirectory(dname);
 
-                // The write does not truncate an existing file, so a shorter note can leave
-                // trailing bytes of the older one.
-                using (FileStream fs = File.OpenWrite(path))
+                // An existing file is truncated first, so a shorter note leaves no bytes of the
+                // older one.
+                using (FileStream fs = File.Create(path))
                 {
                     tr.Save(fs, DataFormats.Rtf);
                 }
@@ -457,7 +460,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
 
         private void window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-
+            SaveAdditionalText(vModel.SelectedNummer);
         }
 
         private void window_KeyUp(object sender, KeyEventArgs e)

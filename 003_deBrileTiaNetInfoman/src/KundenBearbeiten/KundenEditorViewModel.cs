@@ -206,6 +206,18 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
 		}
 		public event EventHandler<int> ChangeTabIndex;
 
+		/// <summary>
+		/// A customer that is not in the loaded list (a new number, or one the search hides) is
+		/// read from the database.
+		/// </summary>
+		public override Kunde FindItemByNumber(int number)
+		{
+			var kunde = base.FindItemByNumber(number);
+			if (kunde == null && number > 0 && Kunddba.DatabaseIsInitialized() && number <= Kunddba.GetMAX())
+				kunde = new Kunde(Kunddba.LeseKunde(number), number);
+			return kunde;
+		}
+
 		protected override ObservableCollection<Kunde> LoadItems(CancellationToken cancelationToken)
 		{
 			var ret = new ObservableCollection<Kunde>();
@@ -253,7 +265,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
 			{
 				// Runs only when global data is enabled, after the local write has succeeded. A
 				// failure here throws, but the local record stays written.
-				if (!Infoman.KassenDB.GlobalDataDba.AddOrChangeKunde(kundeToSave, SelectedNummer, GeraetMinKundennummer, MaxKundennummer, "lpMessageString", "lpMessageName", istNeuerKunde, App.StartParameter.GetGlobalDataNextNumber()))
+				if (!Infoman.KassenDB.GlobalDataDba.AddOrChangeKunde(kundeToSave, SelectedNummer, GeraetMinKundennummer, GeraetMaxKundennummer, "lpMessageString", "lpMessageName", istNeuerKunde, App.StartParameter.GetGlobalDataNextNumber()))
 					throw new InfomanException(App.FindString("globaleDatenNichtGespeichert"));
 			}
 		}
@@ -352,7 +364,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
 						{
 							try
 							{
-								var x = new List<KUNDGRUPPE>(Kundgruppedba.AlleLesen().OrderBy(k => k.Gruppenname));
+								var x = new List<KUNDGRUPPE>(Kundgruppedba.AlleLesen().Where(k => k.Gruppenkennung != 0).OrderBy(k => k.Gruppenname));
 
 								var gruppen = new ObservableCollection<Kundengruppe>();
 
@@ -473,6 +485,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
 				{
 					if (Kundgruppedba.Loeschen(SelectedItem.GetGenericBaseObject()))
 					{
+						Kunddba.MitAllenKundenRW(MitAllenKundenLoeschen);
 						CurrentDispatcher.Invoke(() => { Gruppen.Remove(SelectedItem); });
 					}
 				}
@@ -480,6 +493,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
 				{
 					MessageBox.Show(App.FindString("fehlerBeimLoeschenDerGruppe", e.Message), App.FindString("fehler"));
 				}
+				Kunddba.Close();
 				UIEnabled = true;
 			}).Start();
 		}));

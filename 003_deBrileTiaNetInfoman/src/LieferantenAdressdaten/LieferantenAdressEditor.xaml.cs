@@ -72,6 +72,11 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
     public LieferantenAdressEditor()
         {
             InitializeComponent();
+            // The supplementary note follows the selection: saved for the old supplier, loaded for the new one.
+            vModel.SelectedItemChanging += vModel_SelectedItemChanging;
+            vModel.SelectedItemChanged += vModel_SelectedItemChanged;
+            // Closing keeps the note of the supplier shown last, as a change of selection does.
+            Closing += (s, e) => { if (!String.IsNullOrWhiteSpace(vModel.SelectedItem?.Kurztext)) SaveAdditionalText(vModel.SelectedItem.Kurztext); };
         }
 
         private void additionalTextInformation_TextChanged(object sender, TextChangedEventArgs e)

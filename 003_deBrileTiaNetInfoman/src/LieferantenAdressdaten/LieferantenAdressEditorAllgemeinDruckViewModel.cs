@@ -4,9 +4,11 @@ using de.BrileTia.Infoman.DBA;
 using de.BrileTia.Infoman.DBA.WPF;
 using de.BrileTia.Infoman.IMTextDefs;
 using de.BrileTia.Metro.Dialogs;
+using ReportEngine;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 
@@ -61,6 +63,25 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                         {
                             try
                             {
+                                // Type 0 prints every supplier of the list, any other type the selected one.
+                                LieferantenListe = ((int)p == 0
+                                    ? labvm.Items.Select(m => new Lieferant(DBManagerBase.Current.LieferantenDB.ReadRecord(m.Nummer), m.Nummer)).ToList()
+                                    : new List<Lieferant> { labvm.SelectedSupplier }).GetEnumerator();
+                                MorePages = true;
+                                // The parcel label asks for the parcel details first; cancelling prints nothing.
+                                if (p == PrintFormType.Paketaufkleber && !d.Invoke(() =>
+                                    {
+                                        var paketZusatz = new PaketZusatz(labvm.SelectedSupplier.Kundennummern?.FirstOrDefault());
+                                        if (paketZusatz.ShowDialog() != true)
+                                            return false;
+                                        PaketDKundennummer = paketZusatz.vModel.Kundennummer;
+                                        PaketDGewicht = paketZusatz.vModel.Gewicht.ToString();
+                                        PaketDPaketAnzahl = paketZusatz.vModel.Anzahl;
+                                        return true;
+                                    }))
+                                    return;
+                                using (var form = GetFormStream(p, () => File.OpenRead(Path.Combine(Path.GetDirectoryName(App.StartParameter.KundenKartenFile) ?? "", "LIEFERANTEN" + (int)p + ".txt"))))
+                                    Report.Print(form, IPGetObject, IPNeedsNextPage, IPNextDetail, p.ToString());
                             }
                             catch (Exception ex)
                             {

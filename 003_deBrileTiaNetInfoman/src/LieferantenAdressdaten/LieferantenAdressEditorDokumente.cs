@@ -358,6 +358,7 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                                         MetroMessageBox.Show(App.FindString("fehlerBeimSpeichern", ex.Message), App.FindString("fehler"), MetroMessageBoxButton.Cancel);
                                     }
                                 });
+                                progress.ShowDialog();
                             }
                         }
                         );

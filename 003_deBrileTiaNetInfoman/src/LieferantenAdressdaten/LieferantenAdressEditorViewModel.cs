@@ -3,7 +3,6 @@ using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
 using de.BrileTia.Infoman.DBA.WPF;
 using de.BrileTia.Metro.Dialogs;
-using de.BrileTia.NetInfoman.Controls.Dialogs;
 using de.BrileTia.UI;
 using System;
 using System.Collections.Generic;

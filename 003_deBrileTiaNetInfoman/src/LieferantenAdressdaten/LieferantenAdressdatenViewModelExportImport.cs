@@ -2,7 +2,6 @@ using de.BrileTia.Core.UI;
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
 using de.BrileTia.Infoman.DBA.WPF;
-using de.BrileTia.UI.Resource;
 using de.BrileTia.Metro.Dialogs;
 using Microsoft.Win32;
 using System;
@@ -365,10 +364,10 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
             public override void SetValue(string val)
             {
                 var arr = (System.Collections.IList)Property.GetValue(CurrentLieferant);
-                // GetElementType only gives an element type when the list is an actual array. The
-                // element is replaced in place, and the same list is then set back onto the
-                // property.
-                Type elementType = arr.GetType().GetElementType();
+                // The properties are lists (IList<T>), so the element type is the property's type
+                // argument. The element is replaced in place, and the same list is then set back
+                // onto the property.
+                Type elementType = Property.PropertyType.GetGenericArguments()[0];
                 var value = Convert.ChangeType(val, elementType);
                 arr[Index] = value;
                 Property.SetValue(CurrentLieferant, arr);
@@ -412,12 +411,9 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
             public void SetFromMerkmal(Merkmal mm)
             {
                 CurrentMerkmal = mm;
-                // The database is only opened when a new supplier is to be loaded. When clearing
-                // with null, ptr stays Zero and WriteRecord receives Zero, and CloseDBA is then
-                // skipped.
-                IntPtr ptr = IntPtr.Zero;
-                if (mm != null)
-                    ptr = LieferantenDBA.OpenDBA();
+                // The database is opened for writing back the previous supplier as well, also when
+                // clearing with null at the end of an import.
+                IntPtr ptr = LieferantenDBA.OpenDBA();
 
 
                 try

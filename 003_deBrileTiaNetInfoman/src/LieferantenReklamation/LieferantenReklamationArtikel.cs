@@ -17,6 +17,8 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 
         private RelayICommand _ReklamationsPartnerHolen;
 
+        private RelayICommand _IdentNummerHinzufuegen;
+
         private Paketdienst _SelectedPaketdienst;
 
         private bool? _SerienNummernBetireb;
@@ -70,7 +72,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
             // DateTime.MinValue and zero.
             set
             {
-                lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla.GutschriftGedruckt = value;
+                lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla.RechnungAnLieferantenGedruckt = value;
                 if (value)
                 {
                     lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla.LieferantenreklamationGedrucktZeitpunkt = DateTime.Now;
@@ -120,7 +122,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
             }
             set
             {
-                lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla.RechnungAnLieferantenGedruckt = value;
+                lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla.ReklaGebuehrGedruckt = value;
                 if (value)
                 {
                     lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla.LieferantenrechnungGedrucktZeitpunkt = DateTime.Now;
@@ -134,6 +136,23 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
                     lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla.LieferantenrechnungGedrucktVonMitarbeiter = 0;
                 }
                 RaisePropertyChanged(() => ReklaGebuehrGedruckt);
+            }
+        }
+
+        /// <summary>
+        /// Asks for an item number (typed, or picked among the items of the claim's supplier and
+        /// product group) and adds it to the claim.
+        /// </summary>
+        public ICommand IdentNummerHinzufuegen
+        {
+            get
+            {
+                return _IdentNummerHinzufuegen ?? (_IdentNummerHinzufuegen = new RelayICommand(p => lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla != null, p =>
+                {
+                    var dialog = new EinzelteilSuchenEingeben(SelectedReklaPartnerLieferant, SelectedReklaPartnerWarengruppe);
+                    if (dialog.Show() == true && (!int.TryParse(dialog.IdentNummer, out var nummer) || !AddIdentNummer(nummer)))
+                        MetroMessageBox.Show(App.FindString("eintragXNichtGefunden", dialog.IdentNummer), App.FindString("fehler"), MetroMessageBoxButton.OK);
+                }));
             }
         }
 

@@ -82,7 +82,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 						{
 							if (!Paketdba.SchreibeRecord(this.SelectedPaketdienst.Nummer, paketDienstErstellenBearbeiten.Paketdienst))
 							{
-								throw new InfomanException("derEintragKannNichtGeupdatetWerden");
+								throw new InfomanException(App.FindString("derEintragKannNichtGeupdatetWerden"));
 							}
 							this.SelectedPaketdienst.SetBaseObject(paketDienstErstellenBearbeiten.Paketdienst);
 						}
@@ -91,7 +91,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 							MetroMessageBox.Show(ex.Message, App.FindString("fehler"), MetroMessageBoxButton.OK, null, WindowStartupLocation.CenterOwner, true, false, null, null, null, null, null, null);
 						}
 					}
-				}, null));
+				}));
 			}
 		}
 
@@ -133,7 +133,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 							MetroMessageBox.Show(ex.Message, App.FindString("fehler"), MetroMessageBoxButton.OK, null, WindowStartupLocation.CenterOwner, true, false, null, null, null, null, null, null);
 						}
 					}
-				}, null));
+				}));
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 								throw new InfomanException(App.FindString("keineFreinenEintraege"));
 							}
 							Paketdienst paketdienst = new Paketdienst(paketDienstErstellenBearbeiten.Paketdienst, num);
-							paketdienst.IstBenutzt = new bool?(true);
+							paketdienst.IstBenutzt = true;
 							if (!Paketdba.SchreibeRecord(paketdienst.Nummer, paketdienst.GetGenericBaseObject()))
 							{
 								throw new InfomanException(App.FindString("derEintagKannNichtGespeichertWerden"));
@@ -167,7 +167,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 							MetroMessageBox.Show(ex.Message, App.FindString("fehler"), MetroMessageBoxButton.OK, null, WindowStartupLocation.CenterOwner, true, false, null, null, null, null, null, null);
 						}
 					}
-				}, null));
+				}));
 			}
 		}
 
@@ -279,7 +279,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 							this.SelectedEndDate = quickDateSelect.SelectedDate;
 						}
 					}
-				}, null));
+				}));
 			}
 		}
 
@@ -427,7 +427,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 	[ApplicationModule("LieferantenreklamationBearbeiten", "lieferantenreklamation")]
 	[AboutButton]
 	[SettingsButton]
-	public class LieferantenreklamationBearbeiten : NetInfomanWindow, IComponentConnector
+	public partial class LieferantenreklamationBearbeiten : NetInfomanWindow
 	{
 		public LieferantenreklamationBearbeiten()
 		{
@@ -464,59 +464,5 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 				gridView.Columns[i].Width = num2;
 			}
 		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (this._contentLoaded)
-			{
-				return;
-			}
-			this._contentLoaded = true;
-			Application.LoadComponent(this, new Uri("/NetInfoman;component/lieferantenreklamation/lieferantenreklamationbearbeiten.xaml", UriKind.Relative));
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-			case 1:
-				((LieferantenreklamationBearbeiten)target).SizeChanged += this.MetroWindow_SizeChanged;
-				return;
-			case 2:
-				this.vModel = (LieferantenreklamationBearbeitenViewModel)target;
-				return;
-			case 3:
-				this.filterExpander = (Expander)target;
-				this.filterExpander.Expanded += this.filterExpander_Expanded;
-				return;
-			case 4:
-				this.filterListView = (ListView)target;
-				return;
-			case 5:
-				this.ruckrufinfo = (ComboBox)target;
-				return;
-			case 6:
-				((FooterControl)target).CloseClicked += this.FooterControl_CloseClicked;
-				return;
-			default:
-				this._contentLoaded = true;
-				return;
-			}
-		}
-
-		internal LieferantenreklamationBearbeitenViewModel vModel;
-
-		internal Expander filterExpander;
-
-		internal ListView filterListView;
-
-		internal ComboBox ruckrufinfo;
-
-		private bool _contentLoaded;
 	}
 }

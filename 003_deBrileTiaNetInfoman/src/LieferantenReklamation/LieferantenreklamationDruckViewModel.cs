@@ -4,6 +4,7 @@ using de.BrileTia.Core.UI;
 using de.BrileTia.Infoman.DBA;
 using de.BrileTia.Infoman.DBA.WPF;
 using de.BrileTia.Metro.Dialogs;
+using ReportEngine;
 using System;
 using System.IO;
 using System.Linq;
@@ -145,8 +146,8 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 
                                  case LieferantenReklamationDruckViewModel.DruckTypen.Lieferantenrechnung:
                                      titel = App.FindString("lieferantenrechnung");
-                                     // The supplier invoice sets ReklaGebuehr as its printed flag.
-                                     SelectedLiefRekla.ReklaGebuehr = true;
+                                     // The supplier invoice (the claim fee) sets ReklaGebuehrGedruckt as its printed flag.
+                                     SelectedLiefRekla.ReklaGebuehrGedruckt = true;
                                      SelectedLiefRekla.LieferantenrechnungGedrucktZeitpunkt = DateTime.Now;
                                      SelectedLiefRekla.LieferantenrechnungGedrucktInFiliale = (short)lieferantenreklamationBearbeitenViewModel.Filiale;
                                      SelectedLiefRekla.LieferantenrechnungGedrucktVonMitarbeiter = (short)lieferantenreklamationBearbeitenViewModel.Mitarbeiter;
@@ -196,6 +197,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
                              // Clearing the cache makes the next field read load the part again,
                              // so a changed ident number or edited part data is picked up.
                              _SelectedLiefReklaEinzelteil = null;
+                             Report.Print(Path.Combine(formularePfad, ipFilePfad), IPGetObject, IPNeedsNextPage, IPNextDetail, titel);
                          }
                          catch (Exception ex)
                          {
@@ -280,11 +282,11 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
             {
                 if (_MWST == 0)
                 {
-                    // ChangeType<int> converts the ini text to an integer. A missing value falls
-                    // back to "0".
-                    _MWST = (App.StartParameter.IniFile.ReadValue("BERECHNUNGEN", "mehrwertsteuer") ?? "0").ChangeType<int>();
-                    if (_MWST != 0)
-                        _MWST = (int)((10000.0 * _MWST) + 0.001);
+                    // The ini holds the rate as a fraction (0.19 = 19 %), kept as hundredths of a
+                    // percent (1900). A missing value falls back to "0".
+                    var satz = (App.StartParameter.IniFile.ReadValue("BERECHNUNGEN", "mehrwertsteuer") ?? "0").ChangeType<double>();
+                    if (satz != 0)
+                        _MWST = (int)((10000.0 * satz) + 0.001);
                 }
                 return _MWST;
             }
@@ -606,9 +608,8 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
                 case DruckFields.REKLAMIERTE_IDENTNUMMERN7:
                 case DruckFields.REKLAMIERTE_IDENTNUMMERN8:
                 case DruckFields.REKLAMIERTE_IDENTNUMMERN9:
-                    // All ten ident number fields call the same helper. It does not use the start
-                    // value, so each field gets the full list of nonzero ident numbers.
-                    returnval = ReklamierteIdentnummern((54 - index) * 10);
+                    // Field n prints the nonzero ident numbers n*10 to n*10+9.
+                    returnval = ReklamierteIdentnummern((index - (int)DruckFields.REKLAMIERTE_IDENTNUMMERN0) * 10);
                     break;
                 case DruckFields.REKLAMATIONSGEBUEHR:
                     // N2 uses the current culture, so the separators follow the workstation
@@ -671,7 +672,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
                     // price equal to the complaint's Verkaufspreis. Otherwise the field stays
                     // empty.
                     if ((SelectedLiefRekla.ReklamierteIdentnummern[0] == 0 ||
-                        SelectedLiefReklaEinzelteil.svk == SelectedLiefRekla.Verkaufspreis)
+                        SelectedLiefReklaEinzelteil.svk / 100m == SelectedLiefRekla.Verkaufspreis)
                         && SelectedLiefRekla.ReklamierteIdentnummern[0] != 0)
                     {
                         // Inside that block, a part price of zero or less falls back to the
@@ -870,7 +871,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
                     // price differs from the complaint's. The purchase price label is used only
                     // when a part exists and both prices match.
                     if (!(SelectedLiefRekla.ReklamierteIdentnummern[0] == 0 ||
-                        SelectedLiefReklaEinzelteil.ek == SelectedLiefRekla.Einkaufspreis) ||
+                        SelectedLiefReklaEinzelteil.ek / 100m == SelectedLiefRekla.Einkaufspreis) ||
                         SelectedLiefRekla.ReklamierteIdentnummern[0] == 0)
                         returnval = App.FindString("liresDruckPreis");
                     else
@@ -880,7 +881,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
                     // The selling price label appears only with a part whose purchase price equals
                     // the complaint's Einkaufspreis. Otherwise the label is empty.
                     if ((SelectedLiefRekla.ReklamierteIdentnummern[0] == 0 ||
-                        SelectedLiefReklaEinzelteil.ek == SelectedLiefRekla.Einkaufspreis)
+                        SelectedLiefReklaEinzelteil.ek / 100m == SelectedLiefRekla.Einkaufspreis)
                         && SelectedLiefRekla.ReklamierteIdentnummern[0] != 0)
                         returnval = App.FindString("liresDruckSVK");
                     break;
@@ -987,7 +988,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
                     returnval = de.BrileTia.Infoman.IMTextDefs.Textdefs.ZahlToString(
                                     GetNettoBetrag((int)(SelectedLiefRekla.Reklamationsgebuehr * 100)), 2, 0);
                     // The rate text is split into MWST / 100 and MWST % 100 with integer division.
-                    // With MWST at 190000, these are 1900 and 0.
+                    // With MWST at 1900 (19 %), these are 19 and 0.
                     returnval = App.FindString("liresDruckInDerSummeEnthaltenMWST", MWST / 100, MWST % 100, returnval);
                     break;
                 case DruckFields.ZHD_DER_REKLAMATIONSABTEILUNG_TXT:
@@ -1069,14 +1070,13 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
         }
 
         /// <summary>
-        /// Joins the nonzero entries among the first ten ident numbers with single spaces. Entries
-        /// that are zero are skipped, and if all are zero the result is an empty string. The list
-        /// must hold at least ten entries, or the indexing throws.
+        /// Joins the nonzero entries among the ten ident numbers from start on with single spaces.
+        /// Entries that are zero are skipped, and if all are zero the result is an empty string.
         /// </summary>
         private string ReklamierteIdentnummern(int start)
         {
             string returnval = "";
-            for (int i = 0; i < 10; i++)
+            for (int i = start; i < start + 10 && i < SelectedLiefRekla.ReklamierteIdentnummern.Length; i++)
             {
                 if (SelectedLiefRekla.ReklamierteIdentnummern[i] != 0)
                     returnval += SelectedLiefRekla.ReklamierteIdentnummern[i].ToString() + " ";

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Input;
 
 using de.BrileTia.Infoman.DBA.WPF;
+using ReportEngine;
 
 using LSCore = de.BrileTia.Core;
 using LSDialogs = de.BrileTia.Metro.Dialogs;
@@ -60,6 +61,7 @@ namespace de.BrileTia.NetInfoman.Mengenschluessel
 								// Resetting page state lets a second print start again from the
 								// first page.
 								MorePages = true;
+								Report.Print(Path.Combine(path, "MENGENSCHLUESSEL.txt"), IPGetObject, IPNeedsNextPage, IPNextDetail);
 							}
 							catch (Exception ex)
 							{

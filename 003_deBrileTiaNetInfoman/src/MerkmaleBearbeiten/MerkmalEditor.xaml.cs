@@ -27,6 +27,10 @@ namespace de.BrileTia.NetInfoman.MerkmaleBearbeiten
       InitializeComponent();
 
       vModel.MerkmalType = type;
+      vModel.ScrollIntoViewRequest += VModel_ScrollIntoViewRequest;
+      vModel.SelectedItemChanged += VModel_SelectedItemChanged;
+      // The chosen list also sets MerkmalType; a type without its own list starts with the first one.
+      vModel.DataBaseSettings = vModel.DataBaseSettingsList.FirstOrDefault(d => d.MerkmalListe == type) ?? vModel.DataBaseSettingsList.First();
       vModel.DBSettingsOpen = allowDBChange;
       vModel.AllowDBChange = allowDBChange;
     }

@@ -67,6 +67,8 @@ namespace de.BrileTia.NetInfoman.MerkmaleBearbeiten
                 _DataBaseSettings = value;
                 // Clearing Items forces the list to be reloaded for the newly chosen attribute
                 // type; entries from the previous type must never stay visible.
+                if (value != null)
+                    MerkmalType = value.MerkmalListe;
                 Items = null;
                 RaisePropertyChanged(nameof(DataBaseSettings));
             }

@@ -13,7 +13,9 @@ using de.BrileTia.Infoman.DBA;
 using de.BrileTia.Infoman.IMTextDefs;
 using de.BrileTia.Infoman.KassenDB;
 using de.BrileTia.Infoman.KassenDB.WPF;
+using ReportEngine;
 using System;
+using System.IO;
 
 namespace de.BrileTia.NetInfoman.Reparaturen
 {
@@ -57,11 +59,8 @@ namespace de.BrileTia.NetInfoman.Reparaturen
 
         public ReparaturDruck(Reparatur rep) : this() => _Reparatur = rep;
 
-        public virtual void StartPrint()
-        {
-            /* virtual */
-            return;
-        }
+        public virtual void StartPrint() =>
+            Report.Print(Path.Combine(Path.GetDirectoryName(App.StartParameter.KundenKartenFile) ?? "", "REPARATUR.txt"), IPGetObject, IPNeedsNextPage, IPNextDetail);
 
         /// <summary>
         /// Returns the text for one receipt field. The index is cast to ReparaturDruckFields; an

@@ -8,7 +8,6 @@
 using de.BrileTia.Core;
 using de.BrileTia.Infoman.KassenDB.WPF;
 using de.BrileTia.NetInfoman.Controls;
-using de.BrileTia.NetInfoman.Core;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -248,7 +248,7 @@ namespace de.BrileTia.NetInfoman.Reparaturen
                             }
                             catch (Exception exc)
                             {
-                                MetroMessageBox.Show(App.FindString("reparaturKannNichtGepeichertWerden", exc.Message), App.FindString("fehler"));
+                                MetroMessageBox.Show(App.FindString("fehlerBeimDruck", exc.Message), App.FindString("fehler"));
                             }
                         });
                 return _ReparaturDrucken;
@@ -331,7 +331,9 @@ namespace de.BrileTia.NetInfoman.Reparaturen
                                 // The local database is deleted first. The row leaves the list
                                 // only if Delete returns true; false is turned into an exception
                                 // so the error box reports it.
-                                if (ReparaturDBA.Delete(SelectedReparatur.Reparaturnummer))
+                                // The number is kept: refreshing the list below clears the selection.
+                                int reparaturnummer = SelectedReparatur.Reparaturnummer;
+                                if (ReparaturDBA.Delete(reparaturnummer))
                                 {
                                     Reparaturen.Remove(SelectedReparatur);
                                     ReparaturenFiltered = null;
@@ -346,7 +348,7 @@ namespace de.BrileTia.NetInfoman.Reparaturen
                                 // same way, after the local delete has already happened.
                                 if (App.StartParameter.IstKasse)
                                     if (GlobalDataDba.IsGlobaleDataEnabled(App.StartParameter.InitConfig.KassenDBInfo.GlobaleDatenAktiv, App.StartParameter.InitConfig.KassenDBInfo.IstOnline))
-                                        if (!GlobalDataDba.DeleteReparatur(SelectedReparatur.Reparaturnummer, App.StartParameter.GetGlobalDataNextNumber()))
+                                        if (!GlobalDataDba.DeleteReparatur(reparaturnummer, App.StartParameter.GetGlobalDataNextNumber()))
                                             throw new InfomanException(App.FindString("globaleDatenNichtGespeichert"));
                             }
                             catch (Exception exc)
@@ -637,6 +639,8 @@ namespace de.BrileTia.NetInfoman.Reparaturen
                     if (ReparaturDBA.PutReklaLink(SelectedReparatur.Reparaturnummer, FilialId, SelectedReparatur.LieferReklaKasse, guid))
                     {
                         LiefReklaDBA.SetKassenreparaturnummer(SelectedReparatur.Reparaturnummer, FilialId, SelectedReparatur.Reparaturnummer, guid);
+                        // Reloaded, so the rows carry the link that PutReklaLink wrote to the file.
+                        Reparaturen = null;
                         // Dispatcher.Invoke creates and shows the window on the UI thread.
                         Application.Current.Dispatcher.Invoke(() =>
                         {

@@ -41,9 +41,15 @@ namespace de.BrileTia.NetInfoman.VerkauferBearbeiten
             }
         }
 
-        public object Clone()
+        public override InfomanStructWrapper<MERKMAL> Clone()
         {
-            return new Verkaufer(GetGenericBaseObject(), this.Nummer);
+            return new Verkaufer(((IInfomanStructWrapper<VERKAUFERMERKMAL>)this).GetGenericBaseObject(), this.Nummer);
+        }
+        public override void UpdateWith(IInfomanStructWrapper item)
+        {
+            base.UpdateWith(item);
+            if (item is Verkaufer verkaufer)
+                IstAktiv = verkaufer.IstAktiv;
         }
         public void SetBaseObject(VERKAUFERMERKMAL obj)
         {

@@ -5,7 +5,6 @@ using System.Threading;
 
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
-using de.BrileTia.NetInfoman.Primitives;
 
 namespace de.BrileTia.NetInfoman.VerkauferBearbeiten
 {
@@ -45,8 +44,8 @@ namespace de.BrileTia.NetInfoman.VerkauferBearbeiten
                 if (_AktiveVerkaufer == null)
                 {
                     // Read lazily once. The loader indexes into the result without a null check,
-                    // so this value must never be null.
-                    _AktiveVerkaufer = App.StartParameter.IniFile.ReadValue("BEWEGUNG", "aktiveverkaufer");
+                    // so this value must never be null: a missing key reads as no active salesperson.
+                    _AktiveVerkaufer = App.StartParameter.IniFile.ReadValue("BEWEGUNG", "aktiveverkaufer") ?? string.Empty;
                 }
                 return _AktiveVerkaufer;
             }

@@ -35,7 +35,7 @@ namespace de.BrileTia.Infoman.DBA
     public struct LIEFERANT : IIsUsed
     {
         public const int MAX_KUNDENNUMMERN = 10;
-        public const int MAX_ILNUMMERN = 5;
+        public const int MAX_ILNUMMERN = 10;
         public const int NUMMERLEN = 32;
 
         public LIEFERANT_FLAGS flags;
@@ -102,16 +102,15 @@ namespace de.BrileTia.Infoman.DBA
         public bool IsUsed => (flags & LIEFERANT_FLAGS.BENUTZT) != 0;
 
         /// <summary>The supplier's customer numbers (one per branch or account).</summary>
-        public string[] Kundennummern { get => Split(kundennummern); set => kundennummern = Join(value, MAX_KUNDENNUMMERN); }
-        public string[] KundennummernBezeichnungen { get => Split(kundennummernbezeichnungen); set => kundennummernbezeichnungen = Join(value, MAX_KUNDENNUMMERN); }
-        public string[] ILNummern { get => Split(ilnummern); set => ilnummern = Join(value, MAX_ILNUMMERN); }
-        public string[] InvNummern { get => Split(invnummern); set => invnummern = Join(value, MAX_ILNUMMERN); }
+        public string[] Kundennummern { get => Split(kundennummern, MAX_KUNDENNUMMERN); set => kundennummern = Join(value, MAX_KUNDENNUMMERN); }
+        public string[] KundennummernBezeichnungen { get => Split(kundennummernbezeichnungen, MAX_KUNDENNUMMERN); set => kundennummernbezeichnungen = Join(value, MAX_KUNDENNUMMERN); }
+        public string[] ILNummern { get => Split(ilnummern, MAX_ILNUMMERN); set => ilnummern = Join(value, MAX_ILNUMMERN); }
+        public string[] InvNummern { get => Split(invnummern, MAX_ILNUMMERN); set => invnummern = Join(value, MAX_ILNUMMERN); }
 
-        private static string[] Split(byte[] b)
+        private static string[] Split(byte[] b, int n)
         {
-            var n = b == null ? 0 : b.Length / NUMMERLEN;
             var r = new string[n];
-            for (int i = 0; i < n; i++)
+            for (int i = 0; b != null && i < n; i++)
             {
                 int len = Array.IndexOf(b, (byte)0, i * NUMMERLEN, NUMMERLEN);
                 r[i] = System.Text.Encoding.Default.GetString(b, i * NUMMERLEN, (len < 0 ? (i + 1) * NUMMERLEN : len) - i * NUMMERLEN);

@@ -9,7 +9,7 @@ namespace de.BrileTia.Infoman.DBA
     /// Supplier claims: one file per claim in the claims folder, named by its glob string
     /// (branch, till and number of the claim).
     /// </summary>
-    public static class LiefReklaDBA
+    public static partial class LiefReklaDBA
     {
         private const string Endung = ".LRK";
         private static string Ordner;

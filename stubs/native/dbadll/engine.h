@@ -105,7 +105,7 @@ typedef struct {
     char firma_reklamap[64], firma_reklamationsadresse[256], firma_reklamtel[20], firma_reklamfax[20];
     char firma_reklamemail[128], firma_reklamretourenformular[128], firma_festermanummer[12];
     int16_t firma_rmaerforderlich, firma_unfreisenden;
-    char kundennummern[10][NUMMERLEN], kundennummernbezeichnungen[10][NUMMERLEN], ilnummern[5][NUMMERLEN], invnummern[5][NUMMERLEN];
+    char kundennummern[10][NUMMERLEN], kundennummernbezeichnungen[10][NUMMERLEN], ilnummern[10][NUMMERLEN], invnummern[10][NUMMERLEN];
     int16_t typ;
     char bankleitzahl[12], bankname[48], kontonummer[36], fibukonto[16], ustid[20], konditionen[128], vreferenz[32];
     int16_t umsatzsteuerfrei;

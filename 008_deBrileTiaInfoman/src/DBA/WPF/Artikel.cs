@@ -28,7 +28,7 @@ namespace de.BrileTia.Infoman.DBA.WPF
     /// <summary>
     /// A designation (<see cref="BEZEICHNUNGDATENSATZ"/>) and the features it names.
     /// </summary>
-    public class Bezeichnung : InfomanStructWrapper<BEZEICHNUNGDATENSATZ>
+    public partial class Bezeichnung : InfomanStructWrapper<BEZEICHNUNGDATENSATZ>
     {
         public Bezeichnung()
         {

@@ -4,7 +4,7 @@ namespace de.BrileTia.Infoman.DBA.WPF
     /// A single part (<see cref="EINZELTEIL"/>) with the records it refers to, which
     /// <see cref="EinzelteilNestedDataLoader"/> fills in. Prices in currency units.
     /// </summary>
-    public class Einzelteil : InfomanStructWrapper<EINZELTEIL>
+    public partial class Einzelteil : InfomanStructWrapper<EINZELTEIL>
     {
         public Einzelteil()
         {

@@ -71,15 +71,6 @@ namespace de.BrileTia.Infoman.DBA.WPF
             set { InternesItem.telefonprivat = PrepareString(value, 31); RaisePropertyChanged(nameof(Telefon)); }
         }
 
-        /// <summary>
-        /// <see cref="PLZ"/> under the name the address dialog binds.
-        /// </summary>
-        public string Plz
-        {
-            get { return PLZ; }
-            set { PLZ = value; RaisePropertyChanged(nameof(Plz)); }
-        }
-
         public DateTime Aufnahmetag
         {
             get { return InternesItem.aufnahmetag; }

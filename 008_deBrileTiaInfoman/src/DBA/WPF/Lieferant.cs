@@ -110,7 +110,7 @@ namespace de.BrileTia.Infoman.DBA.WPF
         public string Vertreteradresse
         {
             get { return InternesItem.vertreter_adresse; }
-            set { InternesItem.vertreter_adresse = PrepareString(value, 255); RaisePropertyChanged(nameof(Vertreteradresse)); }
+            set { InternesItem.vertreter_adresse = ClampStringLength(value, 255); RaisePropertyChanged(nameof(Vertreteradresse)); }
         }
 
         public string VertreterTelefon
@@ -146,7 +146,7 @@ namespace de.BrileTia.Infoman.DBA.WPF
         public string Bestelladresse
         {
             get { return InternesItem.firma_bestelladresse; }
-            set { InternesItem.firma_bestelladresse = PrepareString(value, 255); RaisePropertyChanged(nameof(Bestelladresse)); }
+            set { InternesItem.firma_bestelladresse = ClampStringLength(value, 255); RaisePropertyChanged(nameof(Bestelladresse)); }
         }
 
         public string BestellAP
@@ -188,7 +188,7 @@ namespace de.BrileTia.Infoman.DBA.WPF
         public string Reklamationsadresse
         {
             get { return InternesItem.firma_reklamationsadresse; }
-            set { InternesItem.firma_reklamationsadresse = PrepareString(value, 255); RaisePropertyChanged(nameof(Reklamationsadresse)); }
+            set { InternesItem.firma_reklamationsadresse = ClampStringLength(value, 255); RaisePropertyChanged(nameof(Reklamationsadresse)); }
         }
 
         public string ReklaTelefon
