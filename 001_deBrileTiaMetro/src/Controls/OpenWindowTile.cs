@@ -27,7 +27,7 @@ namespace de.BrileTia.Metro.Controls
         /// Identifies the dependency property <see cref="ShowOptionsProperty"/>.
         /// </summary>
         public static readonly DependencyProperty ShowOptionsProperty =
-            DependencyProperty.Register("ShowOptions", typeof(WindowShowOptions), typeof(OpenWindowTile), new PropertyMetadata(WindowShowOptions.Single));
+            DependencyProperty.Register("ShowOptions", typeof(WindowShowOptions), typeof(OpenWindowTile), new PropertyMetadata(WindowShowOptions.None));
 
         /// <summary>
         /// Identifies the dependency property <see cref="WindowTypeProperty"/>.
@@ -78,7 +78,7 @@ namespace de.BrileTia.Metro.Controls
         /// </summary>
         public WindowShowOptions ShowOptions
         {
-            // Defaults to WindowShowOptions.Single when not set.
+            // Defaults to WindowShowOptions.None when not set.
             get { return (WindowShowOptions)GetValue(ShowOptionsProperty); }
             set { SetValue(ShowOptionsProperty, value); }
         }

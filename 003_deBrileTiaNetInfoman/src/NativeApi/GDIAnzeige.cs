@@ -24,9 +24,8 @@ namespace de.BrileTia.NetInfoman.NativeApi
 
         public static void CallBilderAnzeigenCallback(Window owner, int artikelNummer, string farbtext)
         {
-            if (callback == null)
-                throw new InvalidOperationException("BilderAnzeigen: no host callback was set.");
-            callback(new WindowInteropHelper(owner).Handle, artikelNummer, farbtext);
+            // Started stand-alone, no host handed a callback in: there is nothing to call.
+            callback?.Invoke(new WindowInteropHelper(owner).Handle, artikelNummer, farbtext);
         }
     }
 }

@@ -23,9 +23,8 @@ namespace de.BrileTia.NetInfoman.NativeApi
 
         public static void CallKunden_ErweiternCallback(Window owner, int zeichensetzen)
         {
-            if (callback == null)
-                throw new InvalidOperationException("Kunden_Erweitern: no host callback was set.");
-            callback(new WindowInteropHelper(owner).Handle, zeichensetzen);
+            // Started stand-alone, no host handed a callback in: there is nothing to call.
+            callback?.Invoke(new WindowInteropHelper(owner).Handle, zeichensetzen);
         }
     }
 }
