@@ -11,7 +11,7 @@
 // F is a field index[:decimals[:tsdpoint]], e.g. 28:2:1; its text is IPGetObject(index, decimals, tsdpoint, page),
 // the fields of one line joined by a space (a line without fields prints empty). Pages are printed while
 // IPNeedsNextPage() returns true; on each page the detail lines are repeated while IPNextDetail() returns true, at most
-// N times.
+// N times: a detail fetched once the page is full is printed first on the next page, as one that no longer fits.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,12 +57,18 @@ namespace ReportEngine
 
             var printer = new StringWriter();
             printer.WriteLine("==== " + title + " ====");
+            // A detail fetched when the page is already full is printed first on the next page.
+            bool pending = false;
             for (int page = 1; needsNextPage(); page++)
             {
                 printer.WriteLine("---- page " + page + " ----");
                 Write(printer, lines["head"], getObject, page);
-                for (int i = 0; i < details && nextDetail(); i++)
+                for (int i = 0; details > 0 && (pending || nextDetail()); i++)
+                {
+                    if (pending = i == details)
+                        break;
                     Write(printer, lines["detail"], getObject, page);
+                }
                 Write(printer, lines["foot"], getObject, page);
             }
             File.AppendAllText(OutputPath, printer.ToString());

@@ -32,7 +32,7 @@ namespace de.BrileTia.NetInfoman.Reparaturen
             return Textdefs.ZahlToString(reparaturen.Where(r => SummenGruppe(r.ReparaturTyp) == gruppe).Sum(r => (int) (r.Preis * 100)), decimals, tsdpoint);
         }
 
-        protected override bool IPNeedsNextPage() => aktuelle < reparaturen.Count - 1;
+        protected override bool IPNeedsNextPage() => aktuelle < reparaturen.Count;
 
         protected override bool IPNextDetail() => ++aktuelle < reparaturen.Count;
 
