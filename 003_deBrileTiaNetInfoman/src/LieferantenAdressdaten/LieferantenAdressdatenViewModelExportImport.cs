@@ -159,7 +159,7 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                                         // throws, which stops the whole import at that line.
                                         // Suppliers processed before it have already been written
                                         // back.
-                                        ValueSettersGetters[indexer[i]].SetValue(header[i]);
+                                        ValueSettersGetters[indexer[i]].SetValue(header[i].Replace("~^", "\r\n"));
                                     }
                                 }
 
