@@ -57,6 +57,7 @@ namespace de.BrileTia.Infoman
             info.MmlibGroesse = conf.SetSize("DBA", "MMlibGrDBA");
             info.MmlibHauptGruppe = conf.SetSize("DBA", "HauptGrDBA");
             info.MmlibVerkaufer = conf.File("DBA", "PersDBA");
+            info.MmlibFiliale = conf.File("DBA", "FilialwerteDBA");
             // no keys documented for these lists: named after the list
             info.MmlibArtikel = conf.SetSize("DBA", "MMlibArtikelDBA");
             info.MmlibWarenGruppe = conf.SetSize("DBA", "MMlibWarengruppeDBA");
@@ -64,7 +65,6 @@ namespace de.BrileTia.Infoman
             info.MmlibMerkmal4 = conf.SetSize("DBA", "MMlibMerkmal4DBA");
             info.MmlibMerkmal5 = conf.SetSize("DBA", "MMlibMerkmal5DBA");
             info.MmlibLieferant = conf.SetSize("DBA", "MMlibLieferantDBA");
-            info.MmlibFiliale = conf.File("DBA", "MMlibFilialeDBA");
             info.MmlibSaison = conf.SetSize("DBA", "MMlibSaisonDBA");
             info.FilialID = conf.Number("Allgemein", "FilialID", 0);
             conf.LocalIniFile = conf.File("Allgemein", "LocalIni")?.FileName;
@@ -101,6 +101,14 @@ namespace de.BrileTia.Infoman
             if (useRelayDBs)
             {
                 var manager = new NativeDBManager(conf, cacheOptions, initNativeDBs).Init();
+                // Without file initialisation the host started the native files, the selection texts among them;
+                // the repairs and supplier claims are this layer's own files.
+                if (!initNativeDBs)
+                {
+                    AuswahlDba.SetInitializedTrue();
+                    ReparaturDBA.Init(conf.KassenDBInfo?.Kassennummer ?? conf.InfomanDBAInfo.FilialID, conf.InfomanDBAInfo.Reparaturdba.FileName);
+                    LiefReklaDBA.Init(conf.InfomanDBAInfo.LieferantenRekla.FileName);
+                }
                 // A till uses the branch, calculation and quantity key DBs too, which NativeDBManager starts only in a branch.
                 if (initNativeDBs && conf.KassenDBInfo != null)
                 {

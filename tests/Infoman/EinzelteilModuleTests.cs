@@ -43,7 +43,7 @@ namespace NetInfoman.Tests.Infoman
             {
                 InitConfig.GenerateFromInfomanIni(inst.IniFile).InitializeDBAs(new CacheOptions(), true, true);
                 Assert.True(SchluDBA.SchreibeSchluessel(5, new SCHLUESSEL { kurztext = "M", langtext = "Meter", used = 1 }));
-                Assert.True(Mengendb.SchreibeID(2, new MENGENWARE { identnummer = 9, menge = 12, schluessel = 5 }));
+                new FileDatenbank<MENGENWARE, DBAHEADER>(inst.Datei("MENGEN.DBA")).WriteRecord(2, new MENGENWARE { identnummer = 9, menge = 12, schluessel = 5 });
                 Assert.True(EinzelteileDBA.WriteEinzelteil(9, new EINZELTEIL
                 {
                     flags = EINZELTEIL_FLAGS_Short.ET_BENUTZT | EINZELTEIL_FLAGS_Short.ET_MENGENWARE, menge = 3, mengenware = 2, ivk = 250

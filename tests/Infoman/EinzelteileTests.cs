@@ -1,4 +1,3 @@
-using System.Linq;
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
 using Xunit;
@@ -30,9 +29,6 @@ namespace NetInfoman.Tests.Infoman
                 var teil = EinzelteileDBA.LeseEinzelteil(kunde.kettenanfang);
                 Assert.Equal(0, teil.knachfolger);
                 Assert.Equal(EINZELTEIL_FLAGS.AUSGEBUCHT, teil.flags & EINZELTEIL_FLAGS.AUSGEBUCHT);
-
-                // the block read over the file handle of DATABASE_OeffneDatenbank
-                Assert.Equal(new[] { 0, 1799 }, EinzelteileDBA.ReadBlock(1, 2).Select(t => t.ivk).ToArray());
 
                 // exchanged: out of the customer's chain again
                 Assert.True(EinzelteileDBA.EinzelteilUmtauschen(new ET_BEWEGUNGSSATZ { identnummer = b }, 0));

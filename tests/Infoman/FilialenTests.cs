@@ -1,5 +1,6 @@
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
+using de.BrileTia.Infoman.DBA.WPF;
 using Xunit;
 
 namespace NetInfoman.Tests.Infoman
@@ -10,10 +11,18 @@ namespace NetInfoman.Tests.Infoman
         [Fact]
         public void Filiale_UndIhreWerte_WerdenGelesenUndRechnenPreiseUm()
         {
-            using (var inst = new InfomanInstallation("[DBA]\nFilialDBA=FIADR600.DBA\n"))
+            using (var inst = new InfomanInstallation())
             {
                 var conf = InitConfig.GenerateFromInfomanIni(inst.IniFile);
                 conf.InitializeDBAs(new CacheOptions(), true, true);
+
+                // on a fresh folder: the own branch's values as StartParameter reads them, and a branch of the list
+                // loaded and saved as the branch editor does
+                Assert.Equal(0, FilialwerteDBA.LeseRecord(conf.InfomanDBAInfo.FilialID).waehrungsfaktor);
+                int nr = Mmlib.MerkmalAnlegen(MERKMALTYPE.FILIALE, new MERKMAL { mmkurz = "SUED", mmtext = "Filiale Sued", used = 1 });
+                var filiale = new Filiale(FilialDBA.LeseRecord(nr), nr) { Filialname = "Filiale Sued", Ort = "Muenchen" };
+                Assert.True(FilialDBA.SchreibeRecord(filiale.Nummer, filiale.GetGenericBaseObject()));
+                Assert.Equal("Muenchen", FilialDBA.LeseRecord(nr).ort);
 
                 Assert.True(FilialDBA.SchreibeRecord(3, new FILIALE { flags = FILIALE_FLAGS.BENUTZT, name = "Filiale Nord", plz = "20095", ort = "Hamburg" }));
                 Assert.Equal("Filiale Nord", FilialDBA.LeseRecord(3).name);

@@ -43,21 +43,21 @@ namespace NetInfoman.Tests.Infoman
                 Assert.Equal("Stueck", SchluDBA.LeseSchluessel(5).langtext);
 
                 Mengendb.InitDBA(inst.Datei("MENGEN.DBA"));
-                Assert.True(Mengendb.SchreibeID(3, new MENGENWARE { identnummer = 77, menge = 250, schluessel = 5 }));
+                new FileDatenbank<MENGENWARE, DBAHEADER>(inst.Datei("MENGEN.DBA")).WriteRecord(3, new MENGENWARE { identnummer = 77, menge = 250, schluessel = 5 });
                 Assert.Equal(250, Mengendb.LeseID(3).menge);
                 Assert.Throws<ReadRecordException>(() => Mengendb.LeseID(4));
             }
         }
 
         [Fact]
-        public void Seriennummern_AreFoundByIdentAndReplaced()
+        public void Seriennummern_AreFoundByIdent()
         {
             using (var inst = new InfomanInstallation())
             {
                 SernumDBA.Init(50, inst.Datei("SERIENNUMMERN.DBA"), inst.Datei("SORT.DBA"));
-                Assert.True(SernumDBA.SchreibeSeriennummer(new SERIENNUM { identnummer = 4711, seriennummer = "SN-1" }));
-                Assert.True(SernumDBA.SchreibeSeriennummer(new SERIENNUM { identnummer = 815, seriennummer = "SN-2" }));
-                Assert.True(SernumDBA.SchreibeSeriennummer(new SERIENNUM { identnummer = 4711, seriennummer = "SN-3" }));
+                var db = new FileDatenbank<SERIENNUM, DBAHEADER>(inst.Datei("SERIENNUMMERN.DBA"));
+                db.WriteRecord(1, new SERIENNUM { identnummer = 815, seriennummer = "SN-2" });
+                db.WriteRecord(2, new SERIENNUM { identnummer = 4711, seriennummer = "SN-3" });
 
                 var sn = new Seriennummer(SernumDBA.LeseSeriennummer(4711), 4711);
                 Assert.Equal("SN-3", sn.Sernummer);
@@ -105,7 +105,7 @@ namespace NetInfoman.Tests.Infoman
                 Assert.True(ReparaturDBA.PutReklaLink(eins, 3, 0, guid));
                 Assert.True(LiefReklaDBA.SetKassenreparaturnummer(eins, 3, eins, guid));
                 Assert.Equal(1, guid);
-                Assert.Equal(42, LiefReklaDBA.LeseLieferantenReklamation(glob).lKundennummer);
+                Assert.Equal(42, LiefReklaDBA.AlleLesen().Single().Item2.lKundennummer);
                 Assert.Equal(2, LiefReklaDBA.NeueLieferantenReklamation(3, 0, out _, false));
 
                 var rep = new de.BrileTia.Infoman.KassenDB.WPF.Reparatur(ReadRepair(eins));

@@ -34,7 +34,7 @@ namespace NetInfoman.Tests.Infoman
                 "SchluesselDBA=MENGSCHL.DBA\nSernumDBA=SERIENNUMMERN.DBA,50\nTEILEZUSDBA=TEILEZUS.DBA,20\n" +
                 "MMlibFarbeDBA=FARBE.DBA,30\nMMlibGrDBA=GROESSE.DBA,30\nHauptGrDBA=HAUPTGR.DBA,30\nPersDBA=PERS.DBA\n" +
                 "MMlibArtikelDBA=MMART.DBA,30\nMMlibWarengruppeDBA=WARENGR.DBA,30\nMMlibMerkmal3DBA=MM3.DBA,30\nMMlibMerkmal4DBA=MM4.DBA,30\n" +
-                "MMlibMerkmal5DBA=MM5.DBA,30\nMMlibLieferantDBA=LIEF.DBA,30\nMMlibFilialeDBA=FILIALEN.DBA\nMMlibSaisonDBA=SAISON.DBA,30\n" +
+                "MMlibMerkmal5DBA=MM5.DBA,30\nMMlibLieferantDBA=LIEF.DBA,30\nFilialwerteDBA=FILIALEN.DBA\nMMlibSaisonDBA=SAISON.DBA,30\n" +
                 "[Datenbanken]\nDBAAUSWA=AUSWAHL.DBA\nDBAFILIALEN=FIADR600.DBA\nTEMPPATH=.\n" + extra);
             // The customer file must exist before the layer starts (Kunddba.Init).
             File.WriteAllBytes(Path.Combine(Ordner, "KUNDEN.DBA"), new byte[DBAHEADER.Size + KUNDE.Size * 11]);

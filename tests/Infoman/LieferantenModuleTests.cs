@@ -22,8 +22,9 @@ namespace NetInfoman.Tests.Infoman
                 InitConfig.GenerateFromInfomanIni(inst.IniFile).InitializeDBAs(new CacheOptions(), true, true);
                 int wg = Mmlib.MerkmalAnlegen(MERKMALTYPE.WARENGRUPPE, new MERKMAL { mmkurz = "SKI", mmtext = "Ski", used = 1 });
 
-                // "add" writes an empty record, the tabs edit the wrapper, "save" writes it through the DB manager
-                Assert.True(LieferantenDBA.SchreibeRecord(4, new LIEFERANT()));
+                // a supplier of the feature editor's list, opened on a fresh folder; the tabs edit the wrapper, "save"
+                // writes it through the DB manager
+                Mmlib.SchreibeMerkmal(MERKMALTYPE.LIEFERANT, 4, new MERKMAL { mmkurz = "SPO", mmtext = "Sport AG", used = 1 });
                 var l = new Lieferant(DBManagerBase.Current.LieferantenDB.ReadRecord(4), 4);
                 l.Firmenname = "Sport AG";
                 l.Bestelladresse = "Lager Hafenstr. 1";

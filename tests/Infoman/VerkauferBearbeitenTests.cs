@@ -22,15 +22,15 @@ namespace NetInfoman.Tests.Infoman
                 DBManagerBase.Current.MmlibVerkaufer.ReadComplete((i, m) => { if (m.md_m.used != 0) liste[i] = m.md_m.mmtext; return true; });
                 Assert.Equal(new Dictionary<int, string> { [2] = "Max Muster" }, liste);
 
-                // the extra data its magnetic-card tab computes the tracks from: none yet, then stored
+                // the extra data its magnetic-card tab computes the tracks from: none yet, then one in VERKZUS.DBA beside the list
                 var zusatz = new VERKAEUFERZUSATZ();
                 Assert.False(VerkauferDBA.LoadVerkauferZusatz(2, ref zusatz));
                 Assert.True(string.IsNullOrEmpty(zusatz.name1));
-                Assert.True(VerkauferDBA.SaveVerkauferZusatz(2, new VERKAEUFERZUSATZ
+                FileDatenbank<VERKAEUFERZUSATZ, DBAHEADER>.CreateDB(inst.Datei("VERKZUS.DBA")).WriteRecord(2, new VERKAEUFERZUSATZ
                 {
                     name1 = "Max", name2 = "Muster", strasse = "Hauptstr. 1", plzort = "20095 Hamburg",
                     iSollstundentyp = SOLLSTUNDENTYP.WOCHE, sollstunden = new uint[7], sollstunden_woche = 40, krankstunden = 8, urlaubstunden = 16
-                }));
+                });
                 Assert.True(VerkauferDBA.LoadVerkauferZusatz(2, ref zusatz));
                 Assert.Equal(new object[] { "Max", "Muster", "Hauptstr. 1", "20095 Hamburg", SOLLSTUNDENTYP.WOCHE, 40u, 8u, 16u },
                              new object[] { zusatz.name1, zusatz.name2, zusatz.strasse, zusatz.plzort, zusatz.iSollstundentyp, zusatz.sollstunden_woche, zusatz.krankstunden, zusatz.urlaubstunden });

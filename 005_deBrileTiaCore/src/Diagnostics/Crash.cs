@@ -136,7 +136,7 @@ namespace de.BrileTia.Core.Diagnostics
 
                     sb.Append(key);
                     sb.Append(": ");
-                    sb.AppendLine(value.ToString());
+                    sb.AppendLine(value?.ToString());
                 }
                 void WriteModuleInfo(ProcessModule mod)
                 {

@@ -398,8 +398,7 @@ namespace de.BrileTia.Infoman.DBA
         public static List<EINZELTEIL> ReadBlock(IntPtr file, int offset, int anzahl)
         {
             CheckDatabaseInitialized();
-            // read beside the open handle: Mono can't wrap a native file handle in a FileStream
-            using (var fileStream = new FileStream(GetName(), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var fileStream = new FileStream(new SafeFileHandle(file, false), FileAccess.Read))
             {
                 fileStream.Position = DBAHEADER.Size + EINZELTEIL.Size * offset;
                 var buffer = new byte[EINZELTEIL.Size];

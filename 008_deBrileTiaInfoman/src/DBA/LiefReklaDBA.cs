@@ -64,15 +64,6 @@ namespace de.BrileTia.Infoman.DBA
             }
         }
 
-        /// <exception cref="ReadRecordException">the claim does not exist</exception>
-        public static LIEFREKLA LeseLieferantenReklamation(string glob)
-        {
-            CheckDatabaseInitialized();
-            if (!File.Exists(DateiName(glob)))
-                throw new ReadRecordException(GuidOf(glob));
-            return RecordFile.Read<LIEFREKLA>(DateiName(glob));
-        }
-
         /// <summary>
         /// Links claim <paramref name="guid"/> of branch <paramref name="filiale"/> to the till repair <paramref name="reparaturnummer"/>.
         /// </summary>

@@ -31,12 +31,6 @@ namespace de.BrileTia.Infoman.DBA
             return m;
         }
 
-        public static bool SchreibeID(int id, MENGENWARE m)
-        {
-            CheckDatabaseInitialized();
-            return NativeMengendb.MENGENDB_SchreibeID(id, ref m);
-        }
-
         internal static void SetInitializedTrue()
         {
             IsInitialized = true;

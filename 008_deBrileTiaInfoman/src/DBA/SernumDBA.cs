@@ -40,15 +40,6 @@ namespace de.BrileTia.Infoman.DBA
             return s;
         }
 
-        /// <summary>
-        /// Stores the serial number of <see cref="SERIENNUM.identnummer"/> (replaces an existing one).
-        /// </summary>
-        public static bool SchreibeSeriennummer(SERIENNUM s)
-        {
-            CheckDatabaseInitialized();
-            return NativeSernumDBA.SERNUMDBA_SchreibeSeriennummer(ref s);
-        }
-
         internal static void SetInitializedTrue()
         {
             IsInitialized = true;

@@ -12,8 +12,5 @@ namespace de.BrileTia.Infoman.DBA
         /// </summary>
         public static bool LoadVerkauferZusatz(int nr, ref VERKAEUFERZUSATZ zusatz)
             => NativeVerkauferDBA.VERKAUFERDBA_LoadVerkauferZusatz(nr, ref zusatz);
-
-        public static bool SaveVerkauferZusatz(int nr, VERKAEUFERZUSATZ zusatz)
-            => NativeVerkauferDBA.VERKAUFERDBA_SaveVerkauferZusatz(nr, ref zusatz);
     }
 }

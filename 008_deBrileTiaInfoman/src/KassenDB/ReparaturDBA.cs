@@ -122,11 +122,6 @@ namespace de.BrileTia.Infoman.KassenDB
                 GCHandle.FromIntPtr(handle).Free();
         }
 
-        internal static void SetInitializedTrue()
-        {
-            Ordner = Ordner ?? string.Empty;
-        }
-
         private static IEnumerable<string> Ids() => Directory.GetFiles(Ordner, "R*" + Endung).Select(Path.GetFileNameWithoutExtension);
 
         private static int Nummer(string gid) => int.TryParse(gid.Substring(1), out var n) ? n : 0;

@@ -1,12 +1,13 @@
 /* Stand-in for the branch part of DBADll.dll: Filialen_* (addresses, FIADR600.DBA) and
-   FilialwerteDBA_* (currency and price values, FILWERTE.DBA); record = branch number. */
+   FilialwerteDBA_* (currency and price values, FILWERTE.DBA); record = branch number, a missing file is
+   made with a record for each entry of the branch list (MERKMALTYPE FILIALE). */
 #include "engine.h"
 #include <string.h>
 #include <stdio.h>
 
 static DBA_DB filialen, filialwerte;
 
-int Filialen_Init(const char *path) { dba_init(&filialen, path, sizeof(DBAHEADER), sizeof(FILIALE)); return 1; }
+int Filialen_Init(const char *path) { return rec_init(&filialen, path, sizeof(DBAHEADER), sizeof(FILIALE), dba_count(&mm_db[9])); }
 intptr_t Filialen_OpenDBA(void) { int fd = dba_open(&filialen); return fd > 0 ? fd : 0; }
 void Filialen_CloseDBA(void) { dba_close(&filialen); }
 void Filialen_ClearRecord(FILIALE *f) { memset(f, 0, sizeof *f); }
@@ -29,7 +30,7 @@ int Filialen_Adresse(int id, char *sb)
     return 1;
 }
 
-int FilialwerteDBA_Init(const char *name) { dba_init(&filialwerte, name, sizeof(DBAHEADER), sizeof(FILIALWERTE)); return 1; }
+int FilialwerteDBA_Init(const char *name) { return rec_init(&filialwerte, name, sizeof(DBAHEADER), sizeof(FILIALWERTE), dba_count(&mm_db[9])); }
 intptr_t FilialwerteDBA_OpenDBA(void) { int fd = dba_open(&filialwerte); return fd > 0 ? fd : 0; }
 void FilialwerteDBA_CloseDBA(void) { dba_close(&filialwerte); }
 void FilialwerteDBA_ClearRecord(FILIALWERTE *w) { memset(w, 0, sizeof *w); }

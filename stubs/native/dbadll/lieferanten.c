@@ -1,5 +1,6 @@
 /* Stand-in for the supplier part of DBADll.dll (LieferantenDBA_*, LieferantenAbgleichDBA_*):
-   suppliers in LIEFADRE.DBA; the sync DB is a second handle on a file of its own Init, and a list of
+   suppliers in LIEFADRE.DBA, a missing file made with a record for each entry of the supplier list
+   (MERKMALTYPE LIEFERANT); the sync DB is a second handle on a file of its own Init, and a list of
    the used suppliers' references for lookups. */
 #include "engine.h"
 #include <string.h>
@@ -25,7 +26,7 @@ static int lief_adresse(DBA_DB *db, int id, int typ, char *sb)
 }
 
 #define LIEFERANT_API(P, db) \
-    BOOL32 P##_Init(const char *file) { dba_init(&db, file, sizeof(DBAHEADER), sizeof(LIEFERANT)); return 1; } \
+    BOOL32 P##_Init(const char *file) { return rec_init(&db, file, sizeof(DBAHEADER), sizeof(LIEFERANT), dba_count(&mm_db[8])); } \
     int P##_Adresse(int id, int typ, char *sb) { return lief_adresse(&db, id, typ, sb); } \
     void P##_ClearRecord(LIEFERANT *l) { memset(l, 0, sizeof *l); } \
     intptr_t P##_OpenDBA(void) { int fd = dba_open(&db); return fd > 0 ? fd : 0; } \

@@ -5,4 +5,3 @@ static DBA_DB mengen_db;
 
 DBAEXPORT int MENGENDB_Init(const char *file) { return rec_init(&mengen_db, file, REC_HEADER, MENGEN_SIZE, 0); }
 DBAEXPORT BOOL32 MENGENDB_LeseID(int id, void *rec) { return rec_read(&mengen_db, id, rec); }
-DBAEXPORT BOOL32 MENGENDB_SchreibeID(int id, const void *rec) { return rec_write(&mengen_db, id, rec); }

@@ -35,13 +35,3 @@ DBAEXPORT BOOL32 SERNUMDBA_LeseSeriennummer(int ident, void *rec)
     int i = sernum_find(ident);
     return i > 0 && dba_read(&sernum_db, i, rec);
 }
-
-/* replaces the entry of the record's ident, else takes the first free one */
-DBAEXPORT BOOL32 SERNUMDBA_SchreibeSeriennummer(const void *rec)
-{
-    int32_t ident = *(const int32_t *)rec;
-    if (ident == 0 || !dba_is_init(&sernum_db)) return 0;
-    int i = sernum_find(ident);
-    if (i == 0) i = dba_find_free(&sernum_db, 0, 4);
-    return dba_write(&sernum_db, i, rec);
-}

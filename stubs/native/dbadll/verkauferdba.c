@@ -22,5 +22,3 @@ DBAEXPORT BOOL32 VERKAUFERDBA_LoadVerkauferZusatz(int nr, void *rec)
     if (access(vkz_db.path, F_OK) != 0) { memset(rec, 0, VKZ_SIZE); return 0; }
     return dba_read(&vkz_db, nr, rec);
 }
-
-DBAEXPORT BOOL32 VERKAUFERDBA_SaveVerkauferZusatz(int nr, const void *rec) { return vkz_init() && dba_write(&vkz_db, nr, rec); }

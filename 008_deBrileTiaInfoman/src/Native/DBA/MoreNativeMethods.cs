@@ -13,7 +13,6 @@ namespace de.BrileTia.Infoman.Native.DBA.Mengendb
     {
         [Dll(DBADll.DLLName)] internal static extern int MENGENDB_Init(byte* file);
         [Dll(DBADll.DLLName)] internal static extern bool MENGENDB_LeseID(int id, ref MENGENWARE m);
-        [Dll(DBADll.DLLName)] internal static extern bool MENGENDB_SchreibeID(int id, ref MENGENWARE m);
     }
 }
 
@@ -95,7 +94,6 @@ namespace de.BrileTia.Infoman.Native.DBA.SernumDBA
         [Dll(DBADll.DLLName)] internal static extern int SERNUMDBA_Init(int size, byte* file, byte* sortFile);
         [Dll(DBADll.DLLName)] internal static extern void SERNUMDBA_SchliesseDatenbank();
         [Dll(DBADll.DLLName)] internal static extern bool SERNUMDBA_LeseSeriennummer(int ident, ref SERIENNUM s);
-        [Dll(DBADll.DLLName)] internal static extern bool SERNUMDBA_SchreibeSeriennummer(ref SERIENNUM s);
     }
 }
 
@@ -112,6 +110,5 @@ namespace de.BrileTia.Infoman.Native.DBA.VerkauferDBA
     internal static unsafe class NativeMethods
     {
         [Dll(DBADll.DLLName)] internal static extern bool VERKAUFERDBA_LoadVerkauferZusatz(int nr, ref VERKAEUFERZUSATZ z);
-        [Dll(DBADll.DLLName)] internal static extern bool VERKAUFERDBA_SaveVerkauferZusatz(int nr, ref VERKAEUFERZUSATZ z);
     }
 }
