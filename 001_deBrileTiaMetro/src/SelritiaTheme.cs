@@ -30,6 +30,14 @@ namespace de.BrileTia.Metro
             }
         }
 
+        /// <summary>
+        /// Registers the theme's resources as the accent <see cref="AccentName"/>, so GetAccent finds it.
+        /// </summary>
+        public static void AddAccent()
+        {
+            MahApps.Metro.ThemeManager.AddAccent(AccentName, Theme.Resources.Source);
+        }
+
         public static void SetAccent()
         {
             // ChangeTheme needs an application instance, so this fails early when none exists.

@@ -187,7 +187,7 @@ namespace de.BrileTia.Metro
                 fileName += SaveWindowStates.Serializer.FileExtension;
                 SaveWindowStatesFileName = fileName;
                 SaveWindowStates sws = SaveWindowStates.GetSaveWindowStates(this, settings.SaveWindowStates);
-                sws.AdditionalDataLoadedEvent += OnSaveWindowStatesLoaded;
+                sws.StateLoadedEvent += OnSaveWindowStatesLoaded;
                 sws.PreviewSaveEvent += OnSaveWindowStatesSaving;
                 // When a saved state exists, a manual start position keeps the stored placement
                 // instead of centring.
@@ -227,7 +227,7 @@ namespace de.BrileTia.Metro
             InternalOnInitialized(e);
         }
 
-        protected virtual void OnSaveWindowStatesLoaded(object sws, object additionalData)
+        protected virtual void OnSaveWindowStatesLoaded(SaveWindowStates sws, LSGenericEventArgs<StateObject> additionalData)
         {
 
         }

@@ -1,5 +1,4 @@
 using de.BrileTia.Core;
-using de.BrileTia.UI.SaveWindowState;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
@@ -94,11 +93,7 @@ namespace de.BrileTia.NetInfoman.Permissions
         /// </summary>
         public bool Login()
         {
-            var window = new LoginWindow(this);
-            // The restored name (and password) is saved again, also when the login is cancelled.
-            var sws = de.BrileTia.UI.WindowHelper.GetSaveWindowStatesStorage(window);
-            sws.AdditionalDataLoadedEvent += (s, e) => sws.AdditionalData = e;
-            return window.ShowDialog() == true;
+            return new LoginWindow(this).ShowDialog() == true;
         }
 
         /// <summary>

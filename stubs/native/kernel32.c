@@ -1,7 +1,8 @@
 /*
  * Stand-in for the parts of Windows' kernel32.dll that the libraries call, for Linux under Mono.
  * Directory.Build.targets builds it into libkernel32.so beside the assemblies; Mono finds it for
- * DllImport("kernel32.dll") by dropping ".dll" and adding "lib"/".so".
+ * DllImport("kernel32") by adding "lib"/".so". The code imports "kernel32", since Mono maps
+ * "kernel32.dll" to its own few built-ins.
  *  - GetPrivateProfileStringA/W, WritePrivateProfileStringA/W: real INI file read/write with the
  *    Win32 rules (case-insensitive section and key names, trimmed values, surrounding quotes
  *    removed, a missing key copies the default, the return value is the count of characters

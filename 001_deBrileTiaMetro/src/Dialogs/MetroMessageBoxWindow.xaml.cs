@@ -1,4 +1,5 @@
 using de.BrileTia.UI.Dialogs;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
@@ -13,8 +14,9 @@ namespace de.BrileTia.Metro.Dialogs
     /// </summary>
     internal partial class MetroMessageBoxWindow : StandaloneMetroWindow
     {
-        internal MetroMessageBoxWindow(object message, MessageBoxImage? icon, IDialogSettings settings, params (MessageBoxResult Result, string Label)[] buttons)
-            : base(StringResourceLoader.Instance, settings)
+        internal MetroMessageBoxWindow(object message, string caption, object button, MessageBoxImage? icon, WindowStartupLocation startup, bool saveWindowStates, bool topmost = false,
+            string okLabel = null, string cancelLabel = null, string yesLabel = null, string noLabel = null, IList<KeyAction> keyActions = null, Window owner = null)
+            : base(StringResourceLoader.Instance, new DialogSettings(caption, topmost, saveWindowStates, startup, keyActions, new object[] { button }, owner))
         {
             InitializeComponent();
             messageText.Text = message?.ToString();
@@ -22,6 +24,22 @@ namespace de.BrileTia.Metro.Dialogs
             if (iconImage.Source == null)
                 iconImage.Visibility = Visibility.Collapsed;
 
+            var ok = (MessageBoxResult.OK, okLabel ?? MetroStringReporter.TryFindResourceString(MetroString.Ok));
+            var cancel = (MessageBoxResult.Cancel, cancelLabel ?? MetroStringReporter.TryFindResourceString(MetroString.Cancel));
+            var yes = (MessageBoxResult.Yes, yesLabel ?? MetroStringReporter.TryFindResourceString(MetroString.Yes));
+            var no = (MessageBoxResult.No, noLabel ?? MetroStringReporter.TryFindResourceString(MetroString.No));
+            switch (button)
+            {
+                case MessageBoxButton.OKCancel: AddButtons(ok, cancel); break;
+                case MessageBoxButton.YesNo: AddButtons(yes, no); break;
+                case MessageBoxButton.YesNoCancel: AddButtons(yes, no, cancel); break;
+                case MetroMessageBoxButton.Cancel: AddButtons(cancel); break;
+                default: AddButtons(ok); break;
+            }
+        }
+
+        void AddButtons(params (MessageBoxResult Result, string Label)[] buttons)
+        {
             foreach (var button in buttons)
             {
                 var b = new Button() { Content = button.Label, MinWidth = 75, Margin = new Thickness(5, 0, 0, 0), IsDefault = buttonPanel.Children.Count == 0 };

@@ -91,7 +91,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 							MetroMessageBox.Show(ex.Message, App.FindString("fehler"), MetroMessageBoxButton.OK, null, WindowStartupLocation.CenterOwner, true, false, null, null, null, null, null, null);
 						}
 					}
-				}));
+				}, null));
 			}
 		}
 
@@ -133,7 +133,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 							MetroMessageBox.Show(ex.Message, App.FindString("fehler"), MetroMessageBoxButton.OK, null, WindowStartupLocation.CenterOwner, true, false, null, null, null, null, null, null);
 						}
 					}
-				}));
+				}, null));
 			}
 		}
 
@@ -167,7 +167,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 							MetroMessageBox.Show(ex.Message, App.FindString("fehler"), MetroMessageBoxButton.OK, null, WindowStartupLocation.CenterOwner, true, false, null, null, null, null, null, null);
 						}
 					}
-				}));
+				}, null));
 			}
 		}
 
@@ -279,7 +279,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 							this.SelectedEndDate = quickDateSelect.SelectedDate;
 						}
 					}
-				}));
+				}, null));
 			}
 		}
 

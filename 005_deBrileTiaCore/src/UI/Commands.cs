@@ -1,7 +1,7 @@
 /*
- * ICommand implementations for view models: RelayICommand runs delegates on the calling thread,
- * TaskRelayICommand runs them as a task and hands them the dispatcher of the thread that started
- * them. CanExecuteChanged follows CommandManager.RequerySuggested.
+ * ICommand implementations for view models: RelayICommand runs delegates on the calling thread
+ * (or through the dispatcher it is given), TaskRelayICommand runs them as a task and hands them the
+ * dispatcher of the thread that started them. CanExecuteChanged follows CommandManager.RequerySuggested.
  */
 using System;
 using System.Threading.Tasks;
@@ -73,11 +73,12 @@ namespace de.BrileTia.Core.UI
     /// <inheritdoc/>
     public class RelayICommand : RelayICommand<object>
     {
-        public RelayICommand(Action<object> execute) : base(execute)
+        public RelayICommand(Action<object> execute, Dispatcher dispatcher = null) : this(null, execute, dispatcher)
         {
         }
 
-        public RelayICommand(Predicate<object> canExecute, Action<object> execute) : base(canExecute, execute)
+        public RelayICommand(Predicate<object> canExecute, Action<object> execute, Dispatcher dispatcher = null)
+            : base(canExecute, dispatcher == null ? execute : p => dispatcher.Invoke(() => execute(p)))
         {
         }
     }

@@ -29,48 +29,34 @@ namespace de.BrileTia.Metro.Dialogs
         /// <param name="icon">welches Icon in der Messagebox</param>
         /// <returns>MessageBoxResult</returns>
         public static MessageBoxResult Show(object message, string caption, MessageBoxButton button = MessageBoxButton.OK,
-            MessageBoxImage? icon = null,
+            MessageBoxImage? icon = MessageBoxImage.Asterisk,
             WindowStartupLocation startuplocation = WindowStartupLocation.CenterOwner, bool saveWindowStates=true, bool topmost = false,
             string okLabel = null, string cancelLabel = null, string yesLabel = null, string noLabel = null, IList<KeyAction> keyActions = null, Window owner = null)
         {
-            var ok = (MessageBoxResult.OK, okLabel ?? MetroStringReporter.TryFindResourceString(MetroString.Ok));
-            var cancel = (MessageBoxResult.Cancel, cancelLabel ?? MetroStringReporter.TryFindResourceString(MetroString.Cancel));
-            var yes = (MessageBoxResult.Yes, yesLabel ?? MetroStringReporter.TryFindResourceString(MetroString.Yes));
-            var no = (MessageBoxResult.No, noLabel ?? MetroStringReporter.TryFindResourceString(MetroString.No));
-            var settings = new DialogSettings(caption, topmost, saveWindowStates, startuplocation, keyActions, new object[] { button }, owner);
-
-            switch (button)
-            {
-                case MessageBoxButton.OKCancel: return Show(message, icon, settings, ok, cancel);
-                case MessageBoxButton.YesNo: return Show(message, icon, settings, yes, no);
-                case MessageBoxButton.YesNoCancel: return Show(message, icon, settings, yes, no, cancel);
-                default: return Show(message, icon, settings, ok);
-            }
+            return Show(message, caption, (object)button, icon, startuplocation, saveWindowStates, topmost, okLabel, cancelLabel, yesLabel, noLabel, keyActions, owner);
         }
 
         /// <summary>
         /// Message box with the single button OK or Cancel.
         /// </summary>
         public static MessageBoxResult Show(object message, string caption, MetroMessageBoxButton button,
-            MessageBoxImage? icon = null,
+            MessageBoxImage? icon = MessageBoxImage.Asterisk,
             WindowStartupLocation startuplocation = WindowStartupLocation.CenterOwner, bool saveWindowStates = true, bool topmost = false,
             string okLabel = null, string cancelLabel = null, string yesLabel = null, string noLabel = null, IList<KeyAction> keyActions = null, Window owner = null)
         {
-            var settings = new DialogSettings(caption, topmost, saveWindowStates, startuplocation, keyActions, new object[] { button }, owner);
-            return button == MetroMessageBoxButton.Cancel
-                ? Show(message, icon, settings, (MessageBoxResult.Cancel, cancelLabel ?? MetroStringReporter.TryFindResourceString(MetroString.Cancel)))
-                : Show(message, icon, settings, (MessageBoxResult.OK, okLabel ?? MetroStringReporter.TryFindResourceString(MetroString.Ok)));
+            return Show(message, caption, (object)button, icon, startuplocation, saveWindowStates, topmost, okLabel, cancelLabel, yesLabel, noLabel, keyActions, owner);
         }
 
         /// <summary>
         /// Any thread may call: the window opens on the owner's or the application's UI thread, or
         /// on a new STA thread when there is none, and the call blocks until it closes.
         /// </summary>
-        static MessageBoxResult Show(object message, MessageBoxImage? icon, DialogSettings settings, params (MessageBoxResult, string)[] buttons)
+        static MessageBoxResult Show(object message, string caption, object button, MessageBoxImage? icon, WindowStartupLocation startuplocation, bool saveWindowStates, bool topmost,
+            string okLabel, string cancelLabel, string yesLabel, string noLabel, IList<KeyAction> keyActions, Window owner)
         {
             Func<MessageBoxResult> show = () =>
             {
-                var window = new MetroMessageBoxWindow(message, icon, settings, buttons);
+                var window = new MetroMessageBoxWindow(message, caption, button, icon, startuplocation,saveWindowStates, topmost, okLabel, cancelLabel, yesLabel, noLabel, keyActions, owner);
                 if (window.Owner == null)
                     window.Owner = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive);
 
@@ -80,7 +66,7 @@ namespace de.BrileTia.Metro.Dialogs
                 return window.Result;
             };
 
-            Dispatcher dispatcher = settings.Owner?.Dispatcher ?? Application.Current?.Dispatcher;
+            Dispatcher dispatcher = owner?.Dispatcher ?? Application.Current?.Dispatcher;
             if (dispatcher != null && !dispatcher.HasShutdownStarted)
                 return dispatcher.Invoke(show);
             if (Thread.CurrentThread.GetApartmentState() == ApartmentState.STA)

@@ -93,7 +93,7 @@ namespace de.BrileTia.Metro.Extension
             if (detected == null)
             {
                // The accent has to be registered before GetAccent can find it by name.
-               ThemeManager.AddAccent(SelritiaTheme.AccentName, SelritiaTheme.Theme.Resources.Source);
+               SelritiaTheme.AddAccent();
 
                 ThemeManager.ChangeAppStyle(window, ThemeManager.GetAccent(SelritiaTheme.AccentName), ThemeManager.GetAppTheme("BaseLight"));
             }
@@ -106,7 +106,7 @@ namespace de.BrileTia.Metro.Extension
             var detected = ThemeManager.DetectAppStyle(app);
             if (detected == null)
             {
-                ThemeManager.AddAccent(SelritiaTheme.AccentName, SelritiaTheme.Theme.Resources.Source);
+                SelritiaTheme.AddAccent();
                 ThemeManager.ChangeAppStyle(app, ThemeManager.GetAccent(SelritiaTheme.AccentName), ThemeManager.GetAppTheme("BaseLight"));
             }
         }

@@ -46,6 +46,11 @@ namespace de.BrileTia.UI.SaveWindowState
         public event EventHandler<object> AdditionalDataLoadedEvent;
 
         /// <summary>
+        /// Raised after a saved state has been restored, with the whole restored state.
+        /// </summary>
+        public event LSValueEventHandler<SaveWindowStates, StateObject> StateLoadedEvent;
+
+        /// <summary>
         /// Raised before the state is written, so the window can put its extra data into
         /// <see cref="StateObject.Additional"/>.
         /// </summary>
@@ -156,6 +161,7 @@ namespace de.BrileTia.UI.SaveWindowState
 
             AdditionalData = state.Additional;
             AdditionalDataLoadedEvent?.Invoke(this, state.Additional);
+            StateLoadedEvent?.Invoke(this, new LSGenericEventArgs<StateObject>(state));
         }
 
         /// <summary>
