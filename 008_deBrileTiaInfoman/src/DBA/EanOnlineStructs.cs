@@ -17,7 +17,10 @@ namespace de.BrileTia.Infoman.DBA
         ETZ_SHOPINFO_SHOPINFO = 1,
         ETZ_SHOPINFO_DELETE = 2,
         ETZ_SHOPINFO_NO_TRANSFER = 4,
-        NONE = ETZ_SHOPINFO_NIX, SPERRE = 0x08, UNVERKAEUFLICH = 0x10, NACHBESTELLEN = 0x20,
+        NONE = ETZ_SHOPINFO_NIX,
+        SPERRE = 0x08,
+        UNVERKAEUFLICH = 0x10,
+        NACHBESTELLEN = 0x20,
     }
 
     [Flags]

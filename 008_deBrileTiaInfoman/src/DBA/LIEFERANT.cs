@@ -8,7 +8,9 @@ namespace de.BrileTia.Infoman.DBA
         OHNETYP = 0,
         ZENTRALREGULIERUNG = 1,
         LASTSCHRIFT = 2,
-        Ohne = OHNETYP, ZR = ZENTRALREGULIERUNG, Last = LASTSCHRIFT
+        Ohne = OHNETYP,
+        ZR = ZENTRALREGULIERUNG,
+        Last = LASTSCHRIFT
     }
 
     [Flags]

@@ -26,7 +26,8 @@ namespace de.BrileTia.Infoman.DBA
         REPARATUR,
         KOSTENVORANSCHLAG,
         MAX = KOSTENVORANSCHLAG,
-        Reparaturangebot = REPARATUR, Kostenvoranschlag = KOSTENVORANSCHLAG
+        Reparaturangebot = REPARATUR,
+        Kostenvoranschlag = KOSTENVORANSCHLAG
     }
 
     public enum LIEFREKLA_RMABITTE
@@ -39,7 +40,12 @@ namespace de.BrileTia.Infoman.DBA
         REPARATUR,
         PRUEFUNG,
         MAX = PRUEFUNG,
-        SolePrint = KEINE, AllPrint = ALLES, NoCall = GUTSCHRIFT, Replacement = ERSATZ, Repair = REPARATUR, Examination = PRUEFUNG
+        SolePrint = KEINE,
+        AllPrint = ALLES,
+        NoCall = GUTSCHRIFT,
+        Replacement = ERSATZ,
+        Repair = REPARATUR,
+        Examination = PRUEFUNG
     }
 
     [Flags]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -9,7 +10,7 @@ namespace de.BrileTia.Infoman.DBA
     /// Supplier claims: one file per claim in the claims folder, named by its glob string
     /// (branch, till and number of the claim).
     /// </summary>
-    public static partial class LiefReklaDBA
+    public static class LiefReklaDBA
     {
         private const string Endung = ".LRK";
         private static string Ordner;
@@ -93,6 +94,17 @@ namespace de.BrileTia.Infoman.DBA
         {
             if (Ordner == null)
                 throw new DBNotInitializedException(nameof(LiefReklaDBA));
+        }
+
+        /// <summary>
+        /// All claims of the claims folder, ordered by number (the newest last), as the claim editor lists them.
+        /// </summary>
+        /// <returns>glob string and record of each claim</returns>
+        public static List<Tuple<string, LIEFREKLA>> AlleLesen()
+        {
+            CheckDatabaseInitialized();
+            return Directory.GetFiles(Ordner, "*" + Endung).OrderBy(f => GuidOf(Path.GetFileNameWithoutExtension(f)))
+                .Select(f => Tuple.Create(Path.GetFileNameWithoutExtension(f), RecordFile.Read<LIEFREKLA>(f))).ToList();
         }
     }
 }

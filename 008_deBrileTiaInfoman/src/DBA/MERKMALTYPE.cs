@@ -22,9 +22,17 @@ namespace de.BrileTia.Infoman.DBA
         VERKAEUFER = 10,
         SAISON = 11,
         MAX = 11,
-        // names 003 reads
-        mmnArtikel = ARTIKEL, mmnGroesse = GROESSE, mmnHbtGuppe = WARENGRUPPE, mmnSchieblade = LIEFERANT, mmnKunde = VERKAEUFER,
-        Lief = LIEFERANT, LF = LIEFERANT, Lieferanten = LIEFERANT, Warengruppen = WARENGRUPPE, Eingang = MIN,
-        MMT_FILIALEN = FILIALE, MMT_LIEFERANTEN_REKA_ANNAHME_STELLSUNG = VERKAEUFER
+        mmnArtikel = ARTIKEL,
+        mmnGroesse = GROESSE,
+        mmnHbtGuppe = WARENGRUPPE,
+        mmnSchieblade = LIEFERANT,
+        mmnKunde = VERKAEUFER,
+        Lief = LIEFERANT,
+        LF = LIEFERANT,
+        Lieferanten = LIEFERANT,
+        Warengruppen = WARENGRUPPE,
+        Eingang = MIN,
+        MMT_FILIALEN = FILIALE,
+        MMT_LIEFERANTEN_REKA_ANNAHME_STELLSUNG = VERKAEUFER
     }
 }

@@ -8,8 +8,13 @@ namespace de.BrileTia.Infoman.DBA
         BESTELLADRESSE = 0,
         REKLAMATIONSADRESSE = 1,
         VERTRETERADRESSE = 2,
-        BestellAdr = BESTELLADRESSE, Bestelladresse = BESTELLADRESSE, ReklamationsAdr = REKLAMATIONSADRESSE,
-        Reklamationsadresse = REKLAMATIONSADRESSE, Lieferant = REKLAMATIONSADRESSE, VertreterAdr = VERTRETERADRESSE, Vertreteradresse = VERTRETERADRESSE
+        BestellAdr = BESTELLADRESSE,
+        Bestelladresse = BESTELLADRESSE,
+        ReklamationsAdr = REKLAMATIONSADRESSE,
+        Reklamationsadresse = REKLAMATIONSADRESSE,
+        Lieferant = REKLAMATIONSADRESSE,
+        VertreterAdr = VERTRETERADRESSE,
+        Vertreteradresse = VERTRETERADRESSE
     };
 
     [Flags]

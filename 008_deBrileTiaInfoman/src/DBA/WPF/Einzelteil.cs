@@ -4,7 +4,7 @@ namespace de.BrileTia.Infoman.DBA.WPF
     /// A single part (<see cref="EINZELTEIL"/>) with the records it refers to, which
     /// <see cref="EinzelteilNestedDataLoader"/> fills in. Prices in currency units.
     /// </summary>
-    public partial class Einzelteil : InfomanStructWrapper<EINZELTEIL>
+    public class Einzelteil : InfomanStructWrapper<EINZELTEIL>
     {
         public Einzelteil()
         {
@@ -84,5 +84,14 @@ namespace de.BrileTia.Infoman.DBA.WPF
         public Merkmal Saison { get; set; }
 
         public Merkmal Verkaeufer { get; set; }
+
+        /// <summary>
+        /// The markdown of the part, the one field the part display edits and saves (into the locked record).
+        /// </summary>
+        public int Modabschlag
+        {
+            get { return InternesItem.modabschlag; }
+            set { InternesItem.modabschlag = value; RaisePropertyChanged(nameof(Modabschlag)); }
+        }
     }
 }
