@@ -181,8 +181,7 @@ namespace NetInfoman.Tests.Core
         {
             Assert.Equal("C:\\Program Files\\app.exe", LSPath.ExtractPathFromRunArgument("\"C:\\Program Files\\app.exe\" /min"));
             Assert.Equal("app.exe", LSPath.ExtractPathFromRunArgument("app.exe /min"));
-            Assert.Equal(Path.Combine(LSPath.SettingsDirectory, "NetInfoman"), LSPath.GetAppSettingsDirectory("NetInfoman"));
-            Assert.EndsWith("Selritia-Software", LSPath.SettingsDirectory);
+            Assert.EndsWith(Path.Combine("Selritia-Software", "NetInfoman"), LSPath.GetAppSettingsDirectory("NetInfoman"));
         }
     }
 }

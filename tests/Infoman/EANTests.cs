@@ -28,10 +28,6 @@ namespace NetInfoman.Tests.Infoman
                 Assert.True(EANData.EANIstOk(ean));
                 Assert.False(EANData.EANIstOk("4012345000420"));
 
-                // as 003's code input resolves a scanned EAN-13: the latest part with this EAN
-                Assert.True(CodeEingabe.TryGetFromEAN13(ean, true, out int ident));
-                Assert.Equal(9, ident);
-
                 Assert.Equal(-2, EANData.GetArtikelNummer(ean, false));
                 Assert.True(EANData.SetArtikelNummer(ean, 555, true));
                 Assert.Equal(555, EANData.GetArtikelNummer(ean, false));

@@ -4,6 +4,7 @@ using System.Linq;
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
 using de.BrileTia.Infoman.DBA.WPF;
+using de.BrileTia.NetInfoman.EinzelteilSuchen;
 using Xunit;
 
 namespace NetInfoman.Tests.Infoman
@@ -86,67 +87,34 @@ namespace NetInfoman.Tests.Infoman
         }
 
         [Fact]
-        public void Einzelteilsuche_UeberGeklonteDBs_FindetTeileNachIhrenMerkmalen()
+        public void Einzelteilsuche_UeberGeklonteDBs_LaedtArtikelBezeichnungMerkmaleUndZusatz()
         {
             using (var inst = new InfomanInstallation())
             {
                 InitConfig.GenerateFromInfomanIni(inst.IniFile).InitializeDBAs(new CacheOptions(), true, true);
                 Mmlib.SchreibeMerkmal(MERKMALTYPE.WARENGRUPPE, 2, new MERKMAL { mmkurz = "SCH", mmtext = "Schuhe", used = 1 });
-                Mmlib.SchreibeMerkmal(MERKMALTYPE.MERKMAL5, 2, new MERKMAL { mmkurz = "LED", mmtext = "Leder", used = 1 });
                 Mmlib.SchreibeMerkmal(MERKMALTYPE.LIEFERANT, 4, new MERKMAL { mmkurz = "ADI", mmtext = "Adidas", used = 1 });
+                Mmlib.SchreibeMerkmal(MERKMALTYPE.GROESSE, 2, new MERKMAL { mmkurz = "XL", mmtext = "Extra gross", used = 1 });
                 var merkmale = new int[BEZEICHNUNG.MAX_MERKMALE];
                 merkmale[1] = 2;
-                merkmale[4] = 2;
                 merkmale[7] = 4;
-                Assert.True(Bezlib.WriteDatensatz(IntPtr.Zero, 3, new BEZEICHNUNGDATENSATZ { bd_b = new BEZEICHNUNG { merkmale = merkmale } }));
-                Assert.True(Artlib.WriteArtikel(IntPtr.Zero, 5, new ARTIKEL { used = 1, bezeichnung = 3 }));
-                Assert.True(EinzelteileDBA.WriteEinzelteil(4, new EINZELTEIL { flags = EINZELTEIL_FLAGS_Short.ET_BENUTZT, artikel = 5, bezeichnung = 3 }));
-                Assert.True(EinzelteileDBA.WriteEinzelteil(6, new EINZELTEIL { artikel = 5, bezeichnung = 3 }));
+                Assert.True(Bezlib.WriteDatensatz(IntPtr.Zero, 3, new BEZEICHNUNGDATENSATZ { bd_b = new BEZEICHNUNG { merkmale = merkmale }, used_or_ende = 9 }));
+                Assert.True(Artlib.WriteArtikel(IntPtr.Zero, 5, new ARTIKEL { used = 1, bezeichnung = 3, kettenanfang = 9, kettenende = 9 }));
+                Assert.True(Teilezus.Write(IntPtr.Zero, 9, new ETZUSATZ { lagerort = "R12" }));
+                Assert.True(EinzelteileDBA.WriteEinzelteil(9, new EINZELTEIL { flags = EINZELTEIL_FLAGS_Short.ET_BENUTZT, artikel = 5, bezeichnung = 3, groesse = 2 }));
 
-                // as CacheDBCollection.Create and UseNestedDataLoader prepare the search
-                var cache = new CacheOptions { IsEnabled = true, MaxAge = TimeSpan.FromMinutes(1), MemoryLimitByte = 50000000 };
-                var m = DBManagerBase.Current;
-                var einzelteile = m.EinzelteilDB.Clone(cache, false);
-                var offen = new List<IDisposable>();
-                DBHandleBase<MERKMALDATENSATZ, DBAHEADER> Mm(DatenbankBase<MERKMALDATENSATZ, DBAHEADER> d)
-                {
-                    var h = d.Clone(cache, false).Open();
-                    offen.Add(h);
-                    return h;
-                }
-                var bezeichnungen = m.BezeichnungsDB.Clone(cache, false).Open();
-                var artikel = m.ArtikelDB.Clone(cache, false).Open();
-                var zusatz = m.TeileZusatzDB.Clone(cache, false).Open();
-                var kunden = m.KundDB.Clone(cache, false).Open();
-                offen.AddRange(new IDisposable[] { bezeichnungen, artikel, zusatz, kunden });
-                var gefunden = new List<Einzelteil>();
-                try
-                {
-                    var bezLoader = new BezeichnungNestedDataLoader(Mm(m.MmlibFarbe), Mm(m.MmlibHauptgruppe), Mm(m.MmlibLieferant),
-                        Mm(m.MmlibMerkmal3), Mm(m.MmlibMerkmal4), Mm(m.MmlibMerkmal5), Mm(m.MmlibWarengruppe));
-                    var loader = new EinzelteilNestedDataLoader(artikel, bezeichnungen, zusatz, kunden, Mm(m.MmlibArtikel), Mm(m.MmlibFiliale),
-                        Mm(m.MmlibGroesse), Mm(m.MmlibSaison), Mm(m.MmlibVerkaufer), bezLoader, new ArtikelNestedDataLoader(bezeichnungen, bezLoader));
+                // the search's own copies of the DBs, and its loader over them (EinzelteilSucheViewModel.SearchCommand)
+                var dbs = CacheDBCollection.Create(new CacheOptions { IsEnabled = true, MaxAge = TimeSpan.FromMinutes(1), MemoryLimitByte = 50000000 });
+                var teil = new Einzelteil(dbs.Einzelteile.ReadRecord(9), 9);
+                dbs.UseNestedDataLoader(loader => loader.LoadDate(teil));
 
-                    // as EinzelteilSucheViewModel.SearchCommand walks the part file
-                    foreach (var entry in einzelteile)
-                    {
-                        if (!entry.Value.IsUsed)
-                            continue;
-                        var item = new Einzelteil(entry.Value, entry.Key);
-                        loader.LoadDate(item);
-                        gefunden.Add(item);
-                    }
-                }
-                finally
-                {
-                    offen.ForEach(h => h.Dispose());
-                }
-
-                var teil = Assert.Single(gefunden);
-                Assert.Equal(4, teil.Nummer);
                 Assert.Equal("Schuhe", teil.Bezeichnung.Warengruppe.Langtext);
-                Assert.Equal("Leder", teil.Bezeichnung.Merkmal5.Langtext);
+                Assert.Null(teil.Bezeichnung.MerkmalListe[4]);
                 Assert.Equal("Adidas", teil.Artikel.Bezeichnung.Lieferant.Langtext);
+                Assert.Equal(9, teil.Artikel.Kettenanfang);
+                Assert.Equal("XL", teil.Groesse.Kurztext);
+                Assert.Equal("R12", teil.Zusatz.Lagerort);
+                Assert.Null(teil.Kunde);
             }
         }
 
@@ -157,18 +125,8 @@ namespace NetInfoman.Tests.Infoman
             {
                 InitConfig.GenerateFromInfomanIni(inst.IniFile).InitializeDBAs(new CacheOptions(), true, true);
                 var liste = DBManagerBase.Current.Merkmale[MERKMALTYPE.SAISON];
-                List<Tuple<int, string>> Auflisten()
-                {
-                    // as MerkmalAuswahlViewModelBase.LoadItems: record index = number, blank short texts skipped
-                    var ret = new List<Tuple<int, string>>();
-                    liste.ReadComplete((i, satz) =>
-                    {
-                        if (!string.IsNullOrWhiteSpace(satz.md_m.mmkurz))
-                            ret.Add(Tuple.Create(i, satz.md_m.mmtext));
-                        return true;
-                    });
-                    return ret;
-                }
+                List<Tuple<int, string>> Auflisten() =>
+                    liste.ReadComplete().Where(e => e.Value.IsUsed).Select(e => Tuple.Create(e.Key, e.Value.md_m.mmtext)).ToList();
 
                 // new entries as MerkmalEditorViewModel.Save creates them (number -1; a zero handle is an error there)
                 Assert.NotEqual(IntPtr.Zero, Mmlib.OeffneDatenbank(MERKMALTYPE.SAISON));

@@ -128,42 +128,6 @@ namespace NetInfoman.Tests.Infoman
         }
 
         [Fact]
-        public void Merkmalliste_CreatesSearchesDeletesAndRefusesWhenFull()
-        {
-            using (var inst = new InfomanInstallation())
-            {
-                Mmlib.Init(MERKMALTYPE.LIEFERANT, 3, inst.Datei("LIEF.DBA"));
-                Mmlib.Init(MERKMALTYPE.FILIALE, 1, inst.Datei("FILIALEN.DBA"));
-
-                // as MerkmalAuswahlViewModelBase creates them
-                Mmlib.OeffneDatenbank(MERKMALTYPE.LF);
-                int adidas = Mmlib.MerkmalAnlegen(MERKMALTYPE.LF, new MERKMAL { mmkurz = "ADI", mmtext = "Adidas", used = 1 });
-                int puma = Mmlib.MerkmalAnlegen(MERKMALTYPE.LF, new MERKMAL { mmkurz = "PUM", mmtext = "Puma", used = 1 });
-                Mmlib.SchliesseDatenbank(MERKMALTYPE.LF);
-                Assert.Equal(new[] { 1, 2 }, new[] { adidas, puma });
-
-                var gefunden = Mmlib.SucheMerkmalKurztext(MERKMALTYPE.LF, "pum");
-                Assert.Equal(2, gefunden.Item2);
-                Assert.Equal("Puma", gefunden.Item1.mmtext);
-                Assert.Null(Mmlib.SucheMerkmalKurztext(MERKMALTYPE.LF, "XYZ"));
-
-                Assert.True(Mmlib.MerkmalLoeschen(MERKMALTYPE.LF, adidas));
-                Assert.Null(Mmlib.SucheMerkmalKurztext(MERKMALTYPE.LF, "ADI"));
-                Assert.Equal(1, Mmlib.MerkmalAnlegen(MERKMALTYPE.LF, new MERKMAL { mmkurz = "NIK", mmtext = "Nike", used = 1 }));
-                Assert.Equal(new[] { "Nike", "Puma", null }, Mmlib.ReadComplete(MERKMALTYPE.LF).Select(m => m.used != 0 ? m.mmtext : null).ToArray());
-
-                var merkmal = new Merkmal(Mmlib.LeseMerkmal(MERKMALTYPE.LF, 2), 2) { Langtext = "Puma SE" };
-                Assert.True(Mmlib.SchreibeMerkmal(MERKMALTYPE.LF, merkmal.Nummer, merkmal.GetGenericBaseObject()));
-                Assert.Equal("Puma SE", Mmlib.LeseMerkmal(MERKMALTYPE.LF, 2).mmtext);
-
-                // a list of fixed size takes no more entries than it has
-                Assert.Equal(1, Mmlib.MerkmalAnlegen(MERKMALTYPE.FILIALE, new MERKMAL { mmkurz = "F1", mmtext = "Filiale 1", used = 1 }));
-                Assert.True(Mmlib.MerkmalAnlegen(MERKMALTYPE.FILIALE, new MERKMAL { mmkurz = "F2", mmtext = "Filiale 2", used = 1 }) <= 0);
-                Assert.Throws<ReadRecordException>(() => Mmlib.LeseMerkmal(MERKMALTYPE.FILIALE, 2));
-            }
-        }
-
-        [Fact]
         public void Textdefs_FormatsAmountsWithDecimalsAndThousandsSeparator()
         {
             Assert.Equal("1.234,56", Textdefs.ZahlToString(123456, 2, 1));

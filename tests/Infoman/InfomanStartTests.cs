@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
-using de.BrileTia.Infoman.DBA.WPF;
 using Xunit;
 
 namespace NetInfoman.Tests.Infoman
@@ -88,35 +87,6 @@ namespace NetInfoman.Tests.Infoman
                 var alle = manager.MmlibFarbe.ReadComplete();
                 Assert.Equal(30, alle.Count);
                 Assert.Equal(new[] { "Blau", "Rot" }, alle.Values.Where(m => m.IsUsed).Select(m => m.md_m.mmtext).ToArray());
-            }
-        }
-
-        [Fact]
-        public void EinzelteilNestedDataLoader_FillsArticleDesignationFeaturesAndExtraDataOverTheRelayDBs()
-        {
-            using (var inst = new InfomanInstallation())
-            {
-                InitConfig.GenerateFromInfomanIni(inst.IniFile).InitializeDBAs(new CacheOptions(), true, true);
-                Mmlib.SchreibeMerkmal(MERKMALTYPE.LIEFERANT, 4, new MERKMAL { mmkurz = "ADI", mmtext = "Adidas", used = 1 });
-                Mmlib.SchreibeMerkmal(MERKMALTYPE.GROESSE, 2, new MERKMAL { mmkurz = "XL", mmtext = "Extra gross", used = 1 });
-                var merkmale = new int[BEZEICHNUNG.MAX_MERKMALE];
-                merkmale[7] = 4;
-                Assert.True(Bezlib.WriteDatensatz(IntPtr.Zero, 3, new BEZEICHNUNGDATENSATZ { bd_b = new BEZEICHNUNG { merkmale = merkmale }, used_or_ende = 9 }));
-                Assert.True(Artlib.WriteArtikel(IntPtr.Zero, 5, new ARTIKEL { used = 1, bezeichnung = 3, kettenanfang = 9, kettenende = 9 }));
-                Assert.True(Teilezus.Write(IntPtr.Zero, 9, new ETZUSATZ { lagerort = "R12" }));
-                Assert.True(EinzelteileDBA.WriteEinzelteil(9, new EINZELTEIL { flags = EINZELTEIL_FLAGS_Short.ET_BENUTZT, artikel = 5, bezeichnung = 3, groesse = 2 }));
-
-                // as EintelteilAnzeigeViewModel loads a part
-                var et = new de.BrileTia.Infoman.DBA.WPF.Einzelteil(DBManagerBase.Current.EinzelteilDB.ReadRecord(9), 9);
-                EinzelteilNestedDataLoader.UseFromCurrentDBManager(l => l.LoadDate(et), new CacheOptions { IsEnabled = true }, true);
-
-                Assert.Equal(9, et.Artikel.Kettenanfang);
-                Assert.Equal(9, et.Bezeichnung.UsedOrEnde);
-                Assert.Equal("Adidas", et.Bezeichnung.MerkmalListe[7].Langtext);
-                Assert.Null(et.Bezeichnung.MerkmalListe[1]);
-                Assert.Equal("XL", et.Groesse.Kurztext);
-                Assert.Equal("R12", et.Zusatz.Lagerort);
-                Assert.Null(et.Kunde);
             }
         }
 

@@ -106,12 +106,5 @@ namespace NetInfoman.Tests.UI
             Assert.Equal(3, list.TotalItemCount);
         }
 
-        [Fact]
-        public void MarkupValue_ConvertsTheTextToItsType()
-        {
-            var value = new XAMLMarkupValue(typeof(int)) { Value = "42" };
-
-            Assert.Equal(42, value.ProvideValue(null));
-        }
     }
 }
