@@ -3,6 +3,7 @@ using System.Linq;
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
 using de.BrileTia.Infoman.DBA.WPF;
+using de.BrileTia.NetInfoman.LieferantenAdressdaten;
 using Xunit;
 
 namespace NetInfoman.Tests.Infoman
@@ -31,6 +32,7 @@ namespace NetInfoman.Tests.Infoman
                 l.Reklamationsadresse = "Service Postfach 9";
                 l.RMAErforderlich = true;
                 l.Kundennummern[2] = "K-7781";
+                l.Konditionen = "30 Tage netto\r\n2 % Skonto";
                 DBManagerBase.Current.LieferantenDB.WriteRecord(l.Nummer, l.GetGenericBaseObject());
 
                 // "new" on the order-address tab: one address for a product group
@@ -41,8 +43,8 @@ namespace NetInfoman.Tests.Infoman
                 Assert.True(ReklaBestDBA.Schreibe(nr, neu.GetGenericBaseObject(), typ));
 
                 var gelesen = new Lieferant(DBManagerBase.Current.LieferantenDB.ReadRecord(4), 4);
-                Assert.Equal(new[] { "Sport AG", "Lager Hafenstr. 1", "Frau Kurz", "Service Postfach 9", "K-7781" },
-                    new[] { gelesen.Firmenname, gelesen.Bestelladresse, gelesen.BestellAP, gelesen.Reklamationsadresse, gelesen.Kundennummern[2] });
+                Assert.Equal(new[] { "Sport AG", "Lager Hafenstr. 1", "Frau Kurz", "Service Postfach 9", "K-7781", "30 Tage netto\r\n2 % Skonto" },
+                    new[] { gelesen.Firmenname, gelesen.Bestelladresse, gelesen.BestellAP, gelesen.Reklamationsadresse, gelesen.Kundennummern[2], gelesen.Konditionen });
                 Assert.True(gelesen.RMAErforderlich);
 
                 // the address lists of the tabs: the supplier's entries of each type
@@ -53,6 +55,28 @@ namespace NetInfoman.Tests.Infoman
                 Assert.Equal("Ski-Abteilung", bestell.Single().Adresse);
                 Assert.Equal("Ski", bestell.Single().Warengruppe.Langtext);
                 Assert.Empty(rekla);
+            }
+        }
+
+        [Fact]
+        public void CsvImport_NameUndOrt_WerdenGespeichert()
+        {
+            using (var inst = new InfomanInstallation())
+            {
+                InitConfig.GenerateFromInfomanIni(inst.IniFile).InitializeDBAs(new CacheOptions(), true, true);
+                Assert.True(Mmlib.SchreibeMerkmal(MERKMALTYPE.LF, 4, new MERKMAL { mmkurz = "SPO", mmtext = "Sport", used = 1 }));
+                Assert.True(LieferantenDBA.SchreibeRecord(4, new LIEFERANT()));
+
+                // as the import's columns do it: the ID loads the supplier, name and town set its feature and record,
+                // the end of the file writes both back
+                var id = new LieferantenAdressEditorAllgemeinExportImportModel.CurrentLieferantenSetterGetter("kuerzel");
+                id.SetFromMerkmal(new Merkmal(Mmlib.LeseMerkmal(MERKMALTYPE.LF, 4), 4));
+                LieferantenAdressEditorAllgemeinExportImportModel.CurrentLieferantenSetterGetter.CurrentMerkmal.Langtext = "Sport GmbH";
+                new LieferantenAdressEditorAllgemeinExportImportModel.PropertyValueSetterGetter("ort", nameof(Lieferant.Ort)).SetValue("Kobe");
+                id.SetFromMerkmal(null);
+
+                Assert.Equal("Sport GmbH", Mmlib.LeseMerkmal(MERKMALTYPE.LF, 4).mmtext);
+                Assert.Equal("Kobe", new Lieferant(DBManagerBase.Current.LieferantenDB.ReadRecord(4), 4).Ort);
             }
         }
 

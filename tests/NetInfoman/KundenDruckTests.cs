@@ -18,7 +18,7 @@ namespace NetInfoman.Tests.NetInfoman
             using (var inst = new InfomanInstallation())
             {
                 InitConfig.GenerateFromInfomanIni(inst.IniFile).InitializeDBAs(new CacheOptions(), true, true);
-                foreach (var code in new[] { "VIP", "", "VIP" })
+                foreach (var code in new[] { "VIP", "", "VIP", "VIP", "VIP", "VIP", "VIP", "VIP", "VIP" })
                 {
                     int nr = Kunddba.NeuerKunde();
                     var k = Kunddba.LeseKunde(nr);
@@ -37,14 +37,15 @@ namespace NetInfoman.Tests.NetInfoman
                     Callback<Func<int, int, int, int, string>>(druck, "IPGetObject"), Callback<Func<bool>>(druck, "IPNeedsNextPage"), Callback<Func<bool>>(druck, "IPNextDetail"));
                 Kunddba.Close();
 
-                // job and page line, the page head, then four labels of 12 lines: two used slots left empty,
-                // customers 1 and 3; customer 2 has no code
+                // job and page line, the page head, then eight labels of 12 lines: two used slots left empty,
+                // customers 1, 3 to 7 (customer 2 has no code); page 2: its head ends with the page number, customers 8, 9
                 var lines = File.ReadAllLines(inst.Datei("drucker.txt"));
-                Assert.Equal(3 + 4 * 12, lines.Length);
+                Assert.Equal(3 + 8 * 12 + 2 + 2 * 12, lines.Length);
                 Assert.Equal("", lines[3 + 12]);
                 Assert.Equal("*000001* 1 136.1 VIP", lines[3 + 2 * 12]);
                 Assert.Equal("Kunde1", lines[3 + 2 * 12 + 1]);
                 Assert.Equal("*000003* 3 136.3 VIP", lines[3 + 3 * 12]);
+                Assert.EndsWith(" 2", lines[3 + 8 * 12 + 1]);
             }
         }
 

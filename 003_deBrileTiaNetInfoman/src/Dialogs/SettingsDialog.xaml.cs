@@ -51,13 +51,13 @@ namespace de.BrileTia.NetInfoman.Dialogs
                     try
                     {
                         // The checkbox state is stored as "1" or "0". An empty field stores null
-                        // for maxage and maxmem.
+                        // for maxage and maxmem; a number is stored whole, as the start reads it.
                         App.StartParameter.LocalIniFile.WriteValue("NetInfoman", "enablecache",
                             Dispatcher.Invoke(() => cacheIsEnabledCheckBox.IsChecked == true ? "1" : "0"));
                         App.StartParameter.LocalIniFile.WriteValue("NetInfoman", "maxage",
-                            Dispatcher.Invoke(() => cacheMaxAgeNumericUpDown.Value?.ToString()));
+                            Dispatcher.Invoke(() => ((int?)cacheMaxAgeNumericUpDown.Value)?.ToString()));
                         App.StartParameter.LocalIniFile.WriteValue("NetInfoman", "maxmem",
-                            Dispatcher.Invoke(() => cacheMaxSizeNumericUpDown.Value?.ToString()));
+                            Dispatcher.Invoke(() => ((int?)cacheMaxSizeNumericUpDown.Value)?.ToString()));
                         // The ini file is read back and the databases are rebuilt, so the new
                         // cache settings apply right away.
                         App.StartParameter.LoadCacheInfoFromIni();

@@ -368,7 +368,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
           return "136." + AktuelleKundennummer;
 
         case 46:
-          return Seite + "";
+          return seite + "";
 
         case 47:
           return ((Datum) Datum).ToString();

@@ -4,12 +4,14 @@ using de.BrileTia.Core.UI;
 using de.BrileTia.Infoman.DBA;
 using de.BrileTia.Metro.Dialogs;
 using de.BrileTia.NetInfoman.Dialogs;
+using de.BrileTia.NetInfoman.EinzelteilAnzeigen;
 
 namespace de.BrileTia.NetInfoman.KundenBearbeiten
 {
     /// <summary>
     /// Purchases of the customer selected in the editor: shows them in
-    /// <see cref="KundenEinkaufeAnzeigen"/> and assigns a sold single part to the customer.
+    /// <see cref="KundenEinkaufeAnzeigen"/>, opens the part display for the part chosen there, and
+    /// assigns a sold single part to the customer.
     /// </summary>
     public class KundenEinkaufeViewModel : NotifyBase
     {
@@ -30,7 +32,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
             {
                 var dialog = new KundenEinkaufeAnzeigen(editor.SelectedNummer);
                 if (dialog.ShowDialog() == true)
-                    SelectedIdent = dialog.SelectedIdent;
+                    new EinzelteilAnzeige(SelectedIdent = dialog.SelectedIdent).Show();
             }));
 
         /// <summary>

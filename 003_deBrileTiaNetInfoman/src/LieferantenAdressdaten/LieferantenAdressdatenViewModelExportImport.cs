@@ -79,6 +79,8 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                                         return true;
                                     });
                                 }
+                                // Lets go of the last supplier, as the import does at its end.
+                                clsg.SetFromMerkmal(null);
 
                             }
                         }
@@ -113,8 +115,7 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                             var curLF = FindIDSetterGetter();
 
                             // The file is read as UTF-8, while the export writes with the
-                            // StreamWriter default. "~^" is not turned back into a line break
-                            // here, so it arrives in the field as it stands.
+                            // StreamWriter default.
                             using (StreamReader br = new StreamReader(new FileStream(d.FileName, FileMode.Open, FileAccess.Read, FileShare.Read), System.Text.Encoding.UTF8))
                             {
                                 int[] indexer = new int[ValueSettersGetters.Count];
@@ -410,7 +411,6 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
             }
             public void SetFromMerkmal(Merkmal mm)
             {
-                CurrentMerkmal = mm;
                 // The database is opened for writing back the previous supplier as well, also when
                 // clearing with null at the end of an import.
                 IntPtr ptr = LieferantenDBA.OpenDBA();
@@ -419,9 +419,13 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                 try
                 {
                     // The previous supplier is always written back before switching, whether or
-                    // not any value was changed.
+                    // not any value was changed, with its feature entry (the name column).
                     if (CurrentLieferant != null)//Save last state
+                    {
                         LieferantenDBA.WriteRecord(ptr, CurrentLieferant.Nummer, CurrentLieferant.GetGenericBaseObject());
+                        Mmlib.SchreibeMerkmal(MERKMALTYPE.LF, CurrentMerkmal.Nummer, CurrentMerkmal.GetGenericBaseObject());
+                    }
+                    CurrentMerkmal = mm;
 
                     //Create new Record
                     if (mm != null)

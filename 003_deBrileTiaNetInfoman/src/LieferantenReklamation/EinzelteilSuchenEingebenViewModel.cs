@@ -73,8 +73,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
             }
         }
         /// <summary>
-        /// OK requires a typed or selected part number; a selection in the list alone is not
-        /// checked.
+        /// OK requires a part number, typed or taken from the part selected in the list.
         /// </summary>
         public bool OkEnabled { get => !string.IsNullOrWhiteSpace(Identnummer); }
 
@@ -93,6 +92,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
             set
             {
                 _SelectedEinzelteil = value;
+                if (value != null) Identnummer = value.Nummer.ToString();
                 RaisePropertyChanged("SelectedEinzelteil");
             }
         }

@@ -121,13 +121,13 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 
         public IList<Merkmal> Filialen => _Filialen ?? (_Filialen = MerkmalListe(MERKMALTYPE.FILIALE));
 
-        public Array Rueckrufarten => Enum.GetValues(typeof(de.BrileTia.Infoman.KassenDB.REPARATUR_RUECKINFO));
+        public Array Rueckrufarten => Enum.GetValues(typeof(de.BrileTia.Infoman.KassenDB.REPARATUR_RUECKINFO)).Cast<object>().Distinct().ToArray();
 
-        public Array Kundenstatus => Enum.GetValues(typeof(LIEFREKLA_KUNDENSTATUS));
+        public Array Kundenstatus => Enum.GetValues(typeof(LIEFREKLA_KUNDENSTATUS)).Cast<object>().Distinct().ToArray();
 
-        public Array Lieferantenstatus => Enum.GetValues(typeof(LIEFREKLA_LIEFERANTSTATUS));
+        public Array Lieferantenstatus => Enum.GetValues(typeof(LIEFREKLA_LIEFERANTSTATUS)).Cast<object>().Distinct().ToArray();
 
-        public Array RMABitten => Enum.GetValues(typeof(LIEFREKLA_RMABITTE));
+        public Array RMABitten => Enum.GetValues(typeof(LIEFREKLA_RMABITTE)).Cast<object>().Distinct().ToArray();
 
         /// <summary>Reads all claims of the claims folder.</summary>
         public ICommand Laden

@@ -244,9 +244,9 @@ namespace de.BrileTia.NetInfoman.Reparaturen
                 case ReparaturDruckFields.KASSENR:
                 {
                     // Till number from the start configuration, zero-padded to three digits, e.g.
-                    // 7 gives 007; longer numbers stay as they are.
-                    result = App.StartParameter.InitConfig.KassenDBInfo.Kassennummer.ToString().PadLeft(3,
-                        '0');
+                    // 7 gives 007; longer numbers stay as they are; empty in back office (no till).
+                    result = App.StartParameter.InitConfig.KassenDBInfo?.Kassennummer.ToString().PadLeft(3,
+                        '0') ?? string.Empty;
                     break;
                 }
                 case ReparaturDruckFields.KASSIERERNAME:

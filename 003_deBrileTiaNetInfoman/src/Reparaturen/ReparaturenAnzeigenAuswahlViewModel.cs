@@ -248,7 +248,7 @@ namespace de.BrileTia.NetInfoman.Reparaturen
                             }
                             catch (Exception exc)
                             {
-                                MetroMessageBox.Show(App.FindString("fehlerBeimDruck", exc.Message), App.FindString("fehler"));
+                                MetroMessageBox.Show(App.FindString("reparaturKannNichtGepeichertWerden", exc.Message), App.FindString("fehler"));
                             }
                         });
                 return _ReparaturDrucken;

@@ -23,12 +23,12 @@ namespace de.BrileTia.Infoman.DBA.WPF
         }
 
         /// <summary>
-        /// The claimed single parts (ident numbers, 0 = none).
+        /// The claimed single parts (ident numbers, 0 = none); a set stores a copy, so bound lists refresh.
         /// </summary>
         public int[] ReklamierteIdentnummern
         {
             get { return InternesItem.lIdentnummern; }
-            set { InternesItem.lIdentnummern = value; RaisePropertyChanged(nameof(ReklamierteIdentnummern)); }
+            set { InternesItem.lIdentnummern = (int[])value.Clone(); RaisePropertyChanged(nameof(ReklamierteIdentnummern)); }
         }
 
         public int Kundennummer

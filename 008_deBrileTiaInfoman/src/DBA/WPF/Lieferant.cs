@@ -254,7 +254,7 @@ namespace de.BrileTia.Infoman.DBA.WPF
         public string Konditionen
         {
             get { return InternesItem.konditionen; }
-            set { InternesItem.konditionen = PrepareString(value, 127); RaisePropertyChanged(nameof(Konditionen)); }
+            set { InternesItem.konditionen = ClampStringLength(value, 127); RaisePropertyChanged(nameof(Konditionen)); }
         }
 
         public bool RMAErforderlich
