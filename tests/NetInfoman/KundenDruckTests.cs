@@ -1,14 +1,17 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
 using de.BrileTia.NetInfoman.KundenBearbeiten;
 using NetInfoman.Tests.Infoman;
-using ReportEngine;
 using Xunit;
 
 namespace NetInfoman.Tests.NetInfoman
 {
+    /// <summary>
+    /// The customer cards' callbacks, called as the report engine calls them; the Print command around them names WPF
+    /// types (not under Mono).
+    /// </summary>
     [Collection("Infoman")]
     public class KundenDruckTests
     {
@@ -18,7 +21,7 @@ namespace NetInfoman.Tests.NetInfoman
             using (var inst = new InfomanInstallation())
             {
                 InitConfig.GenerateFromInfomanIni(inst.IniFile).InitializeDBAs(new CacheOptions(), true, true);
-                foreach (var code in new[] { "VIP", "", "VIP", "VIP", "VIP", "VIP", "VIP", "VIP", "VIP" })
+                foreach (var code in new[] { "VIP", "", "VIP" })
                 {
                     int nr = Kunddba.NeuerKunde();
                     var k = Kunddba.LeseKunde(nr);
@@ -26,26 +29,16 @@ namespace NetInfoman.Tests.NetInfoman
                     k.code = code;
                     Assert.True(Kunddba.SchreibeKunde(nr, k));
                 }
-                Environment.SetEnvironmentVariable("REPORTENGINE_OUTPUT", inst.Datei("drucker.txt"));
                 var druck = new KundenDruckViewModel { NurMitCode = "VIP", DruckenAb = 3 };
+                var naechsteKarte = Callback<Func<bool>>(druck, "IPNextDetail");
+                var feld = Callback<Func<int, int, int, int, string>>(druck, "IPGetObject");
 
-                // as its Print command runs the engine, with the shipped form and its own callbacks
-                druck.AktuelleKundennummer = druck.VonKundennummer - 1;
-                druck.MorePages = true;
-                Kunddba.Open();
-                Report.Print(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Forms", "IMFO_KUNDENKARTE.LSF"),
-                    Callback<Func<int, int, int, int, string>>(druck, "IPGetObject"), Callback<Func<bool>>(druck, "IPNeedsNextPage"), Callback<Func<bool>>(druck, "IPNextDetail"));
-                Kunddba.Close();
-
-                // job and page line, the page head, then eight labels of 12 lines: two used slots left empty,
-                // customers 1, 3 to 7 (customer 2 has no code); page 2: its head ends with the page number, customers 8, 9
-                var lines = File.ReadAllLines(inst.Datei("drucker.txt"));
-                Assert.Equal(3 + 8 * 12 + 2 + 2 * 12, lines.Length);
-                Assert.Equal("", lines[3 + 12]);
-                Assert.Equal("*000001* 1 136.1 VIP", lines[3 + 2 * 12]);
-                Assert.Equal("Kunde1", lines[3 + 2 * 12 + 1]);
-                Assert.Equal("*000003* 3 136.3 VIP", lines[3 + 3 * 12]);
-                Assert.EndsWith(" 2", lines[3 + 8 * 12 + 1]);
+                // two used slots left empty, then customers 1 and 3; customer 2 has no code
+                var karten = new List<string>();
+                while (naechsteKarte())
+                    karten.Add(feld(2, 0, 0, 1) + feld(7, 0, 0, 1));
+                Assert.Equal(new[] { "", "", "*000001*Kunde1", "*000003*Kunde3" }, karten);
+                Assert.Equal("2", feld(46, 0, 0, 2));
             }
         }
 

@@ -28,7 +28,7 @@ namespace de.BrileTia.Infoman.DBA.WPF
         public int[] ReklamierteIdentnummern
         {
             get { return InternesItem.lIdentnummern; }
-            set { InternesItem.lIdentnummern = (int[])value.Clone(); RaisePropertyChanged(nameof(ReklamierteIdentnummern)); }
+            set { InternesItem.lIdentnummern = (int[])value?.Clone(); RaisePropertyChanged(nameof(ReklamierteIdentnummern)); }
         }
 
         public int Kundennummer
