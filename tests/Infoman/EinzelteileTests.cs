@@ -8,7 +8,7 @@ namespace NetInfoman.Tests.Infoman
     public class EinzelteileTests
     {
         [Fact]
-        public void Einzelteil_VerkauftAnKunden_StehtInDessenKetteUndImBlock()
+        public void Einzelteil_VerkauftAnKunden_StehtInDessenKetteBisZumUmtausch()
         {
             using (var inst = new InfomanInstallation())
             {

@@ -96,18 +96,8 @@ namespace NetInfoman.Tests.Infoman
                 }
                 Assert.Equal(new[] { "Maier", "Huber" }, namen);
 
-                // handed over to a supplier claim
-                LiefReklaDBA.Init(inst.Datei("LIEFREKLA"));
-                int guid = LiefReklaDBA.NeueLieferantenReklamation(3, 0, out string glob, true);
-                var rekla = new LIEFREKLA { lStatus = LIEFREKLA_STATUS.LS_ERFASST, angenommen_in_filiale = 3 };
-                rekla.ReparaturEintragen(new REPARATUR { lReparaturnummer = eins, lKundennummer = 42 });
-                Assert.True(LiefReklaDBA.SchreibeLieferantenReklamation(glob, rekla));
-                Assert.True(ReparaturDBA.PutReklaLink(eins, 3, 0, guid));
-                Assert.True(LiefReklaDBA.SetKassenreparaturnummer(eins, 3, eins, guid));
-                Assert.Equal(1, guid);
-                Assert.Equal(42, LiefReklaDBA.AlleLesen().Single().Item2.lKundennummer);
-                Assert.Equal(2, LiefReklaDBA.NeueLieferantenReklamation(3, 0, out _, false));
-
+                // handed over to supplier claim 1 of branch 3 (the claim's side: LieferantenReklamationModuleTests)
+                Assert.True(ReparaturDBA.PutReklaLink(eins, 3, 0, 1));
                 var rep = new de.BrileTia.Infoman.KassenDB.WPF.Reparatur(ReadRepair(eins));
                 Assert.True(rep.IstAnLieferantenReklauebergeben);
                 rep.ReparaturStatus = REPARATUR_STATUS.REP_ST_BEAUFTRAGT;

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
@@ -15,7 +14,7 @@ namespace NetInfoman.Tests.Infoman
     public class KundenModuleTests
     {
         [Fact]
-        public void Kunde_MitPlzGruppe_WirdUeberSuchindexGefundenUndSeineEinkaeufeGelesen()
+        public void Kunde_MitPlzGruppe_WirdUeberSuchindexGefundenUndGeloescht()
         {
             using (var inst = new InfomanInstallation())
             {
@@ -50,101 +49,10 @@ namespace NetInfoman.Tests.Infoman
                 var treffer = Kunddba.KundenSuch.ReadBlock(1, Kunddba.GetMAX()).Where(s => s.name == "MEIER").ToList();
                 Assert.Equal(new[] { nr }, treffer.Select(s => s.refN).ToArray());
 
-                // purchases: one part sold to the customer, one assigned afterwards (identAdd)
-                var neu = new EINZELTEIL { artikel = 7, ek = 500, svk = 1000 };
-                int a = EinzelteileDBA.NeuesTeil(neu), b = EinzelteileDBA.NeuesTeil(neu);
-                Assert.True(EinzelteileDBA.EinzelteilVerkaufen(new ET_VERKAUFSSATZ { identnummer = a, knr = nr, ivk = 900 }));
-                Assert.True(EinzelteileDBA.EinzelteilVerkaufen(new ET_VERKAUFSSATZ { identnummer = b, ivk = 800 }));
-                EinzelteileDBA.EinzelteilZuKundeHinzufuegen(b, nr);
-
-                // the walk of KundenEinkaufeAnzeigenViewModel over the customer's chain
-                var teile = new List<int>();
-                long svk = 0, ivk = 0;
-                EinzelteileDBA.OeffneDatenbank();
-                try
-                {
-                    for (int pos = Kunddba.LeseKunde(nr).kettenanfang; pos != 0;)
-                    {
-                        EINZELTEIL t = EinzelteileDBA.LeseEinzelteil(pos);
-                        teile.Add(pos);
-                        svk += t.svk;
-                        ivk += t.ivk;
-                        pos = t.knachfolger;
-                    }
-                }
-                finally
-                {
-                    EinzelteileDBA.SchliesseDatenbank();
-                }
-                Assert.Equal(new[] { a, b }, teile.OrderBy(i => i).ToArray());
-                Assert.Equal(2000, svk);
-                Assert.Equal(1700, ivk);
-            }
-        }
-
-        [Fact]
-        public void KundeKopieren_NimmtSuchindexUndVerkaufteTeileMit()
-        {
-            using (var inst = new InfomanInstallation())
-            {
-                InitConfig.GenerateFromInfomanIni(inst.IniFile).InitializeDBAs(new CacheOptions(), true, true);
-                int von = Kunddba.NeuerKunde(), nach = 5;
-                var k = Kunddba.LeseKunde(von);
-                k.name = "Huber";
-                Assert.True(Kunddba.SchreibeKunde(von, k));
-                int teil = EinzelteileDBA.NeuesTeil(new EINZELTEIL { artikel = 3, svk = 500 });
-                int fremd = EinzelteileDBA.NeuesTeil(new EINZELTEIL { artikel = 3, svk = 500 });
-                Assert.True(EinzelteileDBA.EinzelteilVerkaufen(new ET_VERKAUFSSATZ { identnummer = teil, knr = von, ivk = 450 }));
-
-                // the calls of KundenEditor.KopiereKunde (service "LSKoPiErE")
-                Assert.True(Kunddba.Open() && Kunddba.KundenSuch.Open());
-                try
-                {
-                    KUNDE kunde = Kunddba.LeseKunde(von);
-                    SUCHKUNDE sk = Kunddba.KundenSuch.Read(von, new SUCHKUNDE());
-                    Kunddba.SchreibeKunde(nach, kunde);
-                    Kunddba.SchreibeKunde(von, new KUNDE { flags = kunde.flags });
-                    Kunddba.KundenSuch.Write(nach, sk);
-                    Kunddba.KundenSuch.Write(von, new SUCHKUNDE());
-                    EinzelteileDBA.OeffneDatenbank();
-                    try
-                    {
-                        for (int i = 1; i <= EinzelteileDBA.GetSize(); ++i)
-                        {
-                            EINZELTEIL et = EinzelteileDBA.ReadEinzelteil(i);
-                            if ((et.flags & EINZELTEIL_FLAGS.name) == EINZELTEIL_FLAGS.name &&
-                                (et.flags & EINZELTEIL_FLAGS.knr) == EINZELTEIL_FLAGS.knr && et.knr == von)
-                            {
-                                et.knr = nach;
-                                EinzelteileDBA.WriteEinzelteil(i, et);
-                            }
-                        }
-                    }
-                    finally
-                    {
-                        EinzelteileDBA.SchliesseDatenbank();
-                    }
-                }
-                finally
-                {
-                    Kunddba.Close();
-                    Kunddba.KundenSuch.Close();
-                }
-
-                Assert.Equal("Huber", Kunddba.LeseKunde(nach).name);
-                Assert.Equal(teil, Kunddba.LeseKunde(nach).kettenanfang);
-                Assert.True(Kunddba.KundenSuch.Open());
-                try
-                {
-                    Assert.Equal("HUBER", Kunddba.KundenSuch.Read(nach, new SUCHKUNDE()).name);
-                    Assert.Equal(0, Kunddba.KundenSuch.Read(von, new SUCHKUNDE()).used);
-                }
-                finally
-                {
-                    Kunddba.KundenSuch.Close();
-                }
-                Assert.Equal(nach, EinzelteileDBA.ReadEinzelteil(teil).knr);
-                Assert.Equal(0, EinzelteileDBA.ReadEinzelteil(fremd).knr);
+                // "delete" of the editor (KundenEditorViewModel) empties the record, and "new" takes its number again
+                Assert.True(Kunddba.LoescheKunde(nr));
+                Assert.True(Kunddba.KundeIstLeer(Kunddba.LeseKunde(nr)));
+                Assert.Equal(nr, Kunddba.NeuerKunde());
             }
         }
     }

@@ -82,7 +82,7 @@ namespace NetInfoman.Tests.Infoman
         }
 
         [Fact]
-        public void Paketdienst_Bearbeitet_BleibtBelegtUndWirdMitNeuenWertenGelesen()
+        public void Paketdienst_BearbeitetUndGeloescht_BelegtSeineNummerUndGibtSieFrei()
         {
             using (var inst = new InfomanInstallation())
             {
@@ -99,6 +99,11 @@ namespace NetInfoman.Tests.Infoman
                 var alle = Paketdba.AlleLesen();
                 Assert.Equal(nr + ":DHL Express:0228 1234", string.Join(",", alle.Select(t => t.Item2 + ":" + t.Item1.sVersender + ":" + t.Item1.sTelefon)));
                 Assert.NotEqual(nr, Paketdba.LeerenPaketdienstErmitteln());
+
+                // "delete" frees its number again
+                Assert.True(Paketdba.Loeschen(nr));
+                Assert.Empty(Paketdba.AlleLesen());
+                Assert.Equal(nr, Paketdba.LeerenPaketdienstErmitteln());
             }
         }
     }
