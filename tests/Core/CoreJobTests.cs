@@ -177,6 +177,27 @@ namespace NetInfoman.Tests.Core
         }
 
         [Fact]
+        public void Crash_AnUnhandledException_CollectsTheModuleListForTheReport()
+        {
+            CollectCrashInformationEventArgs report = null;
+            EventHandler<CollectCrashInformationEventArgs> keep = (s, e) => report = e;
+            Crash.CrashInfoCollected += keep;
+            try
+            {
+                // the handler RegisterCrashHandler puts on the AppDomain, raised as an unhandled exception raises it
+                typeof(Crash).GetMethod("CurrentDomain_UnhandledException", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                    .Invoke(null, new object[] { null, new UnhandledExceptionEventArgs(new InvalidOperationException("boom"), false) });
+            }
+            finally
+            {
+                Crash.CrashInfoCollected -= keep;
+            }
+
+            Assert.Equal("boom", report.Exception.Message);
+            Assert.Contains(report.CrashInformation, i => i.Name == "Modules.txt" && i.Data.Length > 0);
+        }
+
+        [Fact]
         public void LSPath_ExtractsThePathOfARunArgument()
         {
             Assert.Equal("C:\\Program Files\\app.exe", LSPath.ExtractPathFromRunArgument("\"C:\\Program Files\\app.exe\" /min"));
