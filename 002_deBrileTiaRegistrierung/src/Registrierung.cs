@@ -11,7 +11,12 @@ namespace de.BrileTia.Registrierung
 {
     static class Registrierung
     {
-        public static string RegistrierungsServerAdresse => Environment.GetEnvironmentVariable("REGISTRIERUNGSSERVER") ?? "https://registrierung.example";
+        // Only a Debug build (tests, runs against stubs/LicenceServer) takes the address from the environment.
+        public static string RegistrierungsServerAdresse =>
+#if DEBUG
+            Environment.GetEnvironmentVariable("REGISTRIERUNGSSERVER") ??
+#endif
+            "https://registrierung.example";
         public static readonly TraceSource TraceSource = new TraceSource("Registrierung", SourceLevels.Warning);
 
         static Registrierung()

@@ -25,6 +25,8 @@ namespace de.BrileTia.NetInfoman.Controls
 
         public NetInfomanWindow()
         {
+            // The program's font size (App.xaml, replaced by the fontsize start parameter).
+            SetResourceReference(FontSizeProperty, "FontSizeKey");
             var commands = new WindowCommands();
             if (GetType().IsDefined(typeof(AboutButtonAttribute), true))
                 commands.Items.Add(CommandButton("?", "ueber", () => AboutAction?.Invoke()));

@@ -27,7 +27,7 @@ namespace de.BrileTia.NetInfoman
     /// <summary>
     /// Interaction logic for App.xaml
     /// </summary>
-    public partial class App : Application
+    public partial class App : Application, IMetroStringReporter
     {
         #region Constants
 
@@ -90,6 +90,14 @@ namespace de.BrileTia.NetInfoman
         public static string FindString(string key, params object[] param)
         {
             return string.Format(Current.TryFindResource(key)?.ToString() ?? "", param);
+        }
+
+        /// <summary>
+        /// The button texts of the Metro dialogs (MetroMessageBox, ProgressDialog), keys "metroOk", "metroCancel", ….
+        /// </summary>
+        public string GetString(MetroString key)
+        {
+            return FindString("metro" + key);
         }
 
         /// <summary>
@@ -192,7 +200,7 @@ namespace de.BrileTia.NetInfoman
                 var regForm = Registrierung.Net45.Registrierung.GetRegForm(Registrierung.ApplicationNames.INFOMAN);
                 var regStatus = Registrierung.Net45.Registrierung.RegistrierungPruefenUndNotfallsRegistrieren(regForm, true);
                 Registrierung.Net45.Registrierung.GetMessageTextFromStatus(regStatus, regForm, out bool regRefused);
-                if (regStatus == null || regStatus.Status == Registrierung.Status.Init || regRefused)
+                if (regStatus == null || regStatus.Status == Registrierung.Status.Init || regStatus.Status == Registrierung.Status.LokaleIniNichtErstellt || regRefused)
                 {
                     if (cloased)
                         SplashScreen.CloseSplashScreen();
@@ -242,9 +250,14 @@ namespace de.BrileTia.NetInfoman
         {
             // Strings loaden
             string culture = CultureInfo.CurrentCulture.Name.ToLower();
-            // The lang command-line argument overrides the system culture.
+            // The lang command-line argument overrides the system culture, also for the libraries'
+            // string loaders (DictionaryResourceLoaderBase), which read the current culture.
             string lang = CommandLineArgument.ValueAs<string>("lang");
-            if (lang != null) culture = lang;
+            if (lang != null)
+            {
+                culture = lang;
+                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.CreateSpecificCulture(lang);
+            }
             // Only the language part is used, so "en-US" and "en" both select the "en-XX"
             // dictionaries. German needs no extra dictionary and loads none.
             int idx = culture.IndexOf('-');

@@ -19,12 +19,12 @@ namespace de.BrileTia.UI
         private static readonly Lazy<TSelf> instance = new Lazy<TSelf>(() => new TSelf());
         private readonly Lazy<ResourceDictionary> dictionary;
 
-        /// <param name="culture">The culture to load; null for the current UI culture.</param>
+        /// <param name="culture">The culture to load; null for the current culture, the one the program sets (NetInfoman: lang=).</param>
         protected DictionaryResourceLoaderBase(Assembly assembly, string path, string filePrefix, CultureInfo culture, string fallbackCulture)
         {
             dictionary = new Lazy<ResourceDictionary>(() =>
             {
-                string name = (culture ?? CultureInfo.CurrentUICulture).Name.ToLowerInvariant();
+                string name = (culture ?? CultureInfo.CurrentCulture).Name.ToLowerInvariant();
                 string start = (path.TrimStart('/') + filePrefix).ToLowerInvariant();
                 string languagePattern = "^" + Regex.Escape(start + name.Split('-')[0]) + @"(-\w+)?\.baml$";
 

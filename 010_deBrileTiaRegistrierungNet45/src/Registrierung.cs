@@ -185,9 +185,11 @@ namespace de.BrileTia.Registrierung.Net45
 			TraceHelper.Enter(new Dictionary<string, object> { { "status", status }, { "tageOhneInternet", offeneTage } });
 			switch (status?.Status)
 			{
-				// These states yield no message, so StatusToMessageBox shows nothing for them.
+				// These states yield no message, so StatusToMessageBox shows nothing for them; an
+				// approved check (OK) is no error.
 				case null:
 				case Status.Init:
+				case Status.OK:
 				case Status.Error_GerätAbgelaufen:
 				case Status.Error_RegistrierungAbgelaufenLokale_ini_nichtErstellt:
 				case Status.Error_KeinOnline:
