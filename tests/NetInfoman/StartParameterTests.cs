@@ -22,8 +22,9 @@ namespace NetInfoman.Tests.NetInfoman
                 Assert.Equal(TimeSpan.FromSeconds(600), sp.CacheOptions.MaxAge);
                 Assert.Equal(50 * 1000 * 1000, sp.CacheOptions.MemoryLimitByte);
 
+                // the layer runs on the INI's files: the first customer of the fresh folder gets number 1
                 sp.InitDatabases();
-                Assert.NotNull(DBManagerBase.Current);
+                Assert.Equal(1, Kunddba.NeuerKunde());
             }
         }
     }

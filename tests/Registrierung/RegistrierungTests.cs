@@ -44,17 +44,6 @@ namespace NetInfoman.Tests.Registrierung
         string RecordFile(IRegForm form) => Path.Combine(form.GetSettingDirectory(), app + ".r");
 
         [Fact]
-        public void Check_AgainstStandIn_IsRefused()
-        {
-            int requests = Server.Requests;
-            StatusResponse status = Reg.RegistrierungPruefen(WriteRecord());
-
-            Assert.Equal(Status.RegistrierungNichtFreigegeben, status.Status);
-            Assert.True(Server.Requests > requests);
-            Assert.Null(Reg.LastModules);
-        }
-
-        [Fact]
         public void Check_WithoutLocalRecord_AsksForRegistration()
         {
             // The server does not know this machine either, so the dialog has to open (J3).
@@ -64,12 +53,15 @@ namespace NetInfoman.Tests.Registrierung
         }
 
         [Fact]
-        public void GraceCounter_GrowsAcrossStarts_AndExpiresPast30()
+        public void Check_AgainstStandIn_IsRefused_GraceCounterGrowsAcrossStartsAndExpiresPast30()
         {
             WriteRecord();
 
-            // Each start reads the record anew, so the counter must come back from the file.
-            Reg.RegistrierungPruefen(Reg.GetRegForm(app));
+            // Each start asks the server, which refuses, and reads the record anew, so the counter must come back from the file.
+            int requests = Server.Requests;
+            Assert.Equal(Status.RegistrierungNichtFreigegeben, Reg.RegistrierungPruefen(Reg.GetRegForm(app)).Status);
+            Assert.True(Server.Requests > requests);
+            Assert.Null(Reg.LastModules);
             Assert.Equal(1, Reg.GetRegForm(app).TageOhneInternet);
             Reg.RegistrierungPruefen(Reg.GetRegForm(app));
             Assert.Equal(2, Reg.GetRegForm(app).TageOhneInternet);
