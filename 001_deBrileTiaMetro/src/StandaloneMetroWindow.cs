@@ -241,9 +241,18 @@ namespace de.BrileTia.Metro
         {
             act.Execute();
             // Setting DialogResult closes a modal window; on a window shown without ShowDialog
-            // this throws.
+            // this throws, so that window is closed directly.
             if (act.CloseAfterExecution)
-                DialogResult = true;
+            {
+                try
+                {
+                    DialogResult = true;
+                }
+                catch (InvalidOperationException)
+                {
+                    Close();
+                }
+            }
 
         }
 
