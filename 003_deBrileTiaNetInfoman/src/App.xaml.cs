@@ -306,7 +306,7 @@ namespace de.BrileTia.NetInfoman
                     Directory.CreateDirectory(dumpDir);
                 // The time-based name gives the .err and .dmp files of one crash the same stem.
                 // Two crashes within the same minute use the same name.
-                var fileName = DateTime.Now.ToString("mm_hh_dd_MM_yyyy");
+                var fileName = DateTime.Now.ToString("mm_HH_dd_MM_yyyy");
                 var path = Path.Combine(dumpDir, fileName + ".err");
                 var memDumpFile = Path.Combine(dumpDir, fileName + ".dmp");
                 memDumpMessage = memDumpFile;
@@ -666,7 +666,7 @@ namespace de.BrileTia.NetInfoman
                     Current = null;
                 };
 
-                Current.Activated += (s, e) =>
+                Current.Loaded += (s, e) =>
                 {
                     isOpen = true;
                 };
@@ -680,9 +680,9 @@ namespace de.BrileTia.NetInfoman
             l.IsBackground = true;
             l.Start();
 
-            // Blocks the calling thread until the splash window has been activated, so status text
-            // set right after this call has a window to go to. If the window is never activated,
-            // this loop never ends.
+            // Blocks the calling thread until the splash window has been loaded, so status text
+            // set right after this call has a window to go to. Loading does not depend on the
+            // window receiving focus.
             while (!isOpen)
             {
                 Thread.Sleep(10);

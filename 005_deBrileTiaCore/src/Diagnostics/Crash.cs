@@ -65,9 +65,9 @@ namespace de.BrileTia.Core.Diagnostics
             if (CrashInfoCollected == null || CrashInfoCollected.GetInvocationList().Length != 1) return;
 
             var saveDir = Debugger.IsAttached ? Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), "CrashReport") : LSPath.GetAppSettingsDirectory("Crash");
-            // The name runs minutes, 12-hour hour, day, month, year, so crashes within the same
+            // The name runs minutes, 24-hour hour, day, month, year, so crashes within the same
             // minute share a folder, and FileMode.Create overwrites same-named files.
-            saveDir = Path.Combine(saveDir, DateTime.Now.ToString("mm_hh_dd_MM_yyyy"));
+            saveDir = Path.Combine(saveDir, DateTime.Now.ToString("mm_HH_dd_MM_yyyy"));
 
             string exceptionHandlerMessage = "An unhandled error has occurred!\r\n\r\n";
 
@@ -118,7 +118,7 @@ namespace de.BrileTia.Core.Diagnostics
                 // under the temp folder.
                 var procName = Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule.FileName);
 
-                var saveFile = Path.Combine(Path.GetTempPath(), "BrileTia", procName, DateTime.Now.ToString("mm_hh_dd_MM_yyyy") + ".dmp");
+                var saveFile = Path.Combine(Path.GetTempPath(), "BrileTia", procName, DateTime.Now.ToString("mm_HH_dd_MM_yyyy") + ".dmp");
                 // Runs on the thread raising UnhandledException, which is the thread whose ID is
                 // used; anything thrown here is swallowed by the caller.
                 if (Memorydump.DumpCurrentException(saveFile))
