@@ -123,15 +123,16 @@ namespace de.BrileTia.NetInfoman
                     if (loadItemsCancelationTokenSource != null)
                         loadItemsCancelationTokenSource.Cancel();
                     loadItemsCancelationTokenSource = new CancellationTokenSource();
+                    var tokenSource = loadItemsCancelationTokenSource;
 
                     Task.Run(() =>
                     {
                         try
                         {
-                            var loadedItems = LoadItems(loadItemsCancelationTokenSource.Token);
-                            // This reads the field, which may already hold a newer source, so an
-                            // older load can also stop here when a newer one has started.
-                            if (loadItemsCancelationTokenSource.IsCancellationRequested)
+                            var loadedItems = LoadItems(tokenSource.Token);
+                            // Each load checks its own source, so an older load stops here when a
+                            // newer one has started.
+                            if (tokenSource.IsCancellationRequested)
                                 return;
                             if (loadedItems != null)
                             {
@@ -327,8 +328,8 @@ namespace de.BrileTia.NetInfoman
         }
 
         /// <summary>
-        /// A SelectedItemChanging handler can veto the change. Even then, UnsavedChanges is cleared
-        /// and SetSelectedItem and SelectedItemChanged still receive the requested value.
+        /// A SelectedItemChanging handler can veto the change. Then the selection and UnsavedChanges
+        /// stay as they are.
         /// </summary>
         private void SetSelectedNumberInternal(int value)
         {
@@ -338,6 +339,11 @@ namespace de.BrileTia.NetInfoman
                 SelectedItemChanging(this, eventArgs);
                 if (!eventArgs.CancelChange)
                     _SelectedNummer = value;
+                else
+                {
+                    RaisePropertyChanged("SelectedNummer");
+                    return;
+                }
             }
             else
                 _SelectedNummer = value;
