@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using de.BrileTia.Metro.Dialogs;
 
 namespace de.BrileTia.NetInfoman.Dialogs
 {
@@ -17,6 +18,7 @@ namespace de.BrileTia.NetInfoman.Dialogs
         /// </summary>
         private bool allowClose = false;
         Action action;
+        private Exception error;
 
         private LoadDialog(Action action)
         {
@@ -25,12 +27,15 @@ namespace de.BrileTia.NetInfoman.Dialogs
         }
 
         /// <summary>
-        /// Blocks the caller until the action has run on a worker thread.
+        /// Blocks the caller until the action has run on a worker thread; an error of the action is
+        /// shown to the user.
         /// </summary>
         public static void ShowLoad(Action action)
         {
             var dialog = new LoadDialog(action);
             dialog.ShowDialog();
+            if (dialog.error != null)
+                MetroMessageBox.Show(App.FindString("fehlerBeimLaden", dialog.error.Message), App.FindString("fehler"), MetroMessageBoxButton.OK);
         }
 
         void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -44,6 +49,8 @@ namespace de.BrileTia.NetInfoman.Dialogs
             // closes.
             var task = Task.Run(action).ContinueWith((t) =>
                 {
+                    if (t.IsFaulted)
+                        error = t.Exception.InnerException ?? t.Exception;
                     allowClose = true;
                     // Close must run on the UI thread, because the continuation runs on a pool
                     // thread.
