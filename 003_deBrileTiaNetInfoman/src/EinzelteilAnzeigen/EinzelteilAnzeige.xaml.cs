@@ -136,18 +136,23 @@ namespace de.BrileTia.NetInfoman.EinzelteilAnzeigen
             footer.Visibility = Visibility.Collapsed;
             // Waits until the dispatcher is idle, so layout and render have applied the new size
             // and hidden footer before the visual is captured.
-            Dispatcher.Invoke(new Action(() => { }), DispatcherPriority.ContextIdle, null);
-            printDialog.PrintVisual(this.Content as Visual, "NetInfoman ET " + vModel.SelectedEinzelteilNummer);
-
-            // The saved values are restored in reverse order. MinWidth and MinHeight go back
-            // before Width and Height so the old size is not clamped.
-            this.SizeToContent = sizeToContent;
-            this.Background = background;
-            this.MinWidth = minWidth;
-            this.MinHeight = minHeight;
-            this.Width = width;
-            this.Height = height;
-            footer.Visibility = Visibility.Visible;
+            try
+            {
+                Dispatcher.Invoke(new Action(() => { }), DispatcherPriority.ContextIdle, null);
+                printDialog.PrintVisual(this.Content as Visual, "NetInfoman ET " + vModel.SelectedEinzelteilNummer);
+            }
+            finally
+            {
+                // The saved values are restored in reverse order. MinWidth and MinHeight go back
+                // before Width and Height so the old size is not clamped.
+                this.SizeToContent = sizeToContent;
+                this.Background = background;
+                this.MinWidth = minWidth;
+                this.MinHeight = minHeight;
+                this.Width = width;
+                this.Height = height;
+                footer.Visibility = Visibility.Visible;
+            }
         }
 
         private void Print_Click(object sender, RoutedEventArgs e)
