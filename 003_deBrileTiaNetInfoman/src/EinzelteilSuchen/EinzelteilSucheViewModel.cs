@@ -136,6 +136,11 @@ namespace de.BrileTia.NetInfoman.EinzelteilSuchen
                                         // subsets when the limit is reached.
                                         Parallel.ForEach(DBs.Einzelteile, (entry, state) =>
                                         {
+                                            if (progress.IsCanceled)
+                                            {
+                                                state.Break();
+                                                return;
+                                            }
                                             EINZELTEIL einzelteil = entry.Value;
                                             if (einzelteil.IsUsed)
                                             {
@@ -145,10 +150,9 @@ namespace de.BrileTia.NetInfoman.EinzelteilSuchen
                                                 {
                                                     lock (listAddLock)
                                                     {
-                                                        // After cancel, hits are no longer added, but the
-                                                        // loop keeps running to the end, because nothing
-                                                        // here breaks it on cancel.
-                                                        if (!progress.IsCanceled)
+                                                        // After cancel, hits are no longer added, and the
+                                                        // loop is stopped at the start of the next iteration.
+                                                        if (!progress.IsCanceled && (AnzeigeLimit == null || liste.Count < AnzeigeLimit))
                                                             liste.Add(item);
 
                                                         // The limit check sits inside the same lock as Add
