@@ -219,7 +219,13 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                 {
                     TextRange range = new TextRange(additionalTextInformation.Document.ContentStart, additionalTextInformation.Document.ContentEnd);
                     // An empty document is not written, so no empty rtf file is created for it.
-                    if (range.IsEmpty) return;
+                    // A file saved earlier for this supplier is removed instead.
+                    if (range.IsEmpty)
+                    {
+                        string emptyPath = GetLieferantenTextPath(kurztext);
+                        if (File.Exists(emptyPath)) File.Delete(emptyPath);
+                        return;
+                    }
 
                     string path = GetLieferantenTextPath(kurztext);
                     string dir = Path.GetDirectoryName(path);
