@@ -557,6 +557,11 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
 
         {
             _Adressen = new ObservableCollection<ReklaBest>();
+            var loading = _Adressen;
+
+            // The supplier number is read once before the scan, so a supplier switch
+            // during loading does not mix records from two suppliers.
+            int compToID = labvm.SelectedSupplier.Nummer;
 
             System.Threading.Tasks.Task.Run(() =>
             {
@@ -568,20 +573,19 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                     // product group made of the empty-combobox and main-address texts.
                     tmp.Add(new LieferantenAdressRelay(labvm, adrType, 0) { Warengruppe = new Merkmal() { Kurztext = App.FindString("comboboxLeer"), Langtext = App.FindString("hauptadresse") } });
 
-                    // The supplier number is read once before the scan, so a supplier switch
-                    // during loading does not mix records from two suppliers.
-                    int compToID = labvm.SelectedSupplier.Nummer;
-
                     ReklaBestDBA.MitAllen((i, rb) =>
                     {
                         if (rb.lLieferantID == compToID)
                             tmp.Add(new ReklaBest(rb, i));
                     }, adrType);
 
-                    // Assigned through the property from the worker thread, so binding clients are
-                    // notified. A load that finishes after a supplier switch can overwrite the
-                    // list that was reset.
-                    Adressen = tmp;
+                    // Assigned through the property on the UI thread, so binding clients are
+                    // notified. A load that finishes after a supplier switch is discarded.
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        if (ReferenceEquals(_Adressen, loading))
+                            Adressen = tmp;
+                    });
                 }
                 catch (Exception ex)
                 {
