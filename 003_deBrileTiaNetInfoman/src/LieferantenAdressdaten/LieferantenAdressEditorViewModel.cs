@@ -48,6 +48,8 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
         private Lieferant _SelectedSupplier;
         private LieferantenAdressEditorAdressenViewModel _Vertreteradressen;
         private LieferantenAdressEditorWeitresViewModel _Weiteres;
+        private int _LadeVersion;
+        private readonly object _LadeLock = new object();
 
         public LieferantenAdressEditorAllgemeinViewModel Allgemein
         {
@@ -273,11 +275,18 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
         private void LieferantenadressdatenBearbeitenViewModel_SelectedItemChanging(object sender, SelectionChangingEventArgs<Merkmal> e)
         {
             // Laden jetzt im Backgroundthread.
+            int version = System.Threading.Interlocked.Increment(ref _LadeVersion);
             Task.Run(new Action(() =>
             {
                 try
                 {
-                    this.SelectedSupplier = new Lieferant(DBManagerBase.Current.LieferantenDB.ReadRecord(e.Number), e.Number);
+                    var geladen = new Lieferant(DBManagerBase.Current.LieferantenDB.ReadRecord(e.Number), e.Number);
+                    // Only the most recent selection may set the supplier.
+                    lock (_LadeLock)
+                    {
+                        if (version == System.Threading.Volatile.Read(ref _LadeVersion))
+                            this.SelectedSupplier = geladen;
+                    }
                 }
                 catch (Exception ex)
                 {
