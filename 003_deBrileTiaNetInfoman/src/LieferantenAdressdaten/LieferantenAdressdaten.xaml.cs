@@ -43,6 +43,7 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
             {
                 _BaseDirectory = value;
                 RaisePropertyChanged(nameof(BaseDirectory));
+                RaisePropertyChanged(nameof(VollerDateiname));
                 // Changing the directory discards the cached preview so it is loaded again from
                 // the new path.
                 Image = null;
