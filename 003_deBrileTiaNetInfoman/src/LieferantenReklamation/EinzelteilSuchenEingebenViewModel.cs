@@ -139,11 +139,12 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
             // Cancels a load still running for earlier settings before starting a new one.
             CancelLoading();
             cancelTokenSource = new CancellationTokenSource();
+            CancellationToken loadToken = cancelTokenSource.Token;
             Task.Factory.StartNew(() =>
             {
-                // The token is read from the field inside the task, so a source created by a later
-                // reload is the one checked here.
-                CancellationToken token = cancelTokenSource.Token;
+                // The token is taken before the task starts, so each load checks only its own
+                // source, even after a later reload has created a new one.
+                CancellationToken token = loadToken;
                 MaxProgress = LSInfomanDBA.EinzelteileDBA.GetSize();
                 IntPtr ptrET = LSInfomanDBA.EinzelteileDBA.OeffneDatenbank();
                 IntPtr ptrBez = LSInfomanDBA.Bezlib.OeffneDatebank();
