@@ -24,6 +24,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
         private bool? _SerienNummernBetireb;
 
         private LieferantenreklamationBearbeitenViewModel lieferantenreklamationBearbeitenViewModel;
+        private INotifyPropertyChanged _abonnierteLiefRekla;
 
         public LieferantenReklamationArtikel(LieferantenreklamationBearbeitenViewModel lieferantenreklamationBearbeitenViewModel)
         {
@@ -319,10 +320,13 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 
         private void LieferantenreklamationBearbeitenViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // A new complaint record drops the old settings, subscribes to the new record and
-            // reloads the settings without the confirmation prompt.
+            // A new complaint record drops the old settings and record, subscribes to the new
+            // record and reloads the settings without the confirmation prompt.
             if (e.PropertyName == "SelectedLiefRekla")
             {
+                if (_abonnierteLiefRekla != null)
+                    _abonnierteLiefRekla.PropertyChanged -= SelectedLiefRekla_PropertyChanged;
+                _abonnierteLiefRekla = lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla;
                 ReklaBest = null;
                 if (lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla != null)
                 {

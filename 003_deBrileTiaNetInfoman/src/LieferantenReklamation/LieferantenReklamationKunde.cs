@@ -26,6 +26,7 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 		RelayICommand _TextMerkenCommand;
 
 		LieferantenreklamationBearbeitenViewModel lieferantenreklamationBearbeitenViewModel;
+		INotifyPropertyChanged _abonnierteLiefRekla;
 
 		#endregion
 
@@ -206,13 +207,16 @@ namespace de.BrileTia.NetInfoman.LieferantenReklamation
 		{
 			if (e.PropertyName == nameof(LieferantenreklamationBearbeitenViewModel.SelectedLiefRekla))
 			{
+				if (_abonnierteLiefRekla != null)
+					_abonnierteLiefRekla.PropertyChanged -= SelectedLiefRekla_PropertyChanged;
+				_abonnierteLiefRekla = lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla;
 				// A null selection raises nothing, so bound flags keep their last values until a
 				// complaint is selected again.
 				if (lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla != null)
 				{
 					// Detach before attaching so that selecting the same complaint again doesn't
 					// add a second handler and raise every notification twice. Handlers on a
-					// previously selected complaint are never removed here.
+					// previously selected complaint are removed above.
 					lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla.PropertyChanged -= SelectedLiefRekla_PropertyChanged;
 					lieferantenreklamationBearbeitenViewModel.SelectedLiefRekla.PropertyChanged += SelectedLiefRekla_PropertyChanged;
 					// An empty property name tells WPF bindings that every property changed, so
