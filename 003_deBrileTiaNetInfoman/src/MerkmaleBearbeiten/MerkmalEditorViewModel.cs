@@ -261,10 +261,12 @@ namespace de.BrileTia.NetInfoman.MerkmaleBearbeiten
                 {
                     int nr = Mmlib.MerkmalAnlegen(DataBaseSettings.MerkmalListe, itemToSave.GetGenericBaseObject());
                     if (nr > 0)
+                    {
                         success = true;
-                    // The returned number is assigned even on failure, so a failed create leaves
-                    // the entry without the -1 marker.
-                    itemToSave.Nummer = nr;
+                        // The returned number is assigned only on success, so a failed create keeps
+                        // the -1 marker.
+                        itemToSave.Nummer = nr;
+                    }
                 }
                 finally
                 {
