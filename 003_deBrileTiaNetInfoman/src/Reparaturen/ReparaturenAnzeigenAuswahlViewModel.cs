@@ -632,7 +632,8 @@ namespace de.BrileTia.NetInfoman.Reparaturen
                 {
                     SelectedReparatur.ReparaturStatus = REPARATUR_STATUS.REP_ST_BEAUFTRAGT;
 
-                    ReparaturDBA.WriteExisting(SelectedReparatur.Reparaturnummer, SelectedReparatur.GetGenericBaseObject());
+                    if (!ReparaturDBA.WriteExisting(SelectedReparatur.Reparaturnummer, SelectedReparatur.GetGenericBaseObject()))
+                        throw new InfomanException(App.FindString("fehler"));
 
 
 
