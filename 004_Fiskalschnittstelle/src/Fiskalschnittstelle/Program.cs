@@ -167,8 +167,10 @@ namespace Fiskalschnittstelle
                 message = (success ? "1" : "0") + System.Environment.NewLine + message;
                 File.WriteAllText(Settings.OutputFile, message);
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                System.Console.Error.WriteLine(ex.ToString());
+                System.Environment.ExitCode = 1;
             }
         }
 
