@@ -17,6 +17,8 @@ namespace PCSC
 
     public enum SCRState { Empty, Present }
 
+    public enum SCardReaderDisposition { Leave }
+
     public class SCardReaderState
     {
         public SCRState CurrentState { get; internal set; }
@@ -32,6 +34,12 @@ namespace PCSC
         public void Establish(SCardScope scope)
         {
             established = true;
+        }
+
+        public void Release()
+        {
+            Check();
+            established = false;
         }
 
         public string[] GetReaders()
@@ -79,6 +87,15 @@ namespace PCSC
                 return SCardError.ProtocolMismatch;
             card = SCardContext.InsertedCard.Value;
             ActiveProtocol = SCardProtocol.T1;
+            return SCardError.Success;
+        }
+
+        /// <summary>Leaves the card as it is and drops the connection.</summary>
+        public SCardError Disconnect(SCardReaderDisposition disposition)
+        {
+            if (card == null)
+                return SCardError.InvalidHandle;
+            card = null;
             return SCardError.Success;
         }
 

@@ -62,39 +62,49 @@ namespace Fiskalschnittstelle
             var _context = new SCardContext();
             _context.Establish(SCardScope.System);
 
-            string[] readerNames = _context.GetReaders();
-            for (int i = 0; i < readerNames.Length; i++)
+            try
             {
-                var status = _context.GetReaderStatus(readerNames[i]);
-                var state = status.CurrentState;
-
-                if (readerNames[i].ToUpper().Contains("CHERRY") || readerNames[i].ToUpper().Contains("ACS") || readerNames[i].ToUpper().Contains("GEMALTO") || readerNames[i].ToUpper().Contains("FEITIAN"))
+                string[] readerNames = _context.GetReaders();
+                for (int i = 0; i < readerNames.Length; i++)
                 {
-                    System.Console.WriteLine("reader name: " + readerNames[i]);
-                    Reader = new SCardReader(_context);
-                    Reader.Connect(readerNames[i], SCardShareMode.Shared, SCardProtocol.T1);
-                    break;
+                    var status = _context.GetReaderStatus(readerNames[i]);
+                    var state = status.CurrentState;
+
+                    if (readerNames[i].ToUpper().Contains("CHERRY") || readerNames[i].ToUpper().Contains("ACS") || readerNames[i].ToUpper().Contains("GEMALTO") || readerNames[i].ToUpper().Contains("FEITIAN"))
+                    {
+                        System.Console.WriteLine("reader name: " + readerNames[i]);
+                        Reader = new SCardReader(_context);
+                        Reader.Connect(readerNames[i], SCardShareMode.Shared, SCardProtocol.T1);
+                        break;
+                    }
                 }
+
+                if (Reader == null)
+                    throw new System.Exception("Reader not connected");
+
+                if(Reader.IsConnected)
+                    Pci = SCardPCI.GetPci(Reader.ActiveProtocol);
+                else
+                    throw new System.Exception("Card not connected");
+
+
+                var response = this.TransmitApdu(APDU_GETDATA_CARDOSVERSION, null);
+                // Indexes the first two response bytes, so a response shorter than two bytes throws
+                // IndexOutOfRangeException.
+                if (response[0] == 0xC9 && response[1] == 0x03)
+                    this.cardOsVersion = "5.3";
+                else if (response[0] == 0xC9 && response[1] == 0x01)
+                    this.cardOsVersion = "5.0";
+                else
+                    throw new System.Exception("card version not supported");
             }
-
-            if (Reader == null)
-                throw new System.Exception("Reader not connected");
-
-            if(Reader.IsConnected)
-                Pci = SCardPCI.GetPci(Reader.ActiveProtocol);
-            else
-                throw new System.Exception("Card not connected");
-
-
-            var response = this.TransmitApdu(APDU_GETDATA_CARDOSVERSION, null);
-            // Indexes the first two response bytes, so a response shorter than two bytes throws
-            // IndexOutOfRangeException.
-            if (response[0] == 0xC9 && response[1] == 0x03)
-                this.cardOsVersion = "5.3";
-            else if (response[0] == 0xC9 && response[1] == 0x01)
-                this.cardOsVersion = "5.0";
-            else
-                throw new System.Exception("card version not supported");
+            catch
+            {
+                if (Reader != null && Reader.IsConnected)
+                    Reader.Disconnect(SCardReaderDisposition.Leave);
+                _context.Release();
+                throw;
+            }
         }
 
         /// <summary>
