@@ -78,7 +78,7 @@ namespace de.BrileTia.Core
 		{
 			if(other == null){
 				// A null other sorts before every instance.
-				return Int32.MinValue;
+				return 1;
 			}
 			return this.Name.CompareTo(other.Name);
 		}
@@ -86,7 +86,7 @@ namespace de.BrileTia.Core
 		int IComparable.CompareTo(object obj)
 		{
 			// Objects that are not IAboutAssemblyInfo become null here and so compare as
-			// Int32.MinValue.
+			// less than this instance.
 			return this.CompareTo(obj as UI.IAboutAssemblyInfo);
 		}
 	}

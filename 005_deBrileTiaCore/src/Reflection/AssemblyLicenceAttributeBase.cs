@@ -54,11 +54,11 @@ namespace de.BrileTia.Core.Reflection
         /// <returns>A value indicating the relative order of the objects.</returns>
         public int CompareTo(IAboutAssemblyInfo other)
         {
-            // A null argument sorts this entry first; through the object overload, any object that
+            // A null argument sorts before this entry; through the object overload, any object that
             // is not an IAboutAssemblyInfo arrives here as null and is treated the same way.
             if (other == null)
             {
-                return -1;
+                return 1;
             }
 
             // String.CompareTo compares by the current culture, not ordinally.

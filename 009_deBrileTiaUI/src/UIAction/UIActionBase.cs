@@ -13,7 +13,7 @@ namespace de.BrileTia.UI.UIAction
             if (obj is UIActionBase outlookAction)
                 return Info.Name.CompareTo(outlookAction.Info.Name);
 
-            return int.MinValue;
+            return 1;
         }
 
     }
