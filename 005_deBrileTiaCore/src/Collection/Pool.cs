@@ -39,7 +39,7 @@ namespace de.BrileTia.Core.Collection {
             // are currently lent out.
             PoolItems = poolItems.AsImmutable();
             TotalItemsCount = PoolItems.Count();
-            unusedPoolItems = new FixedSizeQueue<TPoolItem>(poolItems);
+            unusedPoolItems = new FixedSizeQueue<TPoolItem>(PoolItems);
             taskWaitQueue = new System.Collections.Generic.Queue<System.Threading.Tasks.TaskCompletionSource<TPoolItemHandle>>();
         }
         #endregion
@@ -92,7 +92,8 @@ namespace de.BrileTia.Core.Collection {
                     if (cancellationToken.HasValue) {
                         // Cancellation only completes the task; the source stays in the queue and
                         // Release skips it later.
-                        cancellationToken.Value.Register(() => tcs.TrySetCanceled());
+                        var registration = cancellationToken.Value.Register(() => tcs.TrySetCanceled());
+                        tcs.Task.ContinueWith(_ => registration.Dispose(), CancellationToken.None, System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously, System.Threading.Tasks.TaskScheduler.Default);
                     }
 
                     taskWaitQueue.Enqueue(tcs);
@@ -272,7 +273,9 @@ namespace de.BrileTia.Core.Collection {
 
             try {
                 var poolItemHandle = MakePoolItemHandle(poolItem);
-                completionSource.SetResult(poolItemHandle);
+                if (!completionSource.TrySetResult(poolItemHandle)) {
+                    poolItemHandle.Dispose();
+                }
             } finally {
                 TraceSource.Exit(nameof(SetTaskCompletionSourceResult));
             }
