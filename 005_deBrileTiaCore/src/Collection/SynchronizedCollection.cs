@@ -64,8 +64,8 @@ namespace de.BrileTia.Core.Collection {
         #endregion
         #region Protected Methods
         /// <summary>
-        /// Called once per watched item, when copying at construction and on every add, replace or
-        /// move source; the result is kept until removed.
+        /// Called once per watched item, when copying at construction or after a reset and on every
+        /// add, replace or move source; the result is kept until removed.
         /// </summary>
         protected abstract T CreateItem(TWatched item);
         #endregion
@@ -204,13 +204,17 @@ namespace de.BrileTia.Core.Collection {
                     break;
 
                 case NotifyCollectionChangedAction.Reset:
-                    // The new list stays empty because the reset carries no items; OnItemRemoved
-                    // runs on the old list after it is detached.
+                    // The new list is refilled from the watched collection because the reset carries
+                    // no items; OnItemRemoved runs on the old list after it is detached.
                     var resetList = internalCollection;
                     internalCollection = new List<T>();
 
                     foreach (var item in resetList) {
                         OnItemRemoved(item);
+                    }
+
+                    foreach (var watchedItem in WatchedCollection) {
+                        internalCollection.Add(CreateItem(watchedItem));
                     }
 
                     CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
