@@ -205,9 +205,9 @@ namespace de.BrileTia.Core
 		public T ValueAs<T>(string key, T defaultValue)
 		{
 			T value;
-			// With bool, TryGetValue always succeeds, so defaultValue is never returned and a
-			// missing key gives false.
-			if (this.TryGetValue(key, out value))
+			// With bool, TryGetValue always succeeds, so a missing key is checked separately to
+			// return defaultValue.
+			if (this.TryGetValue(key, out value) && (typeof(T) != typeof(bool) || this.ContainsKey(key)))
 			{
 				return value;
 			}
