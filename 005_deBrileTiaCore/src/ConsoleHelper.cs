@@ -40,8 +40,9 @@ namespace de.BrileTia.Core
 			if (System.Console.IsOutputRedirected)
 			{
 				sb.Append(' ', spaces);
-				System.Console.Write(spaces);
+				System.Console.Write(sb.ToString() + str.Replace("\n", "\n" + sb.ToString()));
 				System.Console.WriteLine();
+				return;
 			}
             // Available width is the console buffer width minus the indentation; a small buffer
             // makes this zero or negative.
@@ -109,9 +110,6 @@ namespace de.BrileTia.Core
                         AddWordToBuffer();
                     }
                     PrintLine();
-
-					// The cursor moves back up one row.
-					System.Console.CursorTop--;
 				}
 
                 if (str[i] == ' ')
