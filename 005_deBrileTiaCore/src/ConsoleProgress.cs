@@ -239,6 +239,7 @@ namespace de.BrileTia.Core
 				return;
 			}
 			this.isDisposed = true;
+			Console.CancelKeyPress -= this.Console_CancelKeyPress;
 			// Keep signalling until the draw thread sees isDisposed and exits, so it never draws
 			// at the same time as the final draw below.
 			var cThreadSleep = new SpinWait();
@@ -324,7 +325,7 @@ namespace de.BrileTia.Core
 					str.Append('[');
 					// Filled cells scale from percent to width, e.g. 45% of 20 gives 9 '=' and 11
 					// spaces.
-					int leftForChar = (int)Math.Round( per * (BarWidth / 100d));
+					int leftForChar = Math.Min(this.BarWidth, (int)Math.Round( per * (BarWidth / 100d)));
 					str.Append('=', leftForChar);
 					str.Append(' ', this.BarWidth - leftForChar);
 					str.Append("] ");
