@@ -232,8 +232,8 @@ namespace de.BrileTia.Core.Diagnostics {
             [CallerMemberName] string callerMemberName = null,
             [CallerFilePath] string callerFilePath = null,
             [CallerLineNumber] int callerLineNumber = 0) {
-            // The message argument is passed to InternalExit, but InternalExit never writes it
-            // into the record, so it does not appear in the log.
+            // The message argument is passed to InternalExit, which writes it into the record on
+            // a line of its own.
             InternalExit(source,
                 ret: null, // unspecified return value
                 message: message,
@@ -567,6 +567,10 @@ namespace de.BrileTia.Core.Diagnostics {
             // record has the form "Name: value".
             var b = new StringBuilder(callerMemberName, callerMemberName.Length + 100);
             b.Append(": ").Append(ret);
+
+            if (!string.IsNullOrEmpty(message)) {
+                b.AppendLine().Append("\tMessage: ").Append(message);
+            }
 
 
             if (callerLineNumber != 0) {
