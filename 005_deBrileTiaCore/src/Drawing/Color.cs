@@ -143,7 +143,7 @@ namespace de.BrileTia.Core.Drawing
 
         public static float GetLuma(Color c)
         {
-            return (0.2126f * c.R) + (0.7152f * c.G) + (0.0722f * c.B) * (c.A / 255f);
+            return ((0.2126f * c.R) + (0.7152f * c.G) + (0.0722f * c.B)) * (c.A / 255f);
         }
 
         public static bool operator !=(Color l, Color r)
