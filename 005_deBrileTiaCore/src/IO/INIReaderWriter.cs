@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 namespace de.BrileTia.Core.IO
@@ -230,7 +231,9 @@ namespace de.BrileTia.Core.IO
 					return i;
 
 				double d;
-				if (double.TryParse(line, out d))
+				// A dot always separates the decimals; other numbers are read in the current
+				// culture, in which Save writes them.
+				if (double.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out d) || double.TryParse(line, out d))
 					return d;
 			}
 
@@ -305,7 +308,7 @@ namespace de.BrileTia.Core.IO
 			if (start < 0)
 				return;
 
-			string name = line.Substring(0, start);
+			string name = line.Substring(0, start).Trim();
 			name = name.ToUpper();
 			if (IsValidName(name))
 			{
