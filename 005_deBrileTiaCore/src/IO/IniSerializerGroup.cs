@@ -16,22 +16,20 @@ namespace de.BrileTia.Core.IO
 
 		internal void Deserialize(StreamReader s)
 		{
-			// pos is the start of the next unread line, so a section header can be put back for
-			// the caller.
-			var pos = s.BaseStream.Position;
 			while (s.Peek() > 0)
 			{
-				var line = s.ReadLine().Trim();
-
-				if (line.StartsWith("["))
-				{
-					// Rewinding only works if the StreamReader's buffer is dropped too; the base
-					// stream position alone does not reset it.
-					s.BaseStream.Position = pos;
+				// A section header is left unread in the reader for the caller; leading
+				// whitespace is skipped since lines are trimmed anyway.
+				var next = (char)s.Peek();
+				if (next == '[')
 					return;
+				if (char.IsWhiteSpace(next))
+				{
+					s.Read();
+					continue;
 				}
 
-				pos = s.BaseStream.Position;
+				var line = s.ReadLine().Trim();
 
 				var split = line.IndexOf('=');
 
