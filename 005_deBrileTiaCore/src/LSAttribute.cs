@@ -19,9 +19,8 @@ namespace de.BrileTia.Core
 
         public static LSAttribute Get(MemberInfo member, ErrorHandling errorHandling = ErrorHandling.Null)
         {
-            // Asking for the base type LSAttribute matches every derived attribute, so a member
-            // carrying two of them, such as a name and a description, makes GetCustomAttribute
-            // throw AmbiguousMatchException.
+            // Asking for the base type LSAttribute matches every derived attribute, so for a member
+            // carrying two of them, such as a name and a description, the first one found is returned.
             return Get(member, typeof(LSAttribute), errorHandling);
         }
 
@@ -43,7 +42,8 @@ namespace de.BrileTia.Core
 
         private static LSAttribute Get(MemberInfo member, Type attributeType, ErrorHandling errorHandling)
         {
-            var attribute = (LSAttribute)GetCustomAttribute(member, attributeType);
+            var attributes = GetCustomAttributes(member, attributeType);
+            var attribute = attributes.Length > 0 ? (LSAttribute)attributes[0] : null;
             if (attribute != null)
             {
                 return attribute;
