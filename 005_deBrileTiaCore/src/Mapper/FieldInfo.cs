@@ -32,7 +32,7 @@ namespace de.BrileTia.Core.Mapper
             // An accessor stays null when the property lacks it. DirectionIsValid with
             // IgnoreDirection checks CanRead and CanWrite before either accessor is invoked.
             if (Property.CanWrite)
-                SetMethodInfo = Property.GetSetMethod();
+                SetMethodInfo = Property.GetSetMethod(true);
             if (Property.CanRead)
                 GetMethodInfo = Property.GetGetMethod();
 
