@@ -134,10 +134,10 @@ namespace de.BrileTia.Core
         }
 
         /// <summary>
-        /// Integer truncates toward zero and Fraction is the remainder, so 1234 cents gives Integer
-        /// 12 and Fraction 34.
+        /// Integer truncates toward zero and Fraction is the size of the remainder, so 1234 cents
+        /// gives Integer 12 and Fraction 34.
         /// </summary>
-        public byte Fraction { get { return (byte)(value % 100); } }
+        public byte Fraction { get { return (byte)Math.Abs(value % 100); } }
 
         public long Integer { get { return value / 100; } }
 
