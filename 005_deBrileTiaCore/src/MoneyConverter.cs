@@ -93,9 +93,9 @@ namespace de.BrileTia.Core
                         return new Money((decimal)value);
 
                     case TypeCode.String:
-                        // Strings are parsed as a unit amount through Money.Parse, which uses the
-                        // current culture.
-                        return Money.Parse((string)value);
+                        // Strings are parsed as a unit amount in the given culture; a null culture
+                        // goes through Money.Parse, which uses the current culture.
+                        return culture == null ? Money.Parse((string)value) : new Money(decimal.Parse((string)value, culture));
                 }
             }
 
