@@ -225,7 +225,9 @@ namespace de.BrileTia.Core.Parser
         public static unsafe Boolean TryParseNumer(String str, out Int64 result)
         {
             // "12abc" succeeds with 12, while "abc", an empty string and null all fail with 0.
-            return TryParseHelper(str, ParseNumber, out result);
+            var i = 0;
+            result = UnsafeToSafeHelper(str, ParseNumber, ref i);
+            return i > 0 && IsNumber(str[i - 1]);
         }
 
         private static Boolean TryParseHelper<T>(String str, UnsafeToSafeHelperCallbackFunction<T> func, out T result)
