@@ -99,14 +99,15 @@ namespace de.BrileTia.Core.Reflection
                 return;
             }
             var added = false;
-            // The factory runs only when the type is not yet in the dictionary, so the captured
-            // added flag marks a first registration. A repeated Register call for the same type
-            // gets the stored value back and raises no events.
-            var value = list.GetOrAdd(type, t =>
+            // GetActualValue runs only when the type is not yet in the dictionary, and added is set
+            // only when this call stored its value, so it marks a first registration. A repeated
+            // Register call for the same type raises no events.
+            T value;
+            if (!list.TryGetValue(type, out value))
             {
-                added = true;
-                return GetActualValue(attribute, type);
-            });
+                value = GetActualValue(attribute, type);
+                added = list.TryAdd(type, value);
+            }
             if (added)
             {
                 // RegistrationAdded fires before CollectionChanged. Both are raised on the thread
