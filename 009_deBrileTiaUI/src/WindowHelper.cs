@@ -60,7 +60,7 @@ namespace de.BrileTia.UI
     /// left untouched.
     /// </summary>
     public static readonly DependencyProperty CompositionAccentStateProperty = DependencyProperty.RegisterAttached(
-      "CompositionAccentState", typeof(AccentState), typeof(WindowHelper), new PropertyMetadata(AccentState.WINDOWSTATE_ACCENTENABLEDGRADIENT, CompositionAccentStateChanged));
+      "CompositionAccentState", typeof(AccentState), typeof(WindowHelper), new PropertyMetadata(AccentState.Disabled, CompositionAccentStateChanged));
 
     /// <summary>
     /// Turns saving and restoring of the window's state on or off.

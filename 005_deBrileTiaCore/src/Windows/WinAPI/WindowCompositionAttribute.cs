@@ -23,8 +23,8 @@ namespace de.BrileTia.Core.Windows.WinAPI {
         public int AnimationId;
     }
     public enum AccentState {
-        Disabled = 1,
-        Gradient = 0,
+        Disabled = 0,
+        Gradient = 1,
         WINDOWSTATE_ACCENTENABLEDGRADIENT = Gradient,
         TransparentGradient = 2,
         Blurbehind = 3,
