@@ -4,6 +4,7 @@
  * through a StreamReader, while XmlSerializeString decodes the bytes that XmlSerialize returns.
  * Overloads without an Encoding use UTF-8, and every call builds a new XmlSerializer.
  */
+using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
 using System.IO;
@@ -52,9 +53,12 @@ namespace de.BrileTia.Core
                 // throws NullReferenceException here.
                 var serializer = new XmlSerializer(source.GetType(), extraTypes);
 
-                serializer.Serialize(memoryStream, source);
+                serializer.Serialize(writer, source);
+                writer.Flush();
 
-                return memoryStream.ToArray();
+                // The writer starts with the encoding's byte order mark; it is left out, so the bytes
+                // and the decoded string start with the XML declaration.
+                return memoryStream.ToArray().Skip(encoding.GetPreamble().Length).ToArray();
             }
         }
 
