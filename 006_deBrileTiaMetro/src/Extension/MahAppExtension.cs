@@ -76,7 +76,7 @@ namespace de.BrileTia.Metro.Extension
                 var accent = ThemeManager.Accents.FindItem(i => i.Name.Contains("Crimson"));
 
 
-                ThemeManager.ChangeAppStyle(app, accent, theme.Item1);
+                ThemeManager.ChangeAppStyle(app, accent, theme != null ? theme.Item1 : ThemeManager.GetAppTheme("BaseLight"));
 
                 return true;
 
