@@ -190,7 +190,7 @@ namespace de.BrileTia.Infoman.DBA
         [DatenbankName("MMMerkmal5")]
         public DatenbankBase<MERKMALDATENSATZ, DBAHEADER> MmlibMerkmal5 => Merkmale[MERKMALTYPE.MERKMAL5];
 
-        [DatenbankName("MMSauson")]
+        [DatenbankName("MMSaison")]
         public DatenbankBase<MERKMALDATENSATZ, DBAHEADER> MmlibSaison => Merkmale[MERKMALTYPE.SAISON];
 
         [DatenbankName("MMVerkaufer")]
