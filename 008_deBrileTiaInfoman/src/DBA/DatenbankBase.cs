@@ -199,7 +199,7 @@ namespace de.BrileTia.Infoman.DBA {
         }
         public void WriteRecordG(int index, object item) {
             if (!(item is T))
-                throw new ArithmeticException("invalid Type");
+                throw new ArgumentException("invalid Type", nameof(item));
             WriteRecord(index, (T)item);
         }
         #endregion WriteRecord
