@@ -208,7 +208,7 @@ namespace de.BrileTia.Infoman.DBA
 
         protected override DBHandleBase<T, THeader> InternalOpen(FileAccess access, FileShare share, bool ignoreCache)
         {
-            return new FileDBHandle<T, THeader>(this, FileAccess.ReadWrite, FileShare.ReadWrite, ignoreCache);
+            return new FileDBHandle<T, THeader>(this, access, share, ignoreCache);
         }
         #endregion Methods
     }
