@@ -239,7 +239,6 @@ namespace de.BrileTia.Infoman.DBA
                 lock (streamLock)
                 {
                     SetFileStreamPosition(startOffset, false);
-                    it.Reset();
 
                     while (it.MoveNext())
                     {
@@ -255,7 +254,7 @@ namespace de.BrileTia.Infoman.DBA
 
         protected override void InternalWriteHeader(ref THeader header)
         {
-            byte[] data = new byte[Marshal.SizeOf(typeof(DBAHEADER))];
+            byte[] data = new byte[datenbankAsDatenbank.HeaderSize];
             fileStream.Position = 0;
             unsafe
             {
