@@ -40,7 +40,8 @@ namespace de.BrileTia.Infoman.DBA
         /// </summary>
         public override void Close()
         {
-            Functions.Close();
+            lock (accessLock)
+                Functions.Close();
         }
 
         /// <summary>
