@@ -194,6 +194,10 @@ namespace de.BrileTia.Infoman.DBA.WPF
                 {
                     WarengruppeNummer = value.Nummer;
                 }
+                else
+                {
+                    WarengruppeNummer = 0;
+                }
                 RaisePropertyChanged(nameof(Warengruppe));
             }
         }
@@ -204,6 +208,10 @@ namespace de.BrileTia.Infoman.DBA.WPF
             set
             {
                 InternesItem.lWarengruppenID = value;
+                if (_Warengruppe != null && _Warengruppe.Nummer != value)
+                {
+                    _Warengruppe = null;
+                }
                 RaisePropertyChanged(nameof(WarengruppeNummer));
             }
         }
