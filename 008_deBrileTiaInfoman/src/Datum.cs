@@ -317,7 +317,8 @@ namespace de.BrileTia.Infoman
         /// <returns></returns>
         private static Int16 ToDatumShort(Int32 year, Int32 month, Int32 day)
         {
-            // Each field is clamped on its own, so an out-of-range year keeps its month and day.
+            // Each field is clamped on its own, so an out-of-range year keeps its month and day;
+            // the day is then also limited to the length of its month.
             if (year < MinYear)
                 year = MinYear;
             else if (year > MaxYear)
@@ -330,6 +331,8 @@ namespace de.BrileTia.Infoman
                 day = MinDay;
             else if (day > MaxDay)
                 day = MaxDay;
+            if (day > DateTime.DaysInMonth(year, month))
+                day = DateTime.DaysInMonth(year, month);
             // Packs as ((year - 1980) * 16 + month) * 32 + day; for 2020-03-15 that is (40 * 16 +
             // 3) * 32 + 15 = 20591.
             return (Int16)(((year - 1980) * 16 + month) * 32 + day);
