@@ -90,7 +90,7 @@ namespace de.BrileTia.Infoman
         /// </summary>
         public override string Message
         {
-            // The text built below is used only when base.Message yields null; otherwise the
+            // The text built below is used only when no message was given; otherwise the
             // stored message is returned untouched.
             get
             {
@@ -98,7 +98,7 @@ namespace de.BrileTia.Infoman
                 // constructors pass null to the base when the caller supplies only types.
                 String me = base.Message;
                 // Only null is replaced; an empty message is returned as it is.
-                if (me == null)
+                if (me == null || _NoMessage)
                 {
                     // With both types known, for example Int32 and String, the message is
                     // "System.Int32 is not of type System.String!", since formatting a Type writes
@@ -132,7 +132,12 @@ namespace de.BrileTia.Infoman
         /// <param name="actual">Type provided as argument</param>
         /// <param name="wanted">Wanted type. May be null, ignore in that case.</param>
         public WrongTypeException(String message, Type actual, Type wanted)
-            : base(message) { this.ActualType = actual; this.WantedType = wanted; }
+            : base(message) { this.ActualType = actual; this.WantedType = wanted; this._NoMessage = message == null; }
+
+        /// <summary>
+        /// True when the constructor received no message
+        /// </summary>
+        private bool _NoMessage;
 
         /// <summary>
         /// Custom type, wanted type unknown
