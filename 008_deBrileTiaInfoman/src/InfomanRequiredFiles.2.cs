@@ -15,7 +15,7 @@ namespace de.BrileTia.Infoman
         DbaDll = 2,
 
         [InfomanRequiredFilesFileName(FileName = "infoman.ini")]
-        Infoman_Ini = 8,
+        Infoman_Ini = 4,
         [InfomanRequiredFilesFileName(FileName = "IMTEXDEFS.dll")]
         IMTextDefsDll = 8,
 
