@@ -269,9 +269,9 @@ namespace de.BrileTia.Infoman
                             // Path.
                             if ( line.IndexOf( '=' ) > 0 )
                             {
-                                var split = line.Split( '=' );
-                                // Returns only the text between the first and second '=', so
-                                // Conn=a=b gives a, and the value keeps any spaces after the '='.
+                                var split = line.Split( new[] { '=' }, 2 );
+                                // Returns all text after the first '=', so Conn=a=b gives a=b,
+                                // and the value keeps any spaces after the '='.
                                 if ( split[0] == property )
                                     return split[1];
                             }
