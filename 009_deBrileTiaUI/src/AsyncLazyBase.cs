@@ -102,11 +102,11 @@ namespace de.BrileTia.UI
                 }
                 if (exception == null)
                 {
-                    tcs.SetResult(item);
+                    tcs.TrySetResult(item);
                 }
                 else
                 {
-                    tcs.SetException(exception);
+                    tcs.TrySetException(exception);
                 }
                 ItemChanged -= handler;
             };
@@ -114,7 +114,7 @@ namespace de.BrileTia.UI
             this.ItemChanged += handler;
             if (ItemIsLoaded == true)
             {
-                tcs.SetResult(Item);
+                tcs.TrySetResult(Item);
                 ItemChanged -= handler;
             }
             else
@@ -148,7 +148,7 @@ namespace de.BrileTia.UI
             {
                 loaded = false;
             }
-            this.ItemChanged?.Invoke(this, this.Item, loaded, this.IsLoading, ex);
+            this.ItemChanged?.Invoke(this, _Item, loaded, this.IsLoading, ex);
         }
 
         /// <summary>
