@@ -91,7 +91,7 @@ namespace de.BrileTia.UI
 
         private static void IsBluredChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (!(d is UIElement control))
+            if (!(d is UIElement control) || BlurIsDisabled)
             {
                 return;
             }
