@@ -66,9 +66,9 @@ namespace de.BrileTia.UI.Controls
 
             // Column and width settings reuse the panel's properties so their metadata and
             // defaults stay the same as the panel's.
-            MaxColumnsProperty = InputLabelViewerPanel.MaxColumnsProperty.AddOwner(typeof(InputLabel));
-            MaxItemWidthProperty = InputLabelViewerPanel.MaxItemWidthProperty.AddOwner(typeof(InputLabel));
-            MinColumnsProperty = InputLabelViewerPanel.MinColumnsProperty.AddOwner(typeof(InputLabel));
+            MaxColumnsProperty = InputLabelViewerPanel.MaxColumnsProperty.AddOwner(typeof(InputLabelViewer));
+            MaxItemWidthProperty = InputLabelViewerPanel.MaxItemWidthProperty.AddOwner(typeof(InputLabelViewer));
+            MinColumnsProperty = InputLabelViewerPanel.MinColumnsProperty.AddOwner(typeof(InputLabelViewer));
             ParentInputViewerProperty = ParentInputViewerPropertyKey.DependencyProperty;
         }
 
