@@ -34,10 +34,17 @@ namespace de.BrileTia.UI.Controls {
         /// Initializes a new instance of the <see cref="InputLabelViewerPanel"/> class.
         /// </summary>
         public InputLabelViewerPanel() {
-            // The column count is only recomputed on resize and on changes to the three attached
-            // properties, not when children are added or removed, so the child-count cap can lag
-            // until the next resize.
+            // The column count is recomputed on resize, on changes to the three attached
+            // properties and when children are added or removed.
             SizeChanged += InputLabelViewerPanel_SizeChanged;
+        }
+
+        /// <summary>
+        /// Recomputes the column count when children are added or removed.
+        /// </summary>
+        protected override void OnVisualChildrenChanged(DependencyObject visualAdded, DependencyObject visualRemoved) {
+            base.OnVisualChildrenChanged(visualAdded, visualRemoved);
+            InputLabelViewerPanel_SizeChanged(this, null);
         }
 
         /// <summary>
