@@ -25,7 +25,10 @@ namespace de.BrileTia.UI.Converter
             Color result = new Color();
 
             // Alpha
-            result.A = (byte)(1 - (1 - foreGround.A) * (1 - AddColor.A));
+            double foreAlpha = foreGround.A / 255.0;
+            double addAlpha = AddColor.A / 255.0;
+            double resultAlpha = 1 - (1 - foreAlpha) * (1 - addAlpha);
+            result.A = (byte)Math.Round(resultAlpha * 255);
 
             // Alpha = 0
             if (result.A < 0.000001)
@@ -33,9 +36,9 @@ namespace de.BrileTia.UI.Converter
 
             // Each channel weights the foreground by its alpha and the added color by the
             // remaining coverage, divided by the result alpha.
-            result.R = (byte)((foreGround.R * foreGround.A) / result.A + (((AddColor.R * AddColor.A) * (1 - foreGround.A)) / result.A));
-            result.G = (byte)((foreGround.G * foreGround.A) / result.A + (((AddColor.G * AddColor.A) * (1 - foreGround.A)) / result.A));
-            result.B = (byte)((foreGround.B * foreGround.A) / result.A + (((AddColor.B * AddColor.A) * (1 - foreGround.A)) / result.A));
+            result.R = (byte)Math.Round((foreGround.R * foreAlpha) / resultAlpha + (((AddColor.R * addAlpha) * (1 - foreAlpha)) / resultAlpha));
+            result.G = (byte)Math.Round((foreGround.G * foreAlpha) / resultAlpha + (((AddColor.G * addAlpha) * (1 - foreAlpha)) / resultAlpha));
+            result.B = (byte)Math.Round((foreGround.B * foreAlpha) / resultAlpha + (((AddColor.B * addAlpha) * (1 - foreAlpha)) / resultAlpha));
 
             return result;
         }
