@@ -12,7 +12,7 @@ namespace de.BrileTia.UI.Converter
         /// </summary>
         public double Faktor { get; set; } = 1;
 
-        public static readonly ToIEnumerableConverter Instance = new ToIEnumerableConverter();
+        public static readonly DoubleMultiplyConverter Instance = new DoubleMultiplyConverter();
         public static readonly DoubleMultiplyConverter Instance0Dot5 = new DoubleMultiplyConverter { Faktor = 0.5 };
 
         /// <summary>
