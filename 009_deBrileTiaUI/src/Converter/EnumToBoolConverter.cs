@@ -60,8 +60,8 @@ namespace de.BrileTia.UI.Converter
         return DependencyProperty.UnsetValue;
       }
 
-      // Only the whole parameter text is parsed here, not a split name.
-      return Enum.Parse(targetType, parameterString);
+      // Only the first split name of the parameter is parsed here.
+      return Enum.Parse(targetType, parameterString.Split(this.MultiParameterSplitChar)[0]);
     }
   }
 }
