@@ -23,7 +23,7 @@ namespace de.BrileTia.UI.Converter
       {
         // Null counts as a match for reference types and Nullable types, never for other value
         // types.
-        return !parameterType.IsValueType;
+        return !parameterType.IsValueType || Nullable.GetUnderlyingType(parameterType) != null;
       }
 
       return parameterType.IsAssignableFrom(value.GetType());
