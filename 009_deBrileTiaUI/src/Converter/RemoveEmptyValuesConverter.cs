@@ -63,7 +63,7 @@ namespace de.BrileTia.UI.Converter
       }
       else if (valueType.IsGenericType == true)
       {
-        resultType = valueType.GetGenericArguments()[0];
+        resultType = valueType;
       }
 
       // Values that are neither IList nor array throw.
