@@ -16,10 +16,10 @@ namespace de.BrileTia.UI.Converter
 
     public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      // For null the exception object is returned as the value, not thrown.
+      // For null no value is produced, so the target keeps its fallback.
       if(value == null)
       {
-        return new ArgumentNullException(nameof(value));
+        return DependencyProperty.UnsetValue;
       }
 
       Thickness fromThickness;
