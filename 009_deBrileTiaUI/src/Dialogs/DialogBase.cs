@@ -254,8 +254,8 @@ namespace de.BrileTia.UI.Dialogs
             Close(true);
         }
         /// <summary>
-        /// With waitForOpenWindow true this blocks until the window has loaded; the result is true
-        /// in both branches once it returns.
+        /// With waitForOpenWindow true this blocks until an existing, not yet closed window has
+        /// loaded; the result is true in both branches once it returns.
         /// </summary>
         public bool Close(bool waitForOpenWindow)
         {
@@ -264,7 +264,7 @@ namespace de.BrileTia.UI.Dialogs
 
             try
             {
-                if (waitForOpenWindow)
+                if (waitForOpenWindow && Window != null && !IsClosed)
                     ret = WaitForOpenWindow();
                 else
                     ret = true;
