@@ -49,7 +49,7 @@ namespace de.BrileTia.UI
                     element.InputBindings.Remove(binding);
                 }
             }
-            // Setting the value to null, or to anything that is neither InputBinding nor IList,
+            // Setting the value to anything non-null that is neither InputBinding nor IList
             // throws here, and only after the old bindings were already removed.
             if (e.NewValue is InputBinding newBinding)
             {
@@ -62,7 +62,7 @@ namespace de.BrileTia.UI
                     element.InputBindings.Add(binding);
                 }
             }
-            else
+            else if (e.NewValue != null)
                 throw new InvalidCastException(String.Format("{0} is not of type {1} or {2}!", nameof(e.NewValue), typeof(InputBinding), typeof(IList)));
         }
 
