@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 
@@ -34,9 +35,12 @@ namespace de.BrileTia.UI
                 //DataItem holen
                 var itemToValidate = bindingExpArgs.DataItem;
                 //Path holen
-                var propertyName = bindingExpArgs.ParentBinding.Path.Path;
+                var propertyPath = bindingExpArgs.ParentBinding.Path;
                 //Aktuellen Wert ermitteln
-                value = itemToValidate.GetType().GetProperty(propertyName).GetValue(itemToValidate);
+                var evaluator = new FrameworkElement();
+                BindingOperations.SetBinding(evaluator, FrameworkElement.TagProperty, new Binding { Source = itemToValidate, Path = propertyPath, Mode = BindingMode.OneTime });
+                value = evaluator.Tag;
+                BindingOperations.ClearBinding(evaluator, FrameworkElement.TagProperty);
             }
             //else --> Binding an Control
 
