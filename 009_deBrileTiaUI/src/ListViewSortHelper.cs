@@ -140,7 +140,8 @@ namespace de.BrileTia.UI
             else
             {
                 // When turning off before load, nothing was wired yet; a Loaded handler attached
-                // earlier stays attached.
+                // earlier is detached.
+                listView.Loaded -= SortListView_Loaded;
                 if (!listView.IsLoaded)
                     return;
                 GridView gridView = listView.View as GridView;
@@ -280,7 +281,7 @@ namespace de.BrileTia.UI
             if (sortInfo.LastColumnHeader != null)
             {
                 layer = AdornerLayer.GetAdornerLayer(sortInfo.LastColumnHeader);
-                var adornerPrev = layer.GetAdorners(sortInfo.LastColumnHeader).FindItem(a => a is SortAdorner);
+                var adornerPrev = layer?.GetAdorners(sortInfo.LastColumnHeader)?.FindItem(a => a is SortAdorner);
                 sortInfo.LastColumnHeader.Padding = new Thickness(4, 2, 4, 2);
                 if (adornerPrev != null)
                     layer.Remove(adornerPrev);
