@@ -72,8 +72,14 @@ namespace de.BrileTia.UI
 
     private void Source_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-      // A Reset event carries neither NewItems nor OldItems, so clearing the source leaves this
-      // view unchanged.
+      // A Reset event carries neither NewItems nor OldItems, so the view is rebuilt from the source.
+      if (e.Action == NotifyCollectionChangedAction.Reset)
+      {
+        Clear();
+        Refresh();
+        return;
+      }
+
       if (!e.NewItems.IsEmpty())
       {
         foreach (T item in e.NewItems)
