@@ -47,6 +47,7 @@ namespace de.BrileTia.UI
       ObservableCollection<T> coll = getCollection();
 
       int oldIndex = coll.IndexOf(parameter);
+      if (oldIndex < 0) { return; }
       int newIndex = oldIndex + MoveOffset;
       // Clamped, so an offset of 3 from index 1 in a five-item list lands at index 4.
       if (newIndex < 0)
