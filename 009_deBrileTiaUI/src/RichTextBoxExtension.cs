@@ -71,10 +71,10 @@ namespace de.BrileTia.UI
           siblings.InsertAfter(r, new Run(rangeBefore.Text));
 
         // The pointer is taken before the original run is removed.
-        TextPointer end = element.ContentEnd;
+        TextPointer end = element.ElementEnd;
         siblings.Remove(r);
-        // Returns the end of the whole document, not the end of the inserted element.
-        return end.DocumentEnd;
+        // Returns the end of the inserted element.
+        return end;
       }
       else if (range.Start.Parent is Paragraph p)
       {
