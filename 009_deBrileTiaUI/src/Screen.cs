@@ -7,7 +7,7 @@ namespace de.BrileTia.UI
     {
         #region Static Methods
 
-        public static Rect GetPrimaryScreenWorkingArea() { return System.Windows.Forms.Screen.PrimaryScreen.Bounds.ToWPFRect(); }
+        public static Rect GetPrimaryScreenWorkingArea() { return System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.ToWPFRect(); }
 
         public static List<Rect> GetScreenWorkingAreas()
         {
@@ -15,7 +15,7 @@ namespace de.BrileTia.UI
 
             foreach (var screen in System.Windows.Forms.Screen.AllScreens)
             {
-                var rect = screen.Bounds.ToWPFRect();
+                var rect = screen.WorkingArea.ToWPFRect();
                 ret.Add(rect);
             }
             return ret;
