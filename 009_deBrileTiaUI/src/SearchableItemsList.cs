@@ -66,6 +66,8 @@ namespace de.BrileTia.UI
                     items = new ObservableCollection<TItem>();
                     totalItemCount = 0;
                 }
+                if (token.IsCancellationRequested)
+                    return;
                 Items = items;
                 TotalItemCount = totalItemCount;
                 OnLoaded(items);
