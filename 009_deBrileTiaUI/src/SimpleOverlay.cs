@@ -80,6 +80,7 @@ namespace de.BrileTia.UI
 
       if (!customUiElement.IsLoaded)
       {
+        customUiElement.Loaded -= Element_LoadedFireOnce;
         customUiElement.Loaded += Element_LoadedFireOnce;
         return;
       }
