@@ -24,11 +24,13 @@ namespace de.BrileTia.UI
                 snowFlakes.Add(SnowFlake.New(rand));
             }
 
-            // The timer is never stopped, so it keeps this adorner alive and ticking after it is
-            // removed from the layer.
-            var timer = new DispatcherTimer() { Interval = TimeSpan.FromMilliseconds(20) };
+            // The timer is stopped when the adorner is removed from the layer and started again
+            // when it is added back.
+            timer = new DispatcherTimer() { Interval = TimeSpan.FromMilliseconds(20) };
             timer.Tick += Timer_Tick;
             timer.Start();
+            Loaded += (s, e) => timer.Start();
+            Unloaded += (s, e) => timer.Stop();
 
         }
 
@@ -40,6 +42,7 @@ namespace de.BrileTia.UI
             }
         }
         private List<SnowFlake> snowFlakes;
+        private readonly DispatcherTimer timer;
 
         private void Timer_Tick(object sender, EventArgs e)
         {
