@@ -141,6 +141,7 @@ namespace de.BrileTia.Metro
 
         public bool RestoreOrShow()
         {
+            if (!IsVisible) { Show(); return false; }
             return Restore();
         }
 

@@ -79,7 +79,7 @@ namespace de.BrileTia.UI
         public bool Activate() => Window.Activate();
         public void Close() => Window.Close();
         public bool Restore() { SystemCommands.RestoreWindow(Window); return true; }
-        public bool RestoreOrShow() => Restore();
+        public bool RestoreOrShow() { if (!Window.IsVisible) { Window.Show(); return false; } return Restore(); }
         public void Show() => Window.Show();
         public bool? ShowDialog() => Window.ShowDialog();
 
