@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Interop;
 
@@ -68,7 +69,14 @@ namespace de.BrileTia.UI
             // closed instead.
             if (ComponentDispatcher.IsThreadModal)
             {
-                wind.DialogResult = result;
+                try
+                {
+                    wind.DialogResult = result;
+                }
+                catch (InvalidOperationException)
+                {
+                    wind.Close();
+                }
             }
             else
             {
