@@ -16,7 +16,8 @@ namespace de.BrileTia.NetInfoman.Permissions
         {
             timer = new DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(250);
-            timer.Tick += Timer_Tick;
+            WeakReference weakSelf = new WeakReference(this);
+            timer.Tick += (s, e) => (weakSelf.Target as DotAnimator)?.Timer_Tick(s, e);
             timer.Start();
 
         }
