@@ -158,7 +158,7 @@ namespace de.BrileTia.NetInfoman.Permissions
 
         private void MetroWindow_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && login.IsEnabled)
             {
                 login_click(this, null);
             }
