@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using de.BrileTia.UI;
 using de.BrileTia.UI.Resources;
 using de.BrileTia.UI.SaveWindowState;
@@ -88,6 +89,40 @@ namespace NetInfoman.Tests.UI
             Assert.Equal(new[] { 4, 6 }, even);
         }
 
+        [Fact]
+        public void FilterHelper_ClearingTheSourceEmptiesTheView()
+        {
+            var source = new ObservableCollection<int> { 1, 2, 4 };
+            var even = new ObservableCollectionFilterHelper<int>(source, i => i % 2 == 0);
+
+            source.Clear();
+
+            Assert.Empty(even);
+        }
+
+        [Fact]
+        public void MoveCommand_IgnoresAnItemNoLongerInTheList()
+        {
+            var list = new ObservableCollection<string> { "a", "b" };
+
+            new ObservableCollectionMoveCommand<string>(1, () => list).Execute("x");
+
+            Assert.Equal(new[] { "a", "b" }, list);
+        }
+
+        [Fact]
+        public void AsyncLazy_FailedLoadIsNotStartedAgainByItsOwnNotification()
+        {
+            int loads = 0;
+            var lazy = new AsyncLazy<string>(() => { Interlocked.Increment(ref loads); throw new IOException("offline"); });
+            lazy.ItemChanged += (sender, item, itemIsLoaded, isLoading, exception) => { };
+
+            Assert.Throws<AggregateException>(() => lazy.WaitForValue());
+            Thread.Sleep(300);
+
+            Assert.Equal(1, loads);
+        }
+
         public class Part : INotifyPropertyChanged
         {
             public event PropertyChangedEventHandler PropertyChanged;
@@ -104,6 +139,36 @@ namespace NetInfoman.Tests.UI
             list.SearchText = "SCHRAUBE";
             Assert.Equal(new[] { "Schraube M4", "schraube M6" }, list.Items.Select(p => p.Name));
             Assert.Equal(3, list.TotalItemCount);
+        }
+
+        class SlowSearch : SearchableItemsList<Part, int>
+        {
+            public readonly ManualResetEventSlim OldStarted = new ManualResetEventSlim(), OldMayEnd = new ManualResetEventSlim();
+
+            protected override ObservableCollection<Part> LoadItems(CancellationToken token, out long totalItemsCount)
+            {
+                var text = SearchText;
+                if (text == "old") { OldStarted.Set(); OldMayEnd.Wait(); }
+                totalItemsCount = 1;
+                return new ObservableCollection<Part> { new Part { Name = text } };
+            }
+
+            protected override void OnLoadError(Exception ex) { }
+        }
+
+        [Fact]
+        public void SearchableList_AnOlderSearchFinishingLateKeepsTheNewerResults()
+        {
+            var list = new SlowSearch { SearchText = "old" };
+            Assert.Empty(list.Items);
+            list.OldStarted.Wait();
+            list.SearchText = "new";
+            Assert.True(SpinWait.SpinUntil(() => list.Items.FirstOrDefault()?.Name == "new", 5000));
+
+            list.OldMayEnd.Set();
+            Thread.Sleep(300);
+
+            Assert.Equal("new", Assert.Single(list.Items).Name);
         }
 
     }
