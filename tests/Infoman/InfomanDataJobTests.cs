@@ -110,6 +110,21 @@ namespace NetInfoman.Tests.Infoman
             }
         }
 
+        [Fact]
+        public void FileDatenbank_WritesAQueryAsBlock_SearchesAllEntries_ReadsAFileOthersHoldWithoutWriteShare()
+        {
+            using (var inst = new InfomanInstallation())
+            {
+                var db = FileDatenbank<MENGENWARE, DBAHEADER>.CreateDB(inst.Datei("MENGEN.DBA"), 5);
+                db.WriteBlock(1, new[] { 10, 20, 30 }.Select(m => new MENGENWARE { identnummer = m / 10, menge = m }));
+
+                Assert.Equal(3, db.SucheEintrag((i, m) => m.menge == 30)?.Item1);
+
+                using (new FileStream(inst.Datei("MENGEN.DBA"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                    Assert.Equal(20, db.ReadRecord(2).menge);
+            }
+        }
+
         private static REPARATUR ReadRepair(int nummer)
         {
             var h = ReparaturDBA.Open($"R{nummer:D8}");
