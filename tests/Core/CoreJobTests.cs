@@ -90,6 +90,81 @@ namespace NetInfoman.Tests.Core
         }
 
         [Fact]
+        public void Money_KeepsCentsOfNegativeAmountsAndParsesInTheGivenCulture()
+        {
+            Assert.Equal(34, new Money(-12.34m).Fraction);
+            Assert.Equal(new Money(12.5m), new MoneyConverter().ConvertFrom(null, new System.Globalization.CultureInfo("de-DE"), "12,50"));
+        }
+
+        [Fact]
+        public void Parser_TryParseNumerNeedsADigit()
+        {
+            Assert.False(de.BrileTia.Core.Parser.ParserHelpers.TryParseNumer("-", out _));
+            Assert.True(de.BrileTia.Core.Parser.ParserHelpers.TryParseNumer("-42x", out var number));
+            Assert.Equal(-42, number);
+        }
+
+        [Fact]
+        public void Ini_ReadsDotAndCommaDecimalsAndSpacedKeysOnACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var ini = new INIReaderWriter(new MemoryStream(System.Text.Encoding.UTF8.GetBytes("[Kasse]\nRabatt=2.5\nSkonto=1,5\nFiliale = 7\n")), true);
+                Assert.Equal(2.5, ini.GetValue<double>("Kasse", "Rabatt"));
+                Assert.Equal(1.5, ini.GetValue<double>("Kasse", "Skonto"));
+                Assert.Equal(7, ini.GetValue<int>("Kasse", "Filiale"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        public class IniEinstellungen
+        {
+            public IniAllgemein Allgemein { get; set; }
+            public IniKasse Kasse { get; set; }
+        }
+
+        public class IniAllgemein : IniSerializerGroup
+        {
+            public string Name { get; set; }
+        }
+
+        public class IniKasse : IniSerializerGroup
+        {
+            public int Nummer { get; set; }
+        }
+
+        [Fact]
+        public void IniSerializer_ReadsBackEverySection()
+        {
+            var stream = new MemoryStream();
+            new IniSerializer<IniEinstellungen>().Serialize(stream, new IniEinstellungen { Allgemein = new IniAllgemein { Name = "Anna" }, Kasse = new IniKasse { Nummer = 3 } });
+            stream.Position = 0;
+
+            var read = new IniSerializer<IniEinstellungen>().Deserialize(stream);
+            Assert.Equal("Anna", read.Allgemein.Name);
+            Assert.Equal(3, read.Kasse.Nummer);
+        }
+
+        public class XmlKunde
+        {
+            public string Name { get; set; }
+        }
+
+        [Fact]
+        public void Xml_SerializesStringsInTheGivenEncoding()
+        {
+            var xml = new XmlKunde { Name = "Jürgen" }.XmlSerializeString(System.Text.Encoding.Unicode);
+
+            Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-16\"?>", xml, StringComparison.Ordinal);
+            Assert.Equal("Jürgen", xml.XmlDeserialize<XmlKunde>(System.Text.Encoding.Unicode).Name);
+        }
+
+        [Fact]
         public void Ean_ChecksTheCheckDigit()
         {
             Assert.True(EAN.Validate("4006381333931"));
