@@ -49,6 +49,25 @@ namespace NetInfoman.Tests.Fiskalschnittstelle
         }
 
         [Fact]
+        public void UnwritableOutputFileEndsWithErrorAndExitCode()
+        {
+            var input = Path.GetTempFileName();
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Fiskalschnittstelle.exe");
+            var args = $"\"if={input}\" \"of={Path.Combine(input + "-missing", "out.txt")}\" pin=123456";
+            var mono = Type.GetType("Mono.Runtime") != null;
+            var start = new ProcessStartInfo(mono ? "mono" : exe, mono ? $"\"{exe}\" {args}" : args) { UseShellExecute = false, RedirectStandardError = true };
+            start.EnvironmentVariables["PCSC_STANDIN_PIN"] = "123456";
+            using (var process = Process.Start(start))
+            {
+                var error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                File.Delete(input);
+                Assert.Equal(1, process.ExitCode);
+                Assert.Contains("DirectoryNotFoundException", error);
+            }
+        }
+
+        [Fact]
         public void DerEncodesRawRAndS()
         {
             var r = new byte[32]; r[0] = 0x80; r[31] = 0x01;
