@@ -141,6 +141,7 @@ namespace de.BrileTia.Metro
 
         public bool RestoreOrShow()
         {
+            if (!IsVisible) { Show(); return false; }
             return Restore();
         }
 
@@ -241,9 +242,18 @@ namespace de.BrileTia.Metro
         {
             act.Execute();
             // Setting DialogResult closes a modal window; on a window shown without ShowDialog
-            // this throws.
+            // this throws, so that window is closed directly.
             if (act.CloseAfterExecution)
-                DialogResult = true;
+            {
+                try
+                {
+                    DialogResult = true;
+                }
+                catch (InvalidOperationException)
+                {
+                    Close();
+                }
+            }
 
         }
 
