@@ -30,11 +30,10 @@ namespace de.BrileTia.Infoman.DBA
         public static string GetName(REKLABEST_ADRTYPE type)
         {
             CheckDatabaseInitialized();
-            StringBuilder _;
             var len = 0;
-            _ = new StringBuilder(260);
-            NativeReklaBestDBA.NativeMethods.ReklaBestDBA_GetSizeAndName(ref len, _, type);
-            return _.ToString();
+            var name = new StringBuilder(260);
+            NativeReklaBestDBA.NativeMethods.ReklaBestDBA_GetSizeAndName(ref len, name, type);
+            return name.ToString();
         }
 
         /// <summary>
@@ -43,28 +42,20 @@ namespace de.BrileTia.Infoman.DBA
         public static int GetSize(REKLABEST_ADRTYPE type)
         {
             CheckDatabaseInitialized();
-            StringBuilder _;
-            int num;
-            var lpMax = num = 0;
-            _ = new StringBuilder(260);
-            NativeReklaBestDBA.NativeMethods.ReklaBestDBA_GetSizeAndName(ref num, _, type);
-            var len = num;
-            lpMax = len;
-            return lpMax;
+            int num = 0;
+            var name = new StringBuilder(260);
+            NativeReklaBestDBA.NativeMethods.ReklaBestDBA_GetSizeAndName(ref num, name, type);
+            return num;
         }
 
         public static void GetSizeAndName(out int size, out string name, REKLABEST_ADRTYPE type)
         {
             CheckDatabaseInitialized();
-            StringBuilder _;
-            int num;
-            var len = num = 0;
-            _ = new StringBuilder(260);
-            NativeReklaBestDBA.NativeMethods.ReklaBestDBA_GetSizeAndName(ref num, _, type);
-            var len2 = num;
-            len = len2;
-            size = len2;
-            name = _.ToString();
+            int num = 0;
+            var nameBuffer = new StringBuilder(260);
+            NativeReklaBestDBA.NativeMethods.ReklaBestDBA_GetSizeAndName(ref num, nameBuffer, type);
+            size = num;
+            name = nameBuffer.ToString();
         }
 
         /// <summary>
@@ -107,9 +98,7 @@ namespace de.BrileTia.Infoman.DBA
         public static bool LieferantenLoeschen(int lieferant, REKLABEST_ADRTYPE type)
         {
             CheckDatabaseInitialized();
-            bool result = NativeReklaBestDBA.NativeMethods.ReklaBestDBA_LieferantenLoeschen(lieferant, type);
-
-            return result;
+            return NativeReklaBestDBA.NativeMethods.ReklaBestDBA_LieferantenLoeschen(lieferant, type);
         }
 
         /// <summary>
