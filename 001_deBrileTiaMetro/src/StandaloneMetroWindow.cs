@@ -164,18 +164,18 @@ namespace de.BrileTia.Metro
                 {
                     foreach (var attr in attributes)
                     {
-                        string xx = null;
+                        string fileNamePart = null;
                         if (attr == null)
-                            xx = "null";
+                            fileNamePart = "null";
                         else if (attr is string atts)
-                            xx = atts.GetHashCode().ToString();
+                            fileNamePart = atts.GetHashCode().ToString();
                         else if (attr is Type t)
-                            xx = t.Name;
+                            fileNamePart = t.Name;
                         else if (attr.GetType().IsEnum)
-                            xx = Enum.GetName(attr.GetType(), attr);
+                            fileNamePart = Enum.GetName(attr.GetType(), attr);
                         else
-                            xx = attr.GetType().Name;
-                        fileNameStrs.Add(xx);
+                            fileNamePart = attr.GetType().Name;
+                        fileNameStrs.Add(fileNamePart);
                     }
                 }
 
