@@ -78,7 +78,7 @@ namespace de.BrileTia.Infoman
         /// </summary>
         AnyInclComDir = InfocashIni | InfomannInii | Explirt | InfoDBE | BrandDat | IsCommonDir,
 
-        // The members of InfomanRequiredFiles.2.cs, each on a bit of its own.
+        // The members of InfomanRequiredFiles.ProgramFiles.cs, each on a bit of its own.
         [InfomanRequiredFilesFileName(FileName = "infoman.exe"), InfomanRequiredFilesMinVersion("6.0.0.0")] Infoman_exe = 1 << 7,
         [InfomanRequiredFilesFileName(FileName = "DBADLL.dll")] DbaDll = 1 << 8,
         [InfomanRequiredFilesFileName(FileName = "infoman.ini")] Infoman_Ini = 1 << 9,
