@@ -335,7 +335,7 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                     _ILNNummern = new List<ILNNummer>();
                     // Ten slots, indexes 0 to 9, matching the arrays they read from on the
                     // supplier.
-                    for (int i = 0; i < 10; i++)
+                    for (int i = 0; i < LIEFERANT.MAX_ILNUMMERN; i++)
                     {
                         _ILNNummern.Add(new ILNNummer(lieferantenadressdatenBearbeitenViewModel, this, i));
                     }
