@@ -177,8 +177,7 @@ namespace de.BrileTia.Metro
         public virtual async Task<ProgressDialogController> ShowProgressAsync(string message,string title,bool isCancelable=false,MetroDialogSettings settings=null)
         {
 
-           var res = await DialogCoordinator.ShowProgressAsync(this.ShowDialogContext, title, message,isCancelable,settings);
-            return res;
+           return await DialogCoordinator.ShowProgressAsync(this.ShowDialogContext, title, message,isCancelable,settings);
             
         }
     }

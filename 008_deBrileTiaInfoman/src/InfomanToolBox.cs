@@ -125,7 +125,7 @@ namespace de.BrileTia.Infoman
         /// <see cref="SearchAllDrives"/> | <see cref="SearchNetworkShares"/> | <see cref="CheckVersions"/>
         /// </summary>
         All =
-            (int)SearchAllDrives |
+            SearchAllDrives |
             SearchNetworkShares |
             CheckVersions,
 
@@ -133,7 +133,7 @@ namespace de.BrileTia.Infoman
         /// <see cref="SearchAllDrives"/> | <see cref="CheckVersions"/>
         /// </summary>
         WithoutNetworkShares =
-            (int)SearchAllDrives |
+            SearchAllDrives |
             CheckVersions
     }
     /// <summary>

@@ -23,7 +23,7 @@ namespace de.BrileTia.Metro.Controls
         /// </summary>
         public static readonly DependencyProperty MessageProperty =
             DependencyProperty.Register("Message", typeof(string), typeof(LoadingControl),
-            new PropertyMetadata((object)null, MessageChangedCallback));
+            new PropertyMetadata(null, MessageChangedCallback));
 
         /// <summary>
         /// Identifies the ProgressRingPadding dependency property.

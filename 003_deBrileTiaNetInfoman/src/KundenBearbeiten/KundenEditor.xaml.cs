@@ -447,7 +447,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
 
         private void vModel_SelectedItemChanged(object sender, SelectionChangedEventArgs<Kunde> e)
         {
-            base.Dispatcher.Invoke((Action)(() => LoadAdditionalText(e.Number)));
+            base.Dispatcher.Invoke(() => LoadAdditionalText(e.Number));
         }
 
         private void vModel_SelectedItemChanging(object sender, SelectionChangingEventArgs<Kunde> e)
@@ -455,7 +455,7 @@ namespace de.BrileTia.NetInfoman.KundenBearbeiten
             // The note is saved under the old number before the selection moves, and the new note
             // is loaded after it changed; this order keeps one customer's text from being stored
             // under another.
-            base.Dispatcher.Invoke((Action)(() => SaveAdditionalText(e.OldNumber)));
+            base.Dispatcher.Invoke(() => SaveAdditionalText(e.OldNumber));
         }
 
         private void window_Closing(object sender, System.ComponentModel.CancelEventArgs e)

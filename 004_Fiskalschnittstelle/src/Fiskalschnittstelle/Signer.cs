@@ -214,9 +214,7 @@ namespace Fiskalschnittstelle
             } while (readCert);
 
             var certParser = new X509CertificateParser();
-            var cert = certParser.ReadCertificate(certBytes.ToArray());
-
-            return cert;
+            return certParser.ReadCertificate(certBytes.ToArray());
         }
 
 

@@ -503,8 +503,7 @@ namespace de.BrileTia.Infoman.DBA
         public static IntPtr OpenDBA()
         {
             CheckDatabaseInitialized();
-            var retVal = de.BrileTia.Infoman.Native.DBA.FilialDBA.NativeMethods.Filialen_OpenDBA();
-            return retVal;
+            return de.BrileTia.Infoman.Native.DBA.FilialDBA.NativeMethods.Filialen_OpenDBA();
         }
 
         /// Return Type: FILIALE

@@ -30,8 +30,7 @@ namespace de.BrileTia.UI.Converter
 
       // Kept so ConvertBack can alter only this flag and keep the others.
       lastValue = (Enum)value;
-      var b = lastValue.HasFlag((Enum)parameter);
-      return b;
+      return lastValue.HasFlag((Enum)parameter);
     }
 
     public override object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -13,8 +13,7 @@ namespace de.BrileTia.UI.SaveWindowState
         public StateObject Deserialize(Stream stream)
         {
             var formatter = new BinaryFormatter();
-            var ret = (StateObject)formatter.Deserialize(stream);
-            return ret;
+            return (StateObject)formatter.Deserialize(stream);
         }
 
         public void Serialize(Stream stream, StateObject states)
