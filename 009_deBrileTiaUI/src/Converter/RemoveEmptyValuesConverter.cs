@@ -61,10 +61,6 @@ namespace de.BrileTia.UI.Converter
       {
         resultType = typeof(List<>).MakeGenericType(valueType.GetElementType());
       }
-      else if (valueType.IsGenericType == true)
-      {
-        resultType = valueType;
-      }
 
       // Values that are neither IList nor array throw.
       if (!(value.IsCompatibleTo(typeof(IList)) || isArray))
