@@ -419,7 +419,7 @@ namespace de.BrileTia.NetInfoman
                             data.Add("application", "InfomanBearbeiten");
                             data.Add("message", s);
 
-                            wc.UploadValues("http://errorreports.example/errorreportmailer.php", data);
+                            wc.UploadValues("https://errorreports.example/errorreportmailer.php", data);
                         }
 
                         if (CultureInfo.CurrentCulture.Name.ToLower().Contains("de"))
