@@ -10,6 +10,7 @@ using de.BrileTia.Core.Data;
 using de.BrileTia.Core.Diagnostics;
 using de.BrileTia.Core.IO;
 using de.BrileTia.Core.Mapper;
+using de.BrileTia.Core.Threading;
 using Xunit;
 
 namespace NetInfoman.Tests.Core
@@ -278,6 +279,48 @@ namespace NetInfoman.Tests.Core
             Assert.Equal("C:\\Program Files\\app.exe", LSPath.ExtractPathFromRunArgument("\"C:\\Program Files\\app.exe\" /min"));
             Assert.Equal("app.exe", LSPath.ExtractPathFromRunArgument("app.exe /min"));
             Assert.EndsWith(Path.Combine("Selritia-Software", "NetInfoman"), LSPath.GetAppSettingsDirectory("NetInfoman"));
+        }
+
+        public class QueueItem : IWorkItem
+        {
+            public Action Run { get; set; }
+
+            public void Execute(BackgroundQueue queue, IProgress progress) => Run?.Invoke();
+        }
+
+        public class StopHookQueue : BackgroundQueue
+        {
+            private readonly System.Collections.Concurrent.ConcurrentQueue<IWorkItem> items = new System.Collections.Concurrent.ConcurrentQueue<IWorkItem>();
+
+            public StopHookQueue() : base(1, null, 0)
+            {
+            }
+
+            public System.Threading.ManualResetEventSlim Stopped { get; } = new System.Threading.ManualResetEventSlim();
+
+            protected override void OnStoppingWorker(IBackgroundQueueWorker worker, IWorkItem work, IProgress progress)
+            {
+                if (worker.IsWorking && !progress.IsCanceled)
+                    Stopped.Set();
+            }
+
+            protected override void RemoveWorkItemFromStorage(IWorkItem item) { }
+
+            protected override void SaveWorkItemToStorage(IWorkItem item) => items.Enqueue(item);
+
+            protected override bool TryGetNextWorkItem(out IWorkItem item) => items.TryDequeue(out item);
+
+            protected override void UpdateWorkItemInStorage(IWorkItem item) { }
+        }
+
+        [Fact]
+        public void BackgroundQueue_AStopHookReadsTheWorkerAndTheCancelFlag()
+        {
+            var queue = new StopHookQueue();
+            queue.Add(new QueueItem());
+
+            Assert.True(queue.Stopped.Wait(5000));
+            queue.Dispose();
         }
     }
 }

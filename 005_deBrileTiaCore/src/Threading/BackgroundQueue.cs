@@ -1043,6 +1043,8 @@ namespace de.BrileTia.Core.Threading
 	public class LSSpinLock : IDisposable
 	{
 		private volatile int isLocked = 0;
+		private volatile Thread owner;
+		private int depth;
 
 		public void Dispose()
 		{
@@ -1051,15 +1053,30 @@ namespace de.BrileTia.Core.Threading
 
 		public LSSpinLockGuard Lock()
 		{
+			// The holding thread may lock again, e.g. a queue's stop hook, called under the worker's lock, reading the worker.
+			if (owner == Thread.CurrentThread)
+			{
+				depth++;
+				return new LSSpinLockGuard(this);
+			}
+
 			SpinWait sw = new SpinWait();
 			while (Interlocked.CompareExchange(ref isLocked, 1, 0) != 0)
 				sw.SpinOnce();
 
+			owner = Thread.CurrentThread;
 			return new LSSpinLockGuard(this);
 		}
 
 		internal void Unlock()
 		{
+			if (depth > 0)
+			{
+				depth--;
+				return;
+			}
+
+			owner = null;
 			Interlocked.Exchange(ref isLocked, 0);
 		}
 	}
