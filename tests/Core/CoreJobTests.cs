@@ -322,5 +322,26 @@ namespace NetInfoman.Tests.Core
             Assert.True(queue.Stopped.Wait(5000));
             queue.Dispose();
         }
+
+        [Fact]
+        public void MemoryQueue_OverrideOfAQueuedItemKeepsItQueuedOnce()
+        {
+            var busy = new System.Threading.ManualResetEventSlim();
+            var release = new System.Threading.ManualResetEventSlim();
+            var done = new System.Threading.ManualResetEventSlim();
+            var queue = new MemoryBackgroundQueue(1, null, 0);
+            queue.Add(new QueueItem { Run = () => { busy.Set(); release.Wait(); } });
+            Assert.True(busy.Wait(5000));
+
+            var item = new QueueItem { Run = done.Set };
+            queue.Add(item);
+            queue.Override(item);
+            var count = queue.Count;
+
+            release.Set();
+            Assert.True(done.Wait(5000));
+            queue.Dispose();
+            Assert.Equal(1, count);
+        }
     }
 }

@@ -1122,8 +1122,7 @@ namespace de.BrileTia.Core.Threading
 
 		protected override void UpdateWorkItemInStorage(IWorkItem item)
 		{
-
-			items.Enqueue(item);
+			// The queue holds the item itself, so a queued item already carries its changes.
 		}
 	}
 }
