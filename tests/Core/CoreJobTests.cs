@@ -123,6 +123,21 @@ namespace NetInfoman.Tests.Core
             }
         }
 
+        [Fact]
+        public void Ini_ReadsBackASavedBoolean()
+        {
+            var stream = new MemoryStream();
+            var ini = new INIReaderWriter(stream);
+            ini.AddSetValue("Kasse", "Aktiv", true);
+            ini.AddSetValue("Kasse", "Gesperrt", false);
+            ini.Save();
+            stream.Position = 0;
+
+            var read = new INIReaderWriter(stream, true);
+            Assert.True(read.GetValue<bool>("Kasse", "Aktiv"));
+            Assert.False(read.GetValue<bool>("Kasse", "Gesperrt", true));
+        }
+
         public class IniEinstellungen
         {
             public IniAllgemein Allgemein { get; set; }

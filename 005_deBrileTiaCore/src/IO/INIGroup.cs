@@ -67,6 +67,9 @@ namespace de.BrileTia.Core.IO
 		public T GetValue<T>(string key, T defaultValue)
 		{
 			key = key.ToUpper();
+			// INIReaderWriter.Save writes booleans as 1 or 0, which Read keeps as strings.
+			if (typeof(T) == typeof(bool) && this[key] is string b && (b == "1" || b == "0"))
+				return (T)(object)(b == "1");
 			if (internalDictionary.ContainsKey(key))
 				return (T)Convert.ChangeType(internalDictionary[key], typeof(T));
 
