@@ -431,6 +431,9 @@ namespace de.BrileTia.Infoman
                     {
                         // get the filename
                         String fullfilename = InfomanRequiredFilesFileNameAttribute.GetFileName( fl[i] );
+                        // A flag that names no file, as AnyNonInfomanDll, asks for none.
+                        if ( fullfilename == null )
+                            continue;
                         // combine current directory with the filename
                         fullfilename = Path.Combine( subdirs[j], fullfilename );
                         // determine if the file is contained in the directory

@@ -142,5 +142,11 @@ namespace NetInfoman.Tests.Infoman
             Assert.Equal("12.345", Textdefs.StringToThreeDigitPointString("12345"));
             Assert.Equal("R-12345", Textdefs.StringToThreeDigitPointString("R-12345"));
         }
+
+        [Fact]
+        public void FindInfomanDirectory_AFlagWithoutFileNameAsksForNoFile()
+        {
+            Assert.NotNull(InfomanToolBox.FindInfomanDirectory(InfomanRequiredFiles.AnyNonInfomanDll, InfomanSearchOptions.None));
+        }
     }
 }
