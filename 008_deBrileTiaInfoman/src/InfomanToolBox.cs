@@ -436,8 +436,8 @@ namespace de.BrileTia.Infoman
                             continue;
                         // combine current directory with the filename
                         fullfilename = Path.Combine( subdirs[j], fullfilename );
-                        // determine if the file is contained in the directory
-                        Boolean exists = File.Exists( fullfilename );
+                        // determine if the file, or the folder for IsCommonDir, is contained in the directory
+                        Boolean exists = File.Exists( fullfilename ) || Directory.Exists( fullfilename );
 
                         // if the file has a minimal version check it, else assume true
                         Boolean haveMinFileVersion = true;
