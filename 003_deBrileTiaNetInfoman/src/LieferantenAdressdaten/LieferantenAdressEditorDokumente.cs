@@ -77,7 +77,10 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                                         string pathOfOldFile = Path.Combine(DBDirectory, SelectedItemEditCopy.Dateiname);
 
                                         // The record is only pointed at the new file after the
-                                        // copy has finished.
+                                        // copy has finished. An image that is its own preview takes the
+                                        // new file as preview too, as a new document does.
+                                        if (SelectedItemEditCopy.Vorschaudateiname == SelectedItemEditCopy.Dateiname)
+                                            SelectedItemEditCopy.Vorschaudateiname = FileIsImageFile(newFileName) ? newFileName : string.Empty;
                                         SelectedItemEditCopy.Dateiname = newFileName;
 
                                         // Speichern
