@@ -1,3 +1,4 @@
+using de.BrileTia.Core.IO;
 using de.BrileTia.Core.UI;
 using de.BrileTia.Infoman;
 using de.BrileTia.Infoman.DBA;
@@ -69,7 +70,7 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                                         // from the static state set here.
                                         clsg.SetFromMerkmal(new Merkmal(m, i));
                                         foreach (ValueSetterGetterBase vs in ValueSettersGetters)
-                                            writer.Write(vs.GetValue()?.Replace("\r\n", "~^") + ";");
+                                            writer.Write(CSVUtility.Escape(vs.GetValue()?.Replace("\r\n", "~^"), ';') + ";");
                                         writer.Flush();
                                         // Same rewind as for the header. The last field's ';' is
                                         // replaced by the newline, so every data line has exactly
@@ -147,7 +148,7 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                                 string line;
                                 while ((line = br.ReadLine()) != null)
                                 {
-                                    header = line.Split(';');
+                                    header = CSVUtility.SplitCSV(line, ';').ToArray();
                                     // Reusing header for the body fields is intended. Each line is
                                     // checked against the same upper bound of columns as the
                                     // header.
