@@ -119,7 +119,7 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                             // StreamWriter default.
                             using (StreamReader br = new StreamReader(new FileStream(d.FileName, FileMode.Open, FileAccess.Read, FileShare.Read), System.Text.Encoding.UTF8))
                             {
-                                int[] indexer = new int[ValueSettersGetters.Count];
+                                int[] indexer = Enumerable.Repeat(-1, ValueSettersGetters.Count).ToArray();
                                 //Header
                                 string[] header = br.ReadLine().Split(';');
                                 // The file may have fewer columns than there are setters, but not
@@ -132,16 +132,15 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                                         {
                                             // The slot is chosen by the file column i, and it
                                             // holds the index j of the matching setter. A header
-                                            // with no match leaves slot i at 0, which is the ID
-                                            // setter, so that column would be treated as a short
-                                            // code.
+                                            // with no match leaves slot i at -1, and that column is
+                                            // skipped.
                                             indexer[i] = j;
                                             break;
                                         }
                                 // The short code must come first in every line. Its SetValue loads
                                 // and switches the current supplier before the following columns
                                 // write into it.
-                                if (!(ValueSettersGetters[indexer[0]] is CurrentLieferantenSetterGetter))
+                                if (indexer[0] < 0 || !(ValueSettersGetters[indexer[0]] is CurrentLieferantenSetterGetter))
                                     throw new FormatException("ID must be in column 0");
 
                                 //Body
@@ -161,7 +160,8 @@ namespace de.BrileTia.NetInfoman.LieferantenAdressdaten
                                         // throws, which stops the whole import at that line.
                                         // Suppliers processed before it have already been written
                                         // back.
-                                        ValueSettersGetters[indexer[i]].SetValue(header[i].Replace("~^", "\r\n"));
+                                        if (indexer[i] >= 0)
+                                            ValueSettersGetters[indexer[i]].SetValue(header[i].Replace("~^", "\r\n"));
                                     }
                                 }
 
