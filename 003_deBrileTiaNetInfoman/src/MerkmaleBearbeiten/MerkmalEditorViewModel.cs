@@ -33,6 +33,7 @@ namespace de.BrileTia.NetInfoman.MerkmaleBearbeiten
         private RelayICommand _Kopieren;
         private RelayICommand _Neu;
         private RelayICommand _ToogleDBSettingsOpen;
+        private KALKULATION? _VerkauferKalkulationen;
         private KALKULATION? _WarenGruppenKalkulationen;
         #endregion Fields
 
@@ -170,6 +171,28 @@ namespace de.BrileTia.NetInfoman.MerkmaleBearbeiten
         }
 
         /// <summary>
+        /// Markup table of the sellers, read like <see cref="WarenGruppenKalkulationen"/>.
+        /// </summary>
+        private KALKULATION VerkauferKalkulationen
+        {
+            get
+            {
+                if (!_VerkauferKalkulationen.HasValue)
+                {
+                    try
+                    {
+                        _VerkauferKalkulationen = KalkDBA.ReadFile(MERKMALTYPE.VERKAEUFER);
+                    }
+                    catch (Exception ex)
+                    {
+                        MetroMessageBox.Show(App.FindString("kalkulationNichtGeladen", ex.Message), App.FindString("fehler"), MetroMessageBoxButton.OK, null, WindowStartupLocation.CenterOwner, true, false);
+                    }
+                }
+                return _VerkauferKalkulationen.Value;
+            }
+        }
+
+        /// <summary>
         /// Markup table, read lazily on first use; if reading fails an error is shown and reading
         /// .Value on the still empty nullable then throws.
         /// </summary>
@@ -201,15 +224,15 @@ namespace de.BrileTia.NetInfoman.MerkmaleBearbeiten
         #region Methods
 
         /// <summary>
-        /// Sellers get the same markup field as product groups and read and write the same
-        /// product-group table, indexed by the selected entry's number.
+        /// Sellers get the same markup field as product groups, read from and written to the
+        /// sellers' own table, indexed by the selected entry's number.
         /// </summary>
         public IEnumerable<AdditionalInputField> GetVerkauferFields()
         {
             return
                 new[] {
                     new AdditionalInputField(App.FindString("kalkulationProzentDoppelpunkt"),
-                    () => SelectedItem == null ? null as object :  WarenGruppenKalkulationen.werte[SelectedItem.Nummer] /100.0,
+                    () => SelectedItem == null ? null as object :  VerkauferKalkulationen.werte[SelectedItem.Nummer] /100.0,
                     (value)=> {if(SelectedItem == null) return;
                         // Input that does not parse as a number is ignored and leaves the stored
                         // value unchanged.
@@ -218,8 +241,8 @@ namespace de.BrileTia.NetInfoman.MerkmaleBearbeiten
                             // Rounds to the stored hundredths, so 12.345 becomes 1234 or 1235
                             // depending on midpoint rounding; every accepted edit is written to
                             // the file at once.
-                            WarenGruppenKalkulationen.werte[SelectedItem.Nummer] = (int)Math.Round(prozent * 100.0);
-                            KalkDBA.WriteFile(MERKMALTYPE.WARENGRUPPE, WarenGruppenKalkulationen);
+                            VerkauferKalkulationen.werte[SelectedItem.Nummer] = (int)Math.Round(prozent * 100.0);
+                            KalkDBA.WriteFile(MERKMALTYPE.VERKAEUFER, VerkauferKalkulationen);
 
                         }
                     })};
