@@ -37,7 +37,8 @@ namespace de.BrileTia.UI.Converter
     {
       var valueAsBool = (bool)value;
 
-      var lastValueAsInt64 = lastValue.ChangeType<Int64>();
+      // Without a converted value yet, no other flag is set.
+      var lastValueAsInt64 = lastValue?.ChangeType<Int64>() ?? 0;
       var parameterAsInt64 = ((Enum)parameter).ChangeType<Int64>();
 
       // Clears the flag first, then sets it again only for true, e.g. 0b101 with flag 0b100 and
@@ -53,6 +54,7 @@ namespace de.BrileTia.UI.Converter
 
     public EnumFlagToBoolConverter() { }
 
-    public static new readonly EnumFlagToBoolConverter Instance = new EnumFlagToBoolConverter();
+    // A new converter on each use, as ConvertBack rebuilds from the value its own binding last converted.
+    public static new EnumFlagToBoolConverter Instance => new EnumFlagToBoolConverter();
   }
 }
