@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Threading;
 using de.BrileTia.UI;
 using de.BrileTia.UI.Resources;
@@ -48,6 +49,23 @@ namespace NetInfoman.Tests.UI
             {
                 if (Directory.Exists(dir))
                     Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void WindowState_FileWithAForeignTypeIsRefused()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat");
+            var serializer = new BinarySaveWindowStatesSerializer();
+            try
+            {
+                new StateObject { Width = 300, Additional = new Version(1, 2) }.SaveToFile(file, serializer);
+
+                Assert.Throws<SerializationException>(() => StateObject.LoadFromFile(file, serializer));
+            }
+            finally
+            {
+                File.Delete(file);
             }
         }
 
